@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class HelmetAttachment : Gear {
+	public Helmet helmetParent;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[AddComponentMenu("MetroUI/Panel")]
+public class MetroPanelData : MonoBehaviour
+{
+	public string breadcrumbs = string.Empty;
+}
