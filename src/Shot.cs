@@ -335,10 +335,10 @@ public class Shot {
         {
             if (eC.isMarksman)
             {
-                if (GameManager.difficulty == GameManager.gameDifficulties.medium)
+                if (GameManager.difficulty == 1)
                 {
                     shotDamage *= 0.4f;
-                } else if (GameManager.difficulty == GameManager.gameDifficulties.hard)
+                } else if (GameManager.difficulty == 2)
                 {
                     shotDamage *= 0.7f;
                 }

@@ -2002,7 +2002,7 @@ public class Character : MonoBehaviour {
                 if (guy.isDead())
                     continue;
 
-                if (guy.myInfo.enumeratedSpec == CharacterInfo.SpecEnum.Leadership)
+                if (guy.myInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
                 {
                     float distAway = GridCell.LinearDistanceBetweenCells(this.MyGridCell, guy.MyGridCell);
                     accuracy += Mathf.RoundToInt(Statistics.leadershipBonus(guy.myInfo.special.rating, distAway));
@@ -2010,7 +2010,7 @@ public class Character : MonoBehaviour {
 
                 if (this.myInfo.level >= 5)
                 {
-                    if (this.myInfo.enumeratedSpec == CharacterInfo.SpecEnum.Leadership)
+                    if (this.myInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
                     {
                         float distAway = GridCell.LinearDistanceBetweenCells(this.MyGridCell, guy.MyGridCell);
                         if (distAway < 5)
@@ -2072,14 +2072,14 @@ public class Character : MonoBehaviour {
                 if (guy.isDead())
                     continue;
                 float distAway = GridCell.LinearDistanceBetweenCells(this.MyGridCell, guy.MyGridCell);
-                if (guy.myInfo.enumeratedSpec == CharacterInfo.SpecEnum.Leadership)
+                if (guy.myInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
                 {
                     evasion += Mathf.RoundToInt(Statistics.leadershipBonus(guy.myInfo.special.rating, distAway));
                 }
 
                 if (this.myInfo.level >= 5)
                 {
-                    if (this.myInfo.enumeratedSpec == CharacterInfo.SpecEnum.Leadership)
+                    if (this.myInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
                     {
                         if (distAway < 5)
                             evasion += 5 - Mathf.RoundToInt(distAway);
@@ -2152,14 +2152,14 @@ public class Character : MonoBehaviour {
                     continue;
 
                 float distAway = GridCell.LinearDistanceBetweenCells(this.MyGridCell, guy.MyGridCell);
-                if (guy.myInfo.enumeratedSpec == CharacterInfo.SpecEnum.Leadership)
+                if (guy.myInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
                 {
                     reaction += Mathf.RoundToInt(Statistics.leadershipBonus(guy.myInfo.special.rating, distAway));
                 }
 
                 if (this.myInfo.level >= 5)
                 {
-                    if (this.myInfo.enumeratedSpec == CharacterInfo.SpecEnum.Leadership)
+                    if (this.myInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
                     {
                         if (distAway < 5)
                             reaction += 5 - Mathf.RoundToInt(distAway);
@@ -2234,7 +2234,7 @@ public class Character : MonoBehaviour {
                 if (guy.isDead())
                     continue;
 
-                if (guy.myInfo.enumeratedSpec == CharacterInfo.SpecEnum.Leadership)
+                if (guy.myInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
                 {
                     float distAway = GridCell.LinearDistanceBetweenCells(this.MyGridCell, guy.MyGridCell);
                     special += Mathf.RoundToInt(Statistics.leadershipBonus(guy.myInfo.special.rating, distAway));

@@ -420,7 +420,7 @@ public class AfterActionReport : MonoBehaviour
 		else if(ci.enumeratedSpec == CharacterInfo.EnumeratedSpec.DirectAction) {
             sSkillNames[4].text = LocStrings.strings["intimidation"].ToUpper();
 		}
-		else if(ci.enumeratedSpec == CharacterInfo.EnumeratedSpec.Leader) {
+		else if(ci.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader) {
             sSkillNames[4].text = LocStrings.strings["leadership"].ToUpper();
 		}
 		else if(ci.enumeratedSpec == CharacterInfo.EnumeratedSpec.Intelligence) {
@@ -631,7 +631,7 @@ public class AfterActionReport : MonoBehaviour
                 perkDesc.text = LocStrings.strings["firstShotDesc"];
             }
         }
-        else if (manInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.Leader)
+        else if (manInfo.enumeratedSpec == CharacterInfo.EnumeratedSpec.FireteamLeader)
         {
             if (level == 5)
             {

@@ -196,7 +196,7 @@ public class ActionCamera : MonoBehaviour
         }
 		
 		tweening = true;
-        if (deathAction.damType == Character.damageType.gunshot
+        if (deathAction.damType == Character.damageType.bullet
             || deathAction.damType == Character.damageType.shotgun
             )
         {

@@ -512,7 +512,7 @@ public class NGUI_TacOverlay : MonoBehaviour
                 GameManager.m.overlayCam.enabled = true;
                 cameraButton.SetActive(true);
                 playButtonSound();
-                GameManager.m.gameCamera.ToggleOutsideDoor();
+                GameManager.m.gameCamera.ToggleOutsideDoor(null, false);
                 doorEntryManager.Hide();
                 updateDoorLetters();
 

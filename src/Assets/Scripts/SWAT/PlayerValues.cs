@@ -143,7 +143,7 @@ public class PlayerValues
             case (int)GameManager.GameDifficulty.Easy:
                 difficulty = "novice";
                 break;
-            case (int)GameManager.GameDifficulty.Normal:
+            case (int)GameManager.GameDifficulty.Medium:
                 difficulty = "standard";
                 break;
             case (int)GameManager.GameDifficulty.Hard:

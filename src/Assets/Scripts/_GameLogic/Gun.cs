@@ -91,7 +91,7 @@ public class Gun : EquipmentPiece {
 		
 		transform.parent = handle;
 		transform.localScale = Vector3.one * scaleOnWrist;
-		if(holder.myAlignment == Character.Alignment.Friendly)
+		if(holder.myAlignment == Character.alignment.player)
 		{
 			transform.localPosition = Vector3.zero;
 			transform.localEulerAngles = Vector3.zero;
@@ -358,7 +358,7 @@ public class Gun : EquipmentPiece {
 				targetTile = target.MyGridCell;
 			}
 			
-			if(holder.myAlignment == Character.Alignment.Friendly)
+			if(holder.myAlignment == Character.alignment.player)
 			{
 				GameManager.m.propogateSound(holder.MyGridCell,ModifiedNoise);
 			}
@@ -379,7 +379,7 @@ public class Gun : EquipmentPiece {
 			
 			float distance = GridCell.LinearDistanceBetweenCells(myTile,targetTile);
 			Shot newShot = new Shot(atk,myTile,targetTile,holder,target);
-			if(holder.myAlignment == Character.Alignment.Friendly)
+			if(holder.myAlignment == Character.alignment.player)
 			{
 				PostActionPopup.roundsUsed++;
 			}
@@ -404,7 +404,7 @@ public class Gun : EquipmentPiece {
 				targetTile = target.MyGridCell;
 			}
 			
-			if(holder.myAlignment == Character.Alignment.Friendly)
+			if(holder.myAlignment == Character.alignment.player)
 			{
 				GameManager.m.propogateSound(holder.MyGridCell,ModifiedNoise);
 			}
@@ -416,7 +416,7 @@ public class Gun : EquipmentPiece {
 			}
 			
 			Shot newShot = new Shot(50,myTile,targetTile,holder,target);
-			if(holder.myAlignment == Character.Alignment.Friendly)
+			if(holder.myAlignment == Character.alignment.player)
 			{
 				PostActionPopup.roundsUsed++;
 			}

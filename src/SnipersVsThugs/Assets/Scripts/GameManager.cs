@@ -62,7 +62,8 @@ public class GameManager : MonoBehaviour
 		TurnPlayback,
 		WaitForTutAction,
 		UavReveal,
-		BombFailure
+		BombFailure,
+		Paused
 	}
 	
 	public static GameManager.GameMode currGameMode;

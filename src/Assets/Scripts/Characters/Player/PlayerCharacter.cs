@@ -4,6 +4,7 @@ using System.Collections.Generic;
 // This is mostly inheriting character. The player gets special piloting
 // from the PlayerControlScript
 public class PlayerCharacter : Character{
+	public enum overridingMode {throwingGrenade = 8, quickThrowGrenade = 9}
 	
 	public Renderer skinRenderer;
 	public Material whiteGuyMaterial, blackGuyMaterial;
@@ -383,7 +384,7 @@ public class PlayerCharacter : Character{
 	}
 
 	void HandleShootingAnimation(){
-		if ( myGun.myType == Gun.gunType.SMG ) {
+		if ( myGun.myType == Gun.gunType.assault ) {
 			mecanimAnimator.SetBool("isShooting",isShooting);
 		}
 	}

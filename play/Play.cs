@@ -1,0 +1,201 @@
+// The start: does Unity's part for this game. Runs the player loop, builds each scene the game loads by name
+// (see Scenes.cs) and takes typed commands from standard input, one a line, in place of taps.
+using System;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+
+public static class Play
+{
+	public const string Help =
+		"commands: tap PATH | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
+		"          field PATH COMPONENT MEMBER | tree [PATH] | scene | drag DX DY | drag2 DX DY | pinch DELTA | twist ANGLE | help | quit";
+
+	public static int Main(string[] args)
+	{
+		Start(args.Length > 0 ? args[0] : Scenes.First);
+		Console.WriteLine("scene " + Application.loadedLevelName);
+		string line;
+		while (!PlayerLoop.quitRequested && (line = Console.ReadLine()) != null)
+		{
+			string answer = Run(line);
+			if (answer != null)
+			{
+				Console.WriteLine(answer);
+			}
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	// Starts the game on a scene, as Unity does with the first scene of the build.
+	public static void Start(string scene)
+	{
+		PlayerLoop.levelLoader = Scenes.Load;
+		Application.LoadLevel(scene);
+		PlayerLoop.RunFrame();
+		PlayerLoop.RunFrame();
+	}
+
+	// Runs one typed command; returns what it prints, or null.
+	public static string Run(string line)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+		{
+			return null;
+		}
+		try
+		{
+			switch (words[0])
+			{
+			case "tap":
+				Find(Rest(words, 1)).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				return Frames(1);
+			case "send":
+				GameObject target = Find(words[1]);
+				if (words.Length > 3)
+				{
+					target.SendMessage(words[2], Rest(words, 3), SendMessageOptions.RequireReceiver);
+				}
+				else
+				{
+					target.SendMessage(words[2], SendMessageOptions.RequireReceiver);
+				}
+				return Frames(1);
+			case "type":
+				Keyboard().text = Rest(words, 1);
+				return Frames(1);
+			case "enter":
+				TouchScreenKeyboard keyboard = Keyboard();
+				keyboard.done = true;
+				keyboard.active = false;
+				return Frames(1);
+			case "frames":
+				return Frames(words.Length > 1 ? int.Parse(words[1]) : 1);
+			case "label":
+				return Find(Rest(words, 1)).GetComponent<UILabel>().text;
+			case "active":
+				return Find(Rest(words, 1)).activeInHierarchy ? "active" : "inactive";
+			case "field":
+				return Field(Find(words[1]), words[2], words[3]);
+			case "tree":
+				return Tree(words.Length > 1 ? Find(Rest(words, 1)).transform : null);
+			case "scene":
+				return Application.loadedLevelName;
+			case "drag":
+				Gesture.RaiseDragging(new DragInfo { delta = new Vector2(Number(words[1]), Number(words[2])) });
+				return Frames(1);
+			case "drag2":
+				Gesture.RaiseMFDragging(new DragInfo { delta = new Vector2(Number(words[1]), Number(words[2])) });
+				return Frames(1);
+			case "pinch":
+				Gesture.RaisePinch(new PinchInfo { magnitude = Number(words[1]) });
+				return Frames(1);
+			case "twist":
+				Gesture.RaiseRotate(new RotateInfo { magnitude = Number(words[1]) });
+				return Frames(1);
+			case "help":
+				return Help;
+			case "quit":
+				PlayerLoop.quitRequested = true;
+				return null;
+			}
+			return "error: unknown command " + words[0];
+		}
+		catch (Exception e)
+		{
+			return "error: " + e.Message;
+		}
+	}
+
+	static string Frames(int count)
+	{
+		for (int i = 0; i < count && !PlayerLoop.quitRequested; i++)
+		{
+			PlayerLoop.RunFrame();
+		}
+		return null;
+	}
+
+	// An object by its path in the scene, "Root/Child/Grandchild", inactive ones included.
+	public static GameObject Find(string path)
+	{
+		string[] names = path.Trim('/').Split('/');
+		foreach (GameObject root in PlayerLoop.SceneRoots())
+		{
+			if (root.name == names[0])
+			{
+				Transform found = names.Length == 1 ? root.transform : root.transform.Find(path.Trim('/').Substring(names[0].Length + 1));
+				if (found != null)
+				{
+					return found.gameObject;
+				}
+			}
+		}
+		throw new ArgumentException("no object " + path);
+	}
+
+	static TouchScreenKeyboard Keyboard()
+	{
+		if (TouchScreenKeyboard.open == null)
+		{
+			throw new InvalidOperationException("no keyboard is open");
+		}
+		return TouchScreenKeyboard.open;
+	}
+
+	static string Field(GameObject target, string componentName, string member)
+	{
+		Component component = target.GetComponent(componentName);
+		if (component == null)
+		{
+			throw new ArgumentException("no component " + componentName);
+		}
+		const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+		for (Type type = component.GetType(); type != null; type = type.BaseType)
+		{
+			FieldInfo field = type.GetField(member, flags);
+			if (field != null)
+			{
+				return Convert.ToString(field.GetValue(component), CultureInfo.InvariantCulture);
+			}
+			PropertyInfo property = type.GetProperty(member, flags);
+			if (property != null)
+			{
+				return Convert.ToString(property.GetValue(component, null), CultureInfo.InvariantCulture);
+			}
+		}
+		throw new ArgumentException("no member " + member);
+	}
+
+	static string Tree(Transform parent)
+	{
+		var lines = new System.Text.StringBuilder();
+		if (parent == null)
+		{
+			foreach (GameObject root in PlayerLoop.SceneRoots())
+			{
+				lines.AppendLine(root.name + (root.activeSelf ? "" : " (inactive)"));
+			}
+		}
+		else
+		{
+			foreach (Transform child in parent)
+			{
+				lines.AppendLine(child.name + (child.gameObject.activeSelf ? "" : " (inactive)"));
+			}
+		}
+		return lines.ToString().TrimEnd();
+	}
+
+	static string Rest(string[] words, int from)
+	{
+		return string.Join(" ", words, from, words.Length - from);
+	}
+
+	static float Number(string word)
+	{
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+}

@@ -1,0 +1,6 @@
+public enum MetroMsg
+{
+	OKCancel,
+	OKOnly,
+	CancelOnly,
+}

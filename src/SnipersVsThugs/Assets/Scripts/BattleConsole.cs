@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BattleConsole : MonoBehaviour
+{
+	public static BattleConsole c;
+
+	void Awake()
+	{
+		c = this;
+	}
+}

@@ -1,0 +1,570 @@
+// Stand-in for UnityEngine physics: rays and sphere sweeps really tested against the enabled colliders of active scene objects; bodies keep their values.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum ForceMode
+	{
+		Force = 0,
+		Impulse = 1,
+		VelocityChange = 2,
+		Acceleration = 5
+	}
+
+	[Flags]
+	public enum CollisionFlags
+	{
+		None = 0,
+		Sides = 1,
+		Above = 2,
+		Below = 4
+	}
+
+	public struct RaycastHit
+	{
+		Vector3 m_Point;
+		Vector3 m_Normal;
+		float m_Distance;
+		Collider m_Collider;
+
+		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
+		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
+		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		public Collider collider { get { return m_Collider; } }
+		public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
+		public Rigidbody rigidbody { get { return m_Collider == null ? null : m_Collider.attachedRigidbody; } }
+
+		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+		{
+			m_Collider = collider;
+			m_Point = point;
+			m_Normal = normal;
+			m_Distance = distance;
+		}
+	}
+
+	public class Physics
+	{
+		public const int IgnoreRaycastLayer = 4;
+		public const int DefaultRaycastLayers = -5;
+		public const int AllLayers = -1;
+
+		public static bool Raycast(Vector3 origin, Vector3 direction)
+		{
+			RaycastHit hit;
+			return Cast(origin, direction, 0f, out hit, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
+		{
+			RaycastHit hit;
+			return Cast(origin, direction, 0f, out hit, distance, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
+		{
+			RaycastHit hit;
+			return Cast(origin, direction, 0f, out hit, distance, layerMask);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+		{
+			return Cast(origin, direction, 0f, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
+		{
+			return Cast(origin, direction, 0f, out hitInfo, distance, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return Cast(origin, direction, 0f, out hitInfo, distance, layerMask);
+		}
+
+		public static bool Raycast(Ray ray)
+		{
+			RaycastHit hit;
+			return Cast(ray.origin, ray.direction, 0f, out hit, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Ray ray, float distance)
+		{
+			RaycastHit hit;
+			return Cast(ray.origin, ray.direction, 0f, out hit, distance, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Ray ray, float distance, int layerMask)
+		{
+			RaycastHit hit;
+			return Cast(ray.origin, ray.direction, 0f, out hit, distance, layerMask);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
+		{
+			return Cast(ray.origin, ray.direction, 0f, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			return Cast(ray.origin, ray.direction, 0f, out hitInfo, distance, DefaultRaycastLayers);
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return Cast(ray.origin, ray.direction, 0f, out hitInfo, distance, layerMask);
+		}
+
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
+		{
+			return CastAll(origin, direction, 0f, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
+		{
+			return CastAll(origin, direction, 0f, distance, DefaultRaycastLayers);
+		}
+
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layermask)
+		{
+			return CastAll(origin, direction, 0f, distance, layermask);
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray)
+		{
+			return CastAll(ray.origin, ray.direction, 0f, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray, float distance)
+		{
+			return CastAll(ray.origin, ray.direction, 0f, distance, DefaultRaycastLayers);
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+		{
+			return CastAll(ray.origin, ray.direction, 0f, distance, layerMask);
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end)
+		{
+			RaycastHit hit;
+			return Linecast(start, end, out hit, DefaultRaycastLayers);
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
+		{
+			RaycastHit hit;
+			return Linecast(start, end, out hit, layerMask);
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
+		{
+			return Linecast(start, end, out hitInfo, DefaultRaycastLayers);
+		}
+
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
+		{
+			Vector3 dir = end - start;
+			return Cast(start, dir, 0f, out hitInfo, dir.magnitude, layerMask);
+		}
+
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo)
+		{
+			return Cast(origin, direction, radius, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+		}
+
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance)
+		{
+			return Cast(origin, direction, radius, out hitInfo, distance, DefaultRaycastLayers);
+		}
+
+		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return Cast(origin, direction, radius, out hitInfo, distance, layerMask);
+		}
+
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			return Cast(ray.origin, ray.direction, radius, out hitInfo, distance, layerMask);
+		}
+
+		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			bool found = false;
+			foreach (RaycastHit hit in Sweep(origin, direction, radius, distance, layerMask))
+			{
+				if (!found || hit.distance < hitInfo.distance)
+				{
+					hitInfo = hit;
+					found = true;
+				}
+			}
+			return found;
+		}
+
+		static RaycastHit[] CastAll(Vector3 origin, Vector3 direction, float radius, float distance, int layerMask)
+		{
+			return Sweep(origin, direction, radius, distance, layerMask).ToArray();
+		}
+
+		// hits in the order the scene lists its colliders (like PhysX, not sorted by distance)
+		static List<RaycastHit> Sweep(Vector3 origin, Vector3 direction, float radius, float distance, int layerMask)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			if (direction.sqrMagnitude < 1E-12f)
+				return hits;
+			Vector3 dir = direction.normalized;
+			Object[] colliders = Object.FindObjectsOfType(typeof(Collider));
+			foreach (Object o in colliders)
+			{
+				Collider c = o as Collider;
+				if (c == null || !c.enabled || !c.gameObject.activeInHierarchy)
+					continue;
+				if ((layerMask & (1 << c.gameObject.layer)) == 0)
+					continue;
+				float t;
+				Vector3 normal;
+				if (!c.SweepTest(origin, dir, radius, out t, out normal))
+					continue;
+				if (t > distance)
+					continue;
+				Vector3 point = origin + dir * t - normal * radius;
+				hits.Add(new RaycastHit(c, point, normal, t));
+			}
+			return hits;
+		}
+
+		// ray against a sphere; no hit when the ray starts inside (as PhysX)
+		internal static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 center, float radius, out float t, out Vector3 normal)
+		{
+			t = 0f;
+			normal = Vector3.zero;
+			Vector3 oc = origin - center;
+			float c = Vector3.Dot(oc, oc) - radius * radius;
+			if (c <= 0f)
+				return false;
+			float b = Vector3.Dot(oc, dir);
+			if (b > 0f)
+				return false;
+			float disc = b * b - c;
+			if (disc < 0f)
+				return false;
+			t = -b - Mathf.Sqrt(disc);
+			normal = (origin + dir * t - center).normalized;
+			return true;
+		}
+
+		// ray against a capsule (segment a-b swept by radius); no hit when the ray starts inside
+		internal static bool RayCapsule(Vector3 origin, Vector3 dir, Vector3 a, Vector3 b, float radius, out float t, out Vector3 normal)
+		{
+			t = 0f;
+			normal = Vector3.zero;
+			Vector3 ba = b - a;
+			Vector3 oa = origin - a;
+			float baba = Vector3.Dot(ba, ba);
+			if (baba < 1E-10f)
+				return RaySphere(origin, dir, a, radius, out t, out normal);
+			float s = Mathf.Clamp01(Vector3.Dot(oa, ba) / baba);
+			if ((oa - ba * s).sqrMagnitude <= radius * radius)
+				return false;
+			float bard = Vector3.Dot(ba, dir);
+			float baoa = Vector3.Dot(ba, oa);
+			float rdoa = Vector3.Dot(dir, oa);
+			float oaoa = Vector3.Dot(oa, oa);
+			float qa = baba - bard * bard;
+			float qb = baba * rdoa - baoa * bard;
+			float qc = baba * oaoa - baoa * baoa - radius * radius * baba;
+			float best = float.PositiveInfinity;
+			Vector3 bestNormal = Vector3.zero;
+			if (qa > 1E-10f)
+			{
+				float h = qb * qb - qa * qc;
+				if (h >= 0f)
+				{
+					float tc = (-qb - Mathf.Sqrt(h)) / qa;
+					float y = baoa + tc * bard;
+					if (tc >= 0f && y > 0f && y < baba)
+					{
+						best = tc;
+						Vector3 p = origin + dir * tc;
+						bestNormal = (p - (a + ba * (y / baba))).normalized;
+					}
+				}
+			}
+			float ts;
+			Vector3 ns;
+			if (RaySphere(origin, dir, a, radius, out ts, out ns) && ts < best)
+			{
+				best = ts;
+				bestNormal = ns;
+			}
+			if (RaySphere(origin, dir, b, radius, out ts, out ns) && ts < best)
+			{
+				best = ts;
+				bestNormal = ns;
+			}
+			if (float.IsPositiveInfinity(best))
+				return false;
+			t = best;
+			normal = bestNormal;
+			return true;
+		}
+	}
+
+	public class Collider : Component
+	{
+		bool m_Enabled = true;
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool isTrigger;
+
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+				{
+					Rigidbody body = t.GetComponent<Rigidbody>();
+					if (body != null)
+						return body;
+				}
+				return null;
+			}
+		}
+
+		public virtual Bounds bounds
+		{
+			get { return new Bounds(transform.position, Vector3.zero); }
+		}
+
+		// distance along the normalised dir at which a sphere of the given radius (0 for a ray) first touches this collider
+		internal virtual bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
+		{
+			t = 0f;
+			normal = Vector3.zero;
+			return false;
+		}
+
+		internal bool BoxSweep(Vector3 center, Vector3 size, Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
+		{
+			Vector3 localOrigin = transform.InverseTransformPoint(origin);
+			Vector3 localDir = transform.InverseTransformPoint(origin + dir) - localOrigin;
+			Vector3 scale = transform.lossyScale;
+			Vector3 pad = new Vector3(radius / Mathf.Max(Mathf.Abs(scale.x), 1E-06f), radius / Mathf.Max(Mathf.Abs(scale.y), 1E-06f), radius / Mathf.Max(Mathf.Abs(scale.z), 1E-06f));
+			Vector3 half = new Vector3(Mathf.Abs(size.x), Mathf.Abs(size.y), Mathf.Abs(size.z)) * 0.5f + pad;
+			Vector3 localNormal;
+			normal = Vector3.zero;
+			if (!Bounds.IntersectSlabs(localOrigin, localDir, center - half, center + half, out t, out localNormal))
+				return false;
+			if (t <= 0f)
+				return false;
+			normal = (transform.rotation * new Vector3(localNormal.x * Mathf.Sign(scale.x), localNormal.y * Mathf.Sign(scale.y), localNormal.z * Mathf.Sign(scale.z))).normalized;
+			return true;
+		}
+
+		internal Bounds BoxBounds(Vector3 center, Vector3 size)
+		{
+			Vector3 half = size * 0.5f;
+			Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
+				b.Encapsulate(transform.TransformPoint(center + corner));
+			}
+			return b;
+		}
+
+		internal static float MaxAbs(float a, float b)
+		{
+			return Mathf.Max(Mathf.Abs(a), Mathf.Abs(b));
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public Vector3 size = Vector3.one;
+
+		public override Bounds bounds
+		{
+			get { return BoxBounds(center, size); }
+		}
+
+		internal override bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
+		{
+			return BoxSweep(center, size, origin, dir, radius, out t, out normal);
+		}
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+
+		float worldRadius
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				return Mathf.Abs(radius) * Mathf.Max(MaxAbs(s.x, s.y), Mathf.Abs(s.z));
+			}
+		}
+
+		public override Bounds bounds
+		{
+			get { return new Bounds(transform.TransformPoint(center), Vector3.one * (worldRadius * 2f)); }
+		}
+
+		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
+		{
+			return Physics.RaySphere(origin, dir, transform.TransformPoint(center), worldRadius + castRadius, out t, out normal);
+		}
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center = Vector3.zero;
+		public float radius = 0.5f;
+		public float height = 2f;
+		public int direction = 1;
+
+		void Segment(out Vector3 a, out Vector3 b, out float worldRadius)
+		{
+			Vector3 s = transform.lossyScale;
+			float axisScale;
+			float sideScale;
+			Vector3 axis;
+			if (direction == 0)
+			{
+				axis = Vector3.right;
+				axisScale = Mathf.Abs(s.x);
+				sideScale = MaxAbs(s.y, s.z);
+			}
+			else if (direction == 2)
+			{
+				axis = Vector3.forward;
+				axisScale = Mathf.Abs(s.z);
+				sideScale = MaxAbs(s.x, s.y);
+			}
+			else
+			{
+				axis = Vector3.up;
+				axisScale = Mathf.Abs(s.y);
+				sideScale = MaxAbs(s.x, s.z);
+			}
+			worldRadius = Mathf.Abs(radius) * sideScale;
+			float halfSegment = Mathf.Max(0f, Mathf.Abs(height) * axisScale * 0.5f - worldRadius);
+			Vector3 c = transform.TransformPoint(center);
+			Vector3 worldAxis = (transform.rotation * axis).normalized;
+			a = c - worldAxis * halfSegment;
+			b = c + worldAxis * halfSegment;
+		}
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 a;
+				Vector3 b;
+				float r;
+				Segment(out a, out b, out r);
+				Bounds result = new Bounds(a, Vector3.one * (r * 2f));
+				result.Encapsulate(new Bounds(b, Vector3.one * (r * 2f)));
+				return result;
+			}
+		}
+
+		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
+		{
+			Vector3 a;
+			Vector3 b;
+			float r;
+			Segment(out a, out b, out r);
+			return Physics.RayCapsule(origin, dir, a, b, r + castRadius, out t, out normal);
+		}
+	}
+
+	// the mesh itself is not kept: tested as its transform's unit box
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh;
+
+		public override Bounds bounds
+		{
+			get { return BoxBounds(Vector3.zero, Vector3.one); }
+		}
+
+		internal override bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
+		{
+			return BoxSweep(Vector3.zero, Vector3.one, origin, dir, radius, out t, out normal);
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public float mass = 1f;
+		public bool useGravity = true;
+		public bool isKinematic;
+
+		public void AddForce(Vector3 force)
+		{
+			AddForce(force, ForceMode.Force);
+		}
+
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			switch (mode)
+			{
+				case ForceMode.Force:
+					velocity += force * (Time.fixedDeltaTime / mass);
+					break;
+				case ForceMode.Acceleration:
+					velocity += force * Time.fixedDeltaTime;
+					break;
+				case ForceMode.Impulse:
+					velocity += force / mass;
+					break;
+				case ForceMode.VelocityChange:
+					velocity += force;
+					break;
+			}
+		}
+	}
+
+	public class CharacterController : Collider
+	{
+		public float radius = 0.5f;
+		public float height = 2f;
+		public Vector3 center = Vector3.zero;
+		Vector3 m_Velocity;
+
+		public Vector3 velocity { get { return m_Velocity; } }
+
+		public CollisionFlags Move(Vector3 motion)
+		{
+			float dt = Time.deltaTime;
+			m_Velocity = dt > 0f ? motion / dt : Vector3.zero;
+			transform.position += motion;
+			return CollisionFlags.None;
+		}
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 c = transform.TransformPoint(center);
+				return new Bounds(c, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f));
+			}
+		}
+
+		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
+		{
+			Vector3 c = transform.TransformPoint(center);
+			float half = Mathf.Max(0f, height * 0.5f - radius);
+			return Physics.RayCapsule(origin, dir, c - Vector3.up * half, c + Vector3.up * half, radius + castRadius, out t, out normal);
+		}
+	}
+}

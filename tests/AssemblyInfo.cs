@@ -1,0 +1,4 @@
+using Xunit;
+
+// The game is full of statics: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
