@@ -70,8 +70,8 @@ public class MetroShowSellback : MonoBehaviour
 		
 		MetroSaveDataGuns save = (MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase");
 		
-		PlayerValues.addSilver((int)(GetGunValue(toSell) * resellValue));
-		MetroHeaderBar.Instance.Silver = PlayerValues.getSilver();
+		MetroData.Instance.Silver += (int)(GetGunValue(toSell) * resellValue);
+		MetroHeaderBar.Instance.Silver = MetroData.Instance.Silver;
 		
 		save.Remove(toSell);
 		
@@ -132,8 +132,8 @@ public class MetroShowSellback : MonoBehaviour
 		MetroListDataItem toSell = aData as MetroListDataItem;
 		MetroSaveDataInventory save = (MetroSaveDataInventory)MetroData.Instance.GetSave("Inventory");
 		
-		PlayerValues.addSilver((int)(toSell.silverCost * resellValue));
-		MetroHeaderBar.Instance.Silver = PlayerValues.getSilver();
+		MetroData.Instance.Silver += (int)(toSell.silverCost * resellValue);
+		MetroHeaderBar.Instance.Silver = MetroData.Instance.Silver;
 		
 		save.Remove(toSell.name);
 		

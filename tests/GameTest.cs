@@ -1,10 +1,15 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
-// Each test starts on an empty scene with its own save folder.
+// Each test starts as a new run of the program: an empty scene, the game's statics as they first were, its own save folder.
 public abstract class GameTest : IDisposable
 {
+	static List<KeyValuePair<FieldInfo, object>> firstStatics;
+
 	readonly string saveDir = Path.Combine(Path.GetTempPath(), "swat-test-" + Guid.NewGuid().ToString("N"));
 
 	protected GameTest()
@@ -12,7 +17,47 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("SWAT_SAVE_DIR", saveDir);
 		PlayerPrefs.Reload();
 		PlayerLoop.Reset();
-		PlayerLoop.quitRequested = false;
+		ResetStatics();
+	}
+
+	// The game keeps its state in statics; the engine's own are reset by PlayerLoop.Reset.
+	static void ResetStatics()
+	{
+		if (firstStatics == null)
+		{
+			firstStatics = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type type in typeof(Play).Assembly.GetTypes())
+			{
+				if (type.Namespace == "UnityEngine" || type.ContainsGenericParameters)
+				{
+					continue;
+				}
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!field.IsLiteral && !field.IsInitOnly)
+					{
+						firstStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+					}
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> first in firstStatics)
+		{
+			first.Key.SetValue(null, Copy(first.Value));
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array)
+		{
+			return ((Array)value).Clone();
+		}
+		if (value is IList || value is IDictionary)
+		{
+			return Activator.CreateInstance(value.GetType(), value);
+		}
+		return value;
 	}
 
 	protected static void Frames(int count)

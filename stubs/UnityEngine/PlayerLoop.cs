@@ -86,10 +86,14 @@ namespace UnityEngine
 		// destroys every object, DontDestroyOnLoad ones too, and forgets all pending work, time and the loaded level
 		public static void Reset()
 		{
-			foreach (GameObject go in sceneObjects.ToArray())
+			// an OnDisable or OnDestroy may make new objects: destroy until none is left
+			while (sceneObjects.Exists(go => !go.m_Destroyed))
 			{
-				if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
-					DestroyGameObject(go);
+				foreach (GameObject go in sceneObjects.ToArray())
+				{
+					if (!go.m_Destroyed && go.m_Transform.m_Parent == null)
+						DestroyGameObject(go);
+				}
 			}
 			sceneObjects.Clear();
 			behaviours.Clear();

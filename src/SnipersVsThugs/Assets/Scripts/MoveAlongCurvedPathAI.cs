@@ -83,7 +83,8 @@ public class MoveAlongCurvedPathAI : CharacterAI
 				}
 			}
 			
-			if (distance <= step)
+			//what the float steps leave short of the cell counts as there
+			if (distance <= step + 0.001f)
 			{
 				position = new Vector3(target.x, position.y, target.z);
 				step -= distance;

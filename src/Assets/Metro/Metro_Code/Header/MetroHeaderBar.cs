@@ -51,7 +51,7 @@ public class MetroHeaderBar : MonoBehaviour
 			total += count4 * conItem4.silverCost;
 			total += count5 * conItem5.silverCost;
 			
-			PlayerValues.addSilver(total);
+			MetroData.Instance.Silver += total;
 		}
 		labelSilver = MetroHelper.GetComponent<UILabel>(transform, "SilverLabel");
 		labelStars = MetroHelper.GetComponent<UILabel>(transform, "StarsLabel");

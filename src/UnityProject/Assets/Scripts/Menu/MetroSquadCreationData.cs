@@ -291,13 +291,12 @@ public class MetroSquadCreationData
         }
 
         int numTeams = 1;
-        for (int i = 1; i < PlayerValues.numTotalTeams; i++)
+        for (int i = 1; i <= PlayerValues.numTotalTeams; i++)
         {
             MetroSaveDataSquad squadData = (MetroSaveDataSquad)MetroData.Instance.GetSave("Squad" + i);
             if (squadData.isCreated)
             {
                 numTeams += 1;
-                break;
             }
         }
 
