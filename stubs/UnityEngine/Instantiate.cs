@@ -204,11 +204,19 @@ namespace UnityEngine
 				return Activator.CreateInstance(t);
 			if (IsPlainSerializableClass(t) && depth < MaxDepth)
 			{
-				object instance = Activator.CreateInstance(t, true);
+				object instance = New(t);
 				FillNulls(instance, depth + 1);
 				return instance;
 			}
 			return null;
+		}
+
+		// a new instance as Unity's serializer makes it: by the parameterless constructor, or without any constructor run
+		static object New(Type t)
+		{
+			if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return Activator.CreateInstance(t, true);
+			return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		internal static void FillNulls(object target, int depth)
@@ -271,7 +279,7 @@ namespace UnityEngine
 				return value;
 			if (depth >= MaxDepth)
 				return null;
-			object clone = Activator.CreateInstance(type, true);
+			object clone = New(type);
 			foreach (FieldInfo f in SerializedFields(type))
 				f.SetValue(clone, Copy(f.GetValue(value), f.FieldType, map, depth + 1));
 			return clone;
