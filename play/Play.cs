@@ -9,7 +9,8 @@ public static class Play
 {
 	public const string Help =
 		"commands: tap PATH | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
-		"          field PATH COMPONENT MEMBER | tree [PATH] | scene | drag DX DY | drag2 DX DY | pinch DELTA | twist ANGLE | help | quit";
+		"          field PATH COMPONENT MEMBER | tree [PATH] | scene | drag DX DY | drag2 DX DY | pinch DELTA | twist ANGLE\n" +
+		"          cell X Z [X Z ...] | help | quit";
 
 	public static int Main(string[] args)
 	{
@@ -50,7 +51,12 @@ public static class Play
 			switch (words[0])
 			{
 			case "tap":
-				Find(Rest(words, 1)).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				GameObject tapped = Find(Rest(words, 1));
+				if (!tapped.activeInHierarchy)
+				{
+					return "error: " + Rest(words, 1) + " is hidden";
+				}
+				tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				return Frames(1);
 			case "send":
 				GameObject target = Find(words[1]);
@@ -83,6 +89,8 @@ public static class Play
 				return Tree(words.Length > 1 ? Find(Rest(words, 1)).transform : null);
 			case "scene":
 				return Application.loadedLevelName;
+			case "cell":
+				return Cells(words);
 			case "drag":
 				Gesture.RaiseDragging(new DragInfo { delta = new Vector2(Number(words[1]), Number(words[2])) });
 				return Frames(1);
@@ -116,6 +124,23 @@ public static class Play
 			PlayerLoop.RunFrame();
 		}
 		return null;
+	}
+
+	// A finger on the grid: a tap on cell X Z, or pressed on the first cell, drawn through the others and lifted
+	static string Cells(string[] words)
+	{
+		for (int i = 1; i + 1 < words.Length; i += 2)
+		{
+			GridCell cell = GridManager.gridManager.getCell(int.Parse(words[i]), int.Parse(words[i + 1]));
+			Vector3 point = GameManager.m.gameCamera.camera.WorldToScreenPoint(cell.position);
+			Input.SetMousePosition(point);
+			Input.SetTouches(new Touch { position = point, phase = i == 1 ? TouchPhase.Began : TouchPhase.Moved });
+			Input.SetMouseButton(0, true);
+			Frames(words.Length == 3 ? 2 : i == 1 ? 8 : 3);
+		}
+		Input.SetTouches();
+		Input.SetMouseButton(0, false);
+		return Frames(2);
 	}
 
 	// An object by its path in the scene, "Root/Child/Grandchild", inactive ones included.

@@ -14,13 +14,25 @@ public static class Scenes
 			new GameObject("LoadScreen", typeof(LoadScreen));
 			break;
 		case "MetroUI":
-			Menu();
+			MenuScene.Build();
+			break;
+		case "AfterActionReportUI":
+			AfterActionScene.Build();
+			break;
+		case "Kabul1":
+		case "Kabul2":
+		case "Turkey1":
+		case "China1":
+		case "Germany1":
+		case "BLD_Kabul1":
+		case "BLD_Turkey1":
+		case "BLD_China1":
+		case "BLD_Germany1":
+			MissionScene.Build(false);
+			break;
+		case "TutorialLand2":
+			MissionScene.Build(true);
 			break;
 		}
-	}
-
-	static void Menu()
-	{
-		new GameObject("GameCenterButton", typeof(MetroGameCenterButton));
 	}
 }

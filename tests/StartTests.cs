@@ -10,16 +10,17 @@ public class StartTests : GameTest
 		Play.Start("LoadingLand");
 		Frames(2);
 		Assert.Equal("MetroUI", Play.Run("scene"));
-		Assert.Equal("GameCenterButton", Play.Run("tree"));
+		Assert.Equal("MainPanel", Play.Run("field Slider MetroUISlider currPanelName"));
 	}
 
 	[Fact]
-	public void TypedTapReachesTheButtonsClickHandler()
+	public void TypedTapReachesVisibleButtonsOnly()
 	{
 		Play.Start("MetroUI");
-		Apsalar.sentEvents.Clear();
-		Assert.Null(Play.Run("tap GameCenterButton"));
-		Assert.Equal("clk_game_center", Apsalar.sentEvents[0].name);
-		Assert.StartsWith("error:", Play.Run("tap NoSuchButton"));
+		Assert.Null(Play.Run("tap HeaderBar/LabelButton2"));
+		Play.Run("frames 45");
+		Assert.Equal("SquadPanel", Play.Run("field Slider MetroUISlider currPanelName"));
+		Assert.Equal("error: MessageBox/OKButton is hidden", Play.Run("tap MessageBox/OKButton"));
+		Assert.StartsWith("error: no object", Play.Run("tap NoSuchButton"));
 	}
 }

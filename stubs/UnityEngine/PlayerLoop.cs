@@ -355,7 +355,8 @@ namespace UnityEngine
 					CallMessage(mb, "OnDestroy");
 			}
 			c.m_Destroyed = true;
-			c.m_GameObject.m_Components.Remove(c);
+			if (c.m_GameObject != null)
+				c.m_GameObject.m_Components.Remove(c);
 		}
 
 		static void DestroyGameObject(GameObject go)
