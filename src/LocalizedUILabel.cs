@@ -1,16 +1,8 @@
 using UnityEngine;
 
-/// Shows the localised string of its key on the UILabel beside it
 [AddComponentMenu("MetroUI/Localized UILabel")]
 public class LocalizedUILabel : MonoBehaviour
 {
-	public string key;
-	
-	void Start()
-	{
-		GetComponent<UILabel>().text = LocStrings.strings[key];
-	}
-	
 	/// "rrggbb", for <color=#rrggbb> tags
 	public static string ColorToHex(Color aColor)
 	{

@@ -603,7 +603,7 @@ public class Shot {
 
 				int tempShotSpreadAtDistance = Mathf.RoundToInt (bulletsLeft/ distanceToTiles);
 				float shotgunAccuracyHelper = 25 - t_enemy.distance / (shooter.myGun.range / 10) * 2.5f;
-				shotgunAccuracyHelper *= Mathf.Clamp (shooter.ModifiedAccuracy () - 100, 0, 100)/100;
+				shotgunAccuracyHelper *= Mathf.Clamp (shooter.ModifiedAccuracy () - 100, 0, 100)/100f;
                 shotgunAccuracyHelper = Mathf.Clamp(shotgunAccuracyHelper/ 100, 0, 0.25f);
 
 
@@ -771,7 +771,7 @@ public class Shot {
 
 				int tempShotSpreadAtDistance = Mathf.RoundToInt (bulletsLeft/ distanceToTiles);
 				float shotgunAccuracyHelper = 25 - t_player.distance / (shooter.myGun.range / 10) * 2.5f;
-				shotgunAccuracyHelper *= Mathf.Clamp(shooter.ModifiedAccuracy()-100, 0, 100)/100;
+				shotgunAccuracyHelper *= Mathf.Clamp(shooter.ModifiedAccuracy()-100, 0, 100)/100f;
 				shotgunAccuracyHelper = Mathf.Clamp(shotgunAccuracyHelper/ 100, 0, 0.25f);
 
 

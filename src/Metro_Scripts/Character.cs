@@ -1508,7 +1508,6 @@ public class Character : MonoBehaviour {
         myGun.name = saveData.baseGunId;
 
 		
-		this.maxVisionDistance = myGun.range;
 		
         MetroListDataWeapon originalGunInfo = MetroData.Instance.Get("Guns", saveData.originalGunId) as MetroListDataWeapon;
 
@@ -1520,6 +1519,7 @@ public class Character : MonoBehaviour {
         myGun.power = originalGunInfo.damage;
         myGun.range = originalGunInfo.range;
         myGun.timeBetweenShots = originalGunInfo.fireDelay;
+		this.maxVisionDistance = myGun.range;
 
 
         myGun.SetColor(EquipmentPiece.EquipmentType.Gun, saveData.baseGunColor);
@@ -2189,11 +2189,6 @@ public class Character : MonoBehaviour {
     public int ModifiedSpecial()
     {
         int special = this.myInfo.special.rating;
-
-        if (this.myInfo.isDirectAction() && this.myInfo.level >= 10)
-        {
-            special += numKills;
-        }
 
         if (this.myAlignment == alignment.player)
         {

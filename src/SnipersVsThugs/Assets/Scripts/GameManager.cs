@@ -3714,7 +3714,7 @@ public class GameManager : MonoBehaviour
 					}
 					else
 					{
-						float randChance = UnityEngine.Random.Range(0, 1);
+						float randChance = UnityEngine.Random.Range(0, 1f);
                         if (randChance < 0.75f)
                         {
 							knob.addStatusEffect(new AccuracyModifier(knob, -15, 3.5f));
