@@ -86,8 +86,8 @@ namespace UnityEngine
 		// destroys every object, DontDestroyOnLoad ones too, and forgets all pending work, time and the loaded level
 		public static void Reset()
 		{
-			// an OnDisable or OnDestroy may make new objects: destroy until none is left
-			while (sceneObjects.Exists(go => !go.m_Destroyed))
+			// an OnDisable or OnDestroy may make new objects: those go in a second pass
+			for (int pass = 0; pass < 2; pass++)
 			{
 				foreach (GameObject go in sceneObjects.ToArray())
 				{
