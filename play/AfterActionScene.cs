@@ -1,6 +1,6 @@
 // The start's builder of the after-action report scene "AfterActionReportUI": the report's three screens (team report,
 // skill points, perks) with the texts, bars and buttons that AfterActionReport dereferences, and the Facebook message
-// box. A direct start, with no mission before it, first leaves what a won mission leaves.
+// box.
 using UnityEngine;
 
 public static class AfterActionScene
@@ -14,16 +14,8 @@ public static class AfterActionScene
 		"UI_ICON_cover_half", "BC_Icons_surprise"
 	};
 
-	// the direct start's mission: each soldier's kills in the first Kabul mission on the easiest difficulty
-	static readonly int[] kills = { 2, 1, 2, 1 };
-
 	public static void Build()
 	{
-		if (LoadScreen.levelComingFrom == string.Empty)
-		{
-			WinMission();
-		}
-
 		GameObject root = new GameObject("AfterActionReport");
 		root.SetActive(false);
 		AfterActionReport aar = root.AddComponent<AfterActionReport>();
@@ -136,52 +128,6 @@ public static class AfterActionScene
 		// what Unity's deserialiser leaves in the serialised fields the scene doesn't set, then the scene wakes up
 		Serialization.FillNulls(aar, 0);
 		root.SetActive(true);
-	}
-
-	// A direct start: leaves first what GameManager.gameWon leaves after the first Kabul mission on the easiest
-	// difficulty (75 XP and 75 silver in LevelManager), won with 3 stars in 95 s, all four unhurt, no consumable used,
-	// by the save's squad (the Navy SEALs, created as the menu does, when the save has no squad yet)
-	static void WinMission()
-	{
-		SaveGame.Init();
-		if (!PlayerValues.currSquadInfo.isCreated)
-		{
-			MetroSquadCreationData.startCreation(1);
-			MetroSquadCreationData.createSquad();
-			SaveGame.ReloadFromPlayerPrefs();
-		}
-
-		MetroSaveDataMissions missions = MetroData.Instance.CreateMissionObject();
-		missions.activeMissionCategory = "ZMissionsKabul";
-		missions.activeMissionName = "Mission1";
-		missions.activeMissionDifficulty = 0;
-		missions.Save();
-		GameManager.difficulty = 1;
-		GameManager.currGameMode = GameManager.GameMode.TerroristHunt;
-		PlayerValues.currentMissionDifficulty = missions.activeMissionDifficulty;
-		PlayerValues.currentMissionLocation = missions.activeMissionCategory;
-		PlayerValues.currentMissionName = missions.activeMissionName;
-		LoadScreen.levelComingFrom = "Kabul1";
-
-		AfterActionReport.consecutiveWins += 1;
-		AfterActionReport.eMissionSuccess = true;
-		AfterActionReport.eStarsRecieved = 3;
-		AfterActionReport.eTimeTaken = 95f;
-		AfterActionReport.eEnemiesKilled = (int[])kills.Clone();
-		AfterActionReport.eXpGained = new int[4];
-		AfterActionReport.eLeveledUp = new bool[4];
-		TeamInfo squad = PlayerValues.currSquadInfo;
-		for (int i = 0; i < 4; i++)
-		{
-			squad.teamMembers[i].lifetimeKills += kills[i];
-			AfterActionReport.eXpGained[i] = GameManager.xpGain + kills[i] * GameManager.xpPerKill + 75;
-			AfterActionReport.eLeveledUp[i] = squad.teamMembers[i].gainExperience(AfterActionReport.eXpGained[i]);
-		}
-		AfterActionReport.eSilverGained = Mathf.RoundToInt(75 * 1.1f);
-		PlayerValues.addSilver(AfterActionReport.eSilverGained);
-		missions.SetRating(missions.activeMissionCategory, missions.activeMissionName, missions.activeMissionDifficulty, AfterActionReport.eStarsRecieved, AfterActionReport.eTimeTaken, 0f);
-		missions.Save();
-		SaveGame.SaveToPlayerPrefs();
 	}
 
 	// the atlas of the perk icon: its sprites' inner rectangles, which the perk screen sizes the icon by

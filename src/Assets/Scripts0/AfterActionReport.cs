@@ -507,6 +507,7 @@ public class AfterActionReport : MonoBehaviour
 			ci.evasion.rating += statsAddition[5];
 			
 			ci.skillPoints -= (ci.skillPoints-skillPointsLocal);
+			statsAddition = null;
 		}
     }
 
