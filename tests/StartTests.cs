@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -22,5 +24,24 @@ public class StartTests : GameTest
 		Assert.Equal("SquadPanel", Play.Run("field Slider MetroUISlider currPanelName"));
 		Assert.Equal("error: MessageBox/OKButton is hidden", Play.Run("tap MessageBox/OKButton"));
 		Assert.StartsWith("error: no object", Play.Run("tap NoSuchButton"));
+	}
+
+	[Fact]
+	public void WhatOneRunSavesTheNextRunFinds()
+	{
+		TextWriter output = Console.Out;
+		Console.SetIn(new StringReader("tap HeaderBar/LabelButton4\nframes 45\ntap Slider/MarketPanel/Guns\nframes 45\n" +
+			"tap Slider/Guns/GunsPanel0/Purchasable/PurchasableButton\ntap MessageBox/OKButton\nquit\n"));
+		Console.SetOut(TextWriter.Null);
+		try
+		{
+			Assert.Equal(0, Play.Main(new string[0]));
+		}
+		finally
+		{
+			Console.SetOut(output);
+		}
+		PlayerPrefs.Reload();
+		Assert.Equal(1000, PlayerPrefs.GetInt("SilverAmount"));
 	}
 }
