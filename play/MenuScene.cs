@@ -89,6 +89,7 @@ public static class MenuScene
 
 		GameObject main = Panel("MainPanel", slider);
 		Jump("Squads", main.transform, "SquadsPanel0");
+		Make("GameCenterButton", main.transform, typeof(MetroGameCenterButton));
 
 		GameObject workbenchObject = Panel("WorkbenchDetailsPanel", slider, typeof(MetroWorkbenchDetailsPanel));
 		MetroWorkbenchDetailsPanel workbench = workbenchObject.GetComponent<MetroWorkbenchDetailsPanel>();
@@ -164,6 +165,7 @@ public static class MenuScene
 
 		GameObject armory = Panel("ArmoryPanel", slider);
 		GunList(Make("GunList", armory.transform, typeof(MetroOwnedWeaponList)), card, prevCard, nextCard, 0, null, workbench);
+		Sellback(armory.transform, slider, prefabs);
 
 		GameObject store = Panel("StorePanel", slider);
 		foreach (string iapId in iapIds)
@@ -181,7 +183,9 @@ public static class MenuScene
 		// switched on in the order the code needs: the soldier meshes and the header before the panels that call them,
 		// the slider (Awake) before the lists under it (OnEnable)
 		Root("GarbageDay", typeof(GarbageDay)).SetActive(true);
-		Root("IapManager", typeof(IapManager)).SetActive(true);
+		GameObject iapManager = Root("IapManager", typeof(IapManager));
+		iapManager.GetComponent<IapManager>().IAPRestoreRoot = store;
+		iapManager.SetActive(true);
 		soldierMeshes.SetActive(true);
 		header.SetActive(true);
 		box.SetActive(true);
@@ -247,6 +251,40 @@ public static class MenuScene
 		list.detailTab = detailTab;
 		list.workbench = workbench;
 		list.includeEquippedGuns = true;
+	}
+
+	// the sell-back screen: its button wires both lists; on the screen, two toggles show one list each, which fills
+	// itself when shown
+	static void Sellback(Transform armory, Transform slider, Transform prefabs)
+	{
+		GameObject card = Make("SellCard", prefabs, typeof(MetroItemListCustomCard));
+		Make("Name", card.transform, typeof(TextMesh));
+		Make("Count", card.transform, typeof(UILabel));
+		Make("SilverCost", card.transform, typeof(TextMesh));
+		Make("Icon", card.transform, typeof(UISprite));
+		GameObject prevCard = Make("SellPrevCard", prefabs, typeof(MetroItemListCustomJump));
+		prevCard.GetComponent<MetroItemListCustomJump>().up = true;
+		GameObject nextCard = Make("SellNextCard", prefabs, typeof(MetroItemListCustomJump));
+		GameObject panel = Panel("SellbackPanel", slider);
+		MetroItemListCustom[] lists = new MetroItemListCustom[2];
+		MetroSelectToggle[] toggles = new MetroSelectToggle[2];
+		string[] names = { "Guns", "Items" };
+		for (int i = 0; i < 2; i++)
+		{
+			lists[i] = Make(names[i] + "List", panel.transform, typeof(MetroItemListCustom)).GetComponent<MetroItemListCustom>();
+			lists[i].cardPrefab = card;
+			lists[i].prevPrefab = prevCard;
+			lists[i].nextPrefab = nextCard;
+			toggles[i] = Make(names[i], panel.transform, typeof(UISprite), typeof(MetroSelectToggle)).GetComponent<MetroSelectToggle>();
+			toggles[i].colorChange = toggles[i].GetComponent<UISprite>();
+			toggles[i].thingsToMakeActive = new[] { lists[i].gameObject };
+		}
+		toggles[0].toggleGroup = new[] { toggles[1] };
+		toggles[1].toggleGroup = new[] { toggles[0] };
+		MetroShowSellback sellback = Make("Sellback", armory, typeof(MetroShowSellback)).GetComponent<MetroShowSellback>();
+		sellback.gunList = lists[0];
+		sellback.itemList = lists[1];
+		sellback.panelName = "SellbackPanel";
 	}
 
 	// "ItemDescription" holding the "White" view, "Stats" beside it, and the buttons that open and close it

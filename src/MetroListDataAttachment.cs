@@ -332,7 +332,7 @@ public class MetroListDataAttachment : MetroListDataItem
 	
 	public override float GetStatValue(int aIndex)
 	{
-		switch(aIndex)
+		switch(attachmentType == AttachmentType.Trigger ? aIndex * 2 : aIndex)
 		{
 			case 0:
 		    {

@@ -148,6 +148,12 @@ public class MetroOwnedWeaponList : MonoBehaviour, IRefreshable
 				aitems.Add(kvp.Value);
 			}
 			SetItems(aitems);
+			
+			// the cards on show follow the guns (none while the list is off)
+			if(currCards[0] != null)
+			{
+				UpdateList(currCards, currIndex, 0);
+			}
 		}
 	}
 	
