@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.Reload();
 		PlayerLoop.Reset();
 		ResetStatics();
+		UnityEngine.Random.seed = 1;
 	}
 
 	// The game keeps its state in statics; the engine's own are reset by PlayerLoop.Reset.

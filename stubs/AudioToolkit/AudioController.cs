@@ -55,13 +55,6 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 		}
 	}
 
-	public static float GetCategoryPitch(string category)
-	{
-		AudioController c = controller;
-		float pitch;
-		return (c != null && c.categoryPitches.TryGetValue(category, out pitch)) ? pitch : 1f;
-	}
-
 	public static AudioObject Play(string audioID)
 	{
 		return Play(audioID, 1f, 0f);

@@ -7,9 +7,4 @@ public static class MiniJsonExtensions
 	{
 		return MiniJSON.jsonEncode(obj);
 	}
-
-	public static Hashtable hashtableFromJson(this string json)
-	{
-		return MiniJSON.jsonDecode(json) as Hashtable;
-	}
 }

@@ -70,12 +70,4 @@ public class GoogleIAB
 	{
 		approveNextPurchase = true;
 	}
-
-	// Test hook: back to an empty catalogue, nothing owned, no approval pending.
-	public static void TestReset()
-	{
-		catalogue.Clear();
-		owned.Clear();
-		approveNextPurchase = false;
-	}
 }

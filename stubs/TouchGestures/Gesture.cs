@@ -13,14 +13,6 @@ public static class Gesture
 	public static event PinchHandler onPinchE;
 	public static event RotateHandler onRotateE;
 
-	public static void RaiseDraggingStart(DragInfo dragInfo)
-	{
-		if (onDraggingStartE != null)
-		{
-			onDraggingStartE(dragInfo);
-		}
-	}
-
 	public static void RaiseDragging(DragInfo dragInfo)
 	{
 		if (onDraggingE != null)

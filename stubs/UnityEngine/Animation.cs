@@ -8,16 +8,13 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		int m_Name;
-		float m_NormalizedTime;
 
-		internal AnimatorStateInfo(int nameHash, float normalizedTime)
+		internal AnimatorStateInfo(int nameHash)
 		{
 			m_Name = nameHash;
-			m_NormalizedTime = normalizedTime;
 		}
 
 		public int nameHash { get { return m_Name; } }
-		public float normalizedTime { get { return m_NormalizedTime; } }
 	}
 
 	public class Animator : Behaviour
@@ -26,8 +23,6 @@ namespace UnityEngine
 		Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		Dictionary<string, int> m_Integers = new Dictionary<string, int>();
 		Dictionary<int, float> m_LayerWeights = new Dictionary<int, float>();
-
-		public float speed = 1f;
 
 		public static int StringToHash(string name)
 		{
@@ -44,13 +39,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value)
 		{
 			m_Bools[name] = value;
-		}
-
-		public bool GetBool(string name)
-		{
-			bool v;
-			m_Bools.TryGetValue(name, out v);
-			return v;
 		}
 
 		public void SetFloat(string name, float value)
@@ -95,18 +83,10 @@ namespace UnityEngine
 			m_LayerWeights[layerIndex] = weight;
 		}
 
-		public float GetLayerWeight(int layerIndex)
-		{
-			float w;
-			if (m_LayerWeights.TryGetValue(layerIndex, out w))
-				return w;
-			return layerIndex == 0 ? 1f : 0f;
-		}
-
 		// no state machine is run: every layer reports an unnamed state
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(0, 0f);
+			return new AnimatorStateInfo(0);
 		}
 	}
 
@@ -117,22 +97,6 @@ namespace UnityEngine
 		public float value;
 		public float inTangent;
 		public float outTangent;
-
-		public Keyframe(float time, float value)
-		{
-			this.time = time;
-			this.value = value;
-			inTangent = 0f;
-			outTangent = 0f;
-		}
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
 	}
 
 	[Serializable]
@@ -141,30 +105,14 @@ namespace UnityEngine
 		[SerializeField]
 		Keyframe[] m_Curve;
 
-		public AnimationCurve(params Keyframe[] keys)
-		{
-			m_Curve = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
-		}
-
 		public AnimationCurve()
 		{
 			m_Curve = new Keyframe[0];
 		}
 
-		public Keyframe[] keys
-		{
-			get { return (Keyframe[])m_Curve.Clone(); }
-			set { m_Curve = (Keyframe[])value.Clone(); }
-		}
-
 		public int length
 		{
 			get { return m_Curve.Length; }
-		}
-
-		public Keyframe this[int index]
-		{
-			get { return m_Curve[index]; }
 		}
 
 		// Hermite between the keys around time; clamped to the first and last key outside them

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Bounds: an axis-aligned box (center, extents) with Unity's Encapsulate/Contains/ray test.
+// Stand-in for UnityEngine.Bounds: an axis-aligned box (center, extents) with Unity's Encapsulate, and the slab test the box colliders sweep with.
 using System.Globalization;
 
 namespace UnityEngine
@@ -35,41 +35,6 @@ namespace UnityEngine
 		{
 			Encapsulate(bounds.center - bounds.extents);
 			Encapsulate(bounds.center + bounds.extents);
-		}
-
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-
-		public void Expand(Vector3 amount)
-		{
-			m_Extents += amount * 0.5f;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min;
-			Vector3 hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
-		}
-
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			Vector3 normal;
-			return IntersectSlabs(ray.origin, ray.direction, min, max, out distance, out normal);
 		}
 
 		// slab test of a ray against an axis-aligned box; distance 0 when the origin is inside
@@ -116,16 +81,6 @@ namespace UnityEngine
 			else
 				distance = tNear;
 			return true;
-		}
-
-		public static bool operator ==(Bounds lhs, Bounds rhs)
-		{
-			return lhs.center == rhs.center && lhs.extents == rhs.extents;
-		}
-
-		public static bool operator !=(Bounds lhs, Bounds rhs)
-		{
-			return !(lhs == rhs);
 		}
 
 		public override bool Equals(object other)

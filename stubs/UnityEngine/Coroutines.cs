@@ -31,7 +31,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
-		internal string m_MethodName;
 		internal bool m_Finished;
 		internal Coroutines.Wait m_Wait;
 		internal int m_Frame;
@@ -58,7 +57,7 @@ namespace UnityEngine
 		internal static List<Coroutine> running = new List<Coroutine>();
 		static long s_Seq;
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			GameObject go = owner.gameObject;
 			if (!go.m_InScene || !go.activeInHierarchy)
@@ -69,7 +68,6 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.m_Owner = owner;
 			co.m_Routine = routine;
-			co.m_MethodName = methodName;
 			running.Add(co);
 			Step(co);
 			return co;
@@ -115,7 +113,7 @@ namespace UnityEngine
 			{
 				Coroutine inner = current as Coroutine;
 				if (inner == null)
-					inner = Start(co.m_Owner, (IEnumerator)current, null);
+					inner = Start(co.m_Owner, (IEnumerator)current);
 				if (inner != null && !inner.m_Finished)
 				{
 					co.m_Wait = Wait.Inner;
@@ -172,30 +170,6 @@ namespace UnityEngine
 		{
 			co.m_Finished = true;
 			running.Remove(co);
-		}
-
-		internal static void Stop(MonoBehaviour owner, string methodName)
-		{
-			foreach (Coroutine co in running.ToArray())
-			{
-				if (ReferenceEquals(co.m_Owner, owner) && co.m_MethodName == methodName)
-					Kill(co);
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine co in running.ToArray())
-			{
-				if (ReferenceEquals(co.m_Owner, owner) && co.m_Routine == routine)
-					Kill(co);
-			}
-		}
-
-		internal static void Stop(Coroutine co)
-		{
-			if (co != null && !co.m_Finished)
-				Kill(co);
 		}
 
 		internal static void StopAll(MonoBehaviour owner)

@@ -8,11 +8,6 @@ namespace UnityEngine
 		// errors and exceptions logged since the start (or the last time a test set it back to 0)
 		public static int errorCount;
 
-		public static bool isDebugBuild
-		{
-			get { return false; }
-		}
-
 		static string Text(object message)
 		{
 			return message != null ? message.ToString() : "Null";
@@ -23,19 +18,9 @@ namespace UnityEngine
 			Console.Error.WriteLine(Text(message));
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogWarning(object message)
 		{
 			Console.Error.WriteLine("Warning: " + Text(message));
-		}
-
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
 		}
 
 		public static void LogError(object message)
@@ -44,40 +29,10 @@ namespace UnityEngine
 			Console.Error.WriteLine("Error: " + Text(message));
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			errorCount++;
 			Console.Error.WriteLine("Exception: " + exception);
-		}
-
-		public static void LogException(Exception exception, Object context)
-		{
-			LogException(exception);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
 		}
 
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
@@ -85,14 +40,6 @@ namespace UnityEngine
 		}
 
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest)
-		{
-		}
-
-		public static void Break()
 		{
 		}
 	}

@@ -85,11 +85,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -101,7 +97,6 @@ namespace UnityEngine
 		static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		static Touch[] s_Touches = new Touch[0];
 		static Vector3 s_MousePosition;
-		static bool s_MultiTouchEnabled = true;
 
 		public static Vector3 mousePosition
 		{
@@ -118,11 +113,6 @@ namespace UnityEngine
 			return s_Down.Contains(key);
 		}
 
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return s_Up.Contains(key);
-		}
-
 		public static bool GetMouseButton(int button)
 		{
 			return GetKey(KeyCode.Mouse0 + button);
@@ -131,16 +121,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button)
 		{
 			return GetKeyDown(KeyCode.Mouse0 + button);
-		}
-
-		public static bool GetMouseButtonUp(int button)
-		{
-			return GetKeyUp(KeyCode.Mouse0 + button);
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return s_Down.Count > 0; }
 		}
 
 		public static float GetAxis(string axisName)
@@ -152,22 +132,6 @@ namespace UnityEngine
 		public static int touchCount
 		{
 			get { return s_Touches.Length; }
-		}
-
-		public static Touch[] touches
-		{
-			get { return (Touch[])s_Touches.Clone(); }
-		}
-
-		public static Touch GetTouch(int index)
-		{
-			return s_Touches[index];
-		}
-
-		public static bool multiTouchEnabled
-		{
-			get { return s_MultiTouchEnabled; }
-			set { s_MultiTouchEnabled = value; }
 		}
 
 		// hooks for the start: the device state for the next frame(s)
@@ -187,11 +151,6 @@ namespace UnityEngine
 				s_Down.Add(key);
 			else if (!pressed && s_Held.Remove(key))
 				s_Up.Add(key);
-		}
-
-		public static void SetAxis(string axisName, float value)
-		{
-			s_Axes[axisName] = value;
 		}
 
 		// the touches stay as set until set again
@@ -245,21 +204,6 @@ namespace UnityEngine
 			this.text = text;
 			m_Active = true;
 			open = this;
-		}
-
-		public static TouchScreenKeyboard Open(string text)
-		{
-			return new TouchScreenKeyboard(text, TouchScreenKeyboardType.Default, true, false, false, false, "");
-		}
-
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType)
-		{
-			return new TouchScreenKeyboard(text, keyboardType, true, false, false, false, "");
-		}
-
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
-		{
-			return new TouchScreenKeyboard(text, keyboardType, autocorrection, multiline, secure, alert, textPlaceholder);
 		}
 
 		public bool active

@@ -6,8 +6,6 @@ namespace UnityEngine
 	public struct Mathf
 	{
 		public const float PI = 3.14159274f;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = 0.0174532924f;
 		public const float Rad2Deg = 57.29578f;
 		public static readonly float Epsilon = float.Epsilon;
@@ -27,19 +25,9 @@ namespace UnityEngine
 			return (float)Math.Tan(f);
 		}
 
-		public static float Asin(float f)
-		{
-			return (float)Math.Asin(f);
-		}
-
 		public static float Acos(float f)
 		{
 			return (float)Math.Acos(f);
-		}
-
-		public static float Atan(float f)
-		{
-			return (float)Math.Atan(f);
 		}
 
 		public static float Atan2(float y, float x)
@@ -67,35 +55,9 @@ namespace UnityEngine
 			return (a >= b) ? b : a;
 		}
 
-		public static float Min(params float[] values)
-		{
-			if (values.Length == 0)
-				return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] < m)
-					m = values[i];
-			}
-			return m;
-		}
-
 		public static int Min(int a, int b)
 		{
 			return (a >= b) ? b : a;
-		}
-
-		public static int Min(params int[] values)
-		{
-			if (values.Length == 0)
-				return 0;
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] < m)
-					m = values[i];
-			}
-			return m;
 		}
 
 		public static float Max(float a, float b)
@@ -103,60 +65,9 @@ namespace UnityEngine
 			return (a <= b) ? b : a;
 		}
 
-		public static float Max(params float[] values)
-		{
-			if (values.Length == 0)
-				return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > m)
-					m = values[i];
-			}
-			return m;
-		}
-
 		public static int Max(int a, int b)
 		{
 			return (a <= b) ? b : a;
-		}
-
-		public static int Max(params int[] values)
-		{
-			if (values.Length == 0)
-				return 0;
-			int m = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > m)
-					m = values[i];
-			}
-			return m;
-		}
-
-		public static float Pow(float f, float p)
-		{
-			return (float)Math.Pow(f, p);
-		}
-
-		public static float Exp(float power)
-		{
-			return (float)Math.Exp(power);
-		}
-
-		public static float Log(float f)
-		{
-			return (float)Math.Log(f);
-		}
-
-		public static float Log10(float f)
-		{
-			return (float)Math.Log10(f);
-		}
-
-		public static float Ceil(float f)
-		{
-			return (float)Math.Ceiling(f);
 		}
 
 		public static float Floor(float f)
@@ -261,13 +172,6 @@ namespace UnityEngine
 		{
 			target = current + DeltaAngle(current, target);
 			return MoveTowards(current, target, maxDelta);
-		}
-
-		public static float SmoothStep(float from, float to, float t)
-		{
-			t = Clamp01(t);
-			t = -2f * t * t * t + 3f * t * t;
-			return to * t + from * (1f - t);
 		}
 
 		public static float Repeat(float t, float length)

@@ -23,11 +23,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		internal Object CloneShallow()
 		{
 			Object clone = (Object)MemberwiseClone();
@@ -98,11 +93,6 @@ namespace UnityEngine
 			if (!IsAlive(obj))
 				return;
 			PlayerLoop.DestroyNow(obj);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			DestroyImmediate(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)

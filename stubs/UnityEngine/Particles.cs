@@ -6,7 +6,6 @@ namespace UnityEngine
 		bool m_Playing;
 
 		public bool isPlaying { get { return m_Playing; } }
-		public bool isStopped { get { return !m_Playing; } }
 
 		public void Play()
 		{

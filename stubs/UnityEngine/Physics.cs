@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine physics: rays and sphere sweeps really tested against the enabled colliders of active scene objects; bodies keep their values.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,103 +11,30 @@ namespace UnityEngine
 		Acceleration = 5
 	}
 
-	[Flags]
-	public enum CollisionFlags
-	{
-		None = 0,
-		Sides = 1,
-		Above = 2,
-		Below = 4
-	}
-
 	public struct RaycastHit
 	{
 		Vector3 m_Point;
-		Vector3 m_Normal;
 		float m_Distance;
 		Collider m_Collider;
 
 		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
 		public Collider collider { get { return m_Collider; } }
 		public Transform transform { get { return m_Collider == null ? null : m_Collider.transform; } }
-		public Rigidbody rigidbody { get { return m_Collider == null ? null : m_Collider.attachedRigidbody; } }
 
-		internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+		internal RaycastHit(Collider collider, Vector3 point, float distance)
 		{
 			m_Collider = collider;
 			m_Point = point;
-			m_Normal = normal;
 			m_Distance = distance;
 		}
 	}
 
 	public class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
-		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-
-		public static bool Raycast(Vector3 origin, Vector3 direction)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, 0f, out hit, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, 0f, out hit, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-		{
-			RaycastHit hit;
-			return Cast(origin, direction, 0f, out hit, distance, layerMask);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-		{
-			return Cast(origin, direction, 0f, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-		{
-			return Cast(origin, direction, 0f, out hitInfo, distance, DefaultRaycastLayers);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			return Cast(origin, direction, 0f, out hitInfo, distance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, 0f, out hit, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, float distance)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, 0f, out hit, distance, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, float distance, int layerMask)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.direction, 0f, out hit, distance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-		{
-			return Cast(ray.origin, ray.direction, 0f, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			return Cast(ray.origin, ray.direction, 0f, out hitInfo, distance, DefaultRaycastLayers);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
@@ -116,51 +42,9 @@ namespace UnityEngine
 			return Cast(ray.origin, ray.direction, 0f, out hitInfo, distance, layerMask);
 		}
 
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction)
-		{
-			return CastAll(origin, direction, 0f, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance)
-		{
-			return CastAll(origin, direction, 0f, distance, DefaultRaycastLayers);
-		}
-
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layermask)
 		{
 			return CastAll(origin, direction, 0f, distance, layermask);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray)
-		{
-			return CastAll(ray.origin, ray.direction, 0f, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance)
-		{
-			return CastAll(ray.origin, ray.direction, 0f, distance, DefaultRaycastLayers);
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
-		{
-			return CastAll(ray.origin, ray.direction, 0f, distance, layerMask);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end)
-		{
-			RaycastHit hit;
-			return Linecast(start, end, out hit, DefaultRaycastLayers);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask)
-		{
-			RaycastHit hit;
-			return Linecast(start, end, out hit, layerMask);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
-		{
-			return Linecast(start, end, out hitInfo, DefaultRaycastLayers);
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask)
@@ -169,24 +53,9 @@ namespace UnityEngine
 			return Cast(start, dir, 0f, out hitInfo, dir.magnitude, layerMask);
 		}
 
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo)
-		{
-			return Cast(origin, direction, radius, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-		}
-
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance)
-		{
-			return Cast(origin, direction, radius, out hitInfo, distance, DefaultRaycastLayers);
-		}
-
 		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			return Cast(origin, direction, radius, out hitInfo, distance, layerMask);
-		}
-
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			return Cast(ray.origin, ray.direction, radius, out hitInfo, distance, layerMask);
 		}
 
 		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hitInfo, float distance, int layerMask)
@@ -231,7 +100,7 @@ namespace UnityEngine
 				if (t > distance)
 					continue;
 				Vector3 point = origin + dir * t - normal * radius;
-				hits.Add(new RaycastHit(c, point, normal, t));
+				hits.Add(new RaycastHit(c, point, t));
 			}
 			return hits;
 		}
@@ -320,25 +189,6 @@ namespace UnityEngine
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger;
 
-		public Rigidbody attachedRigidbody
-		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parent)
-				{
-					Rigidbody body = t.GetComponent<Rigidbody>();
-					if (body != null)
-						return body;
-				}
-				return null;
-			}
-		}
-
-		public virtual Bounds bounds
-		{
-			get { return new Bounds(transform.position, Vector3.zero); }
-		}
-
 		// distance along the normalised dir at which a sphere of the given radius (0 for a ray) first touches this collider
 		internal virtual bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
 		{
@@ -364,18 +214,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal Bounds BoxBounds(Vector3 center, Vector3 size)
-		{
-			Vector3 half = size * 0.5f;
-			Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-			for (int i = 0; i < 8; i++)
-			{
-				Vector3 corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-				b.Encapsulate(transform.TransformPoint(center + corner));
-			}
-			return b;
-		}
-
 		internal static float MaxAbs(float a, float b)
 		{
 			return Mathf.Max(Mathf.Abs(a), Mathf.Abs(b));
@@ -386,11 +224,6 @@ namespace UnityEngine
 	{
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
-
-		public override Bounds bounds
-		{
-			get { return BoxBounds(center, size); }
-		}
 
 		internal override bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
 		{
@@ -410,11 +243,6 @@ namespace UnityEngine
 				Vector3 s = transform.lossyScale;
 				return Mathf.Abs(radius) * Mathf.Max(MaxAbs(s.x, s.y), Mathf.Abs(s.z));
 			}
-		}
-
-		public override Bounds bounds
-		{
-			get { return new Bounds(transform.TransformPoint(center), Vector3.one * (worldRadius * 2f)); }
 		}
 
 		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
@@ -462,20 +290,6 @@ namespace UnityEngine
 			b = c + worldAxis * halfSegment;
 		}
 
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 a;
-				Vector3 b;
-				float r;
-				Segment(out a, out b, out r);
-				Bounds result = new Bounds(a, Vector3.one * (r * 2f));
-				result.Encapsulate(new Bounds(b, Vector3.one * (r * 2f)));
-				return result;
-			}
-		}
-
 		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
 		{
 			Vector3 a;
@@ -489,13 +303,6 @@ namespace UnityEngine
 	// the mesh itself is not kept: tested as its transform's unit box
 	public class MeshCollider : Collider
 	{
-		public Mesh sharedMesh;
-
-		public override Bounds bounds
-		{
-			get { return BoxBounds(Vector3.zero, Vector3.one); }
-		}
-
 		internal override bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
 		{
 			return BoxSweep(Vector3.zero, Vector3.one, origin, dir, radius, out t, out normal);
@@ -539,26 +346,6 @@ namespace UnityEngine
 		public float radius = 0.5f;
 		public float height = 2f;
 		public Vector3 center = Vector3.zero;
-		Vector3 m_Velocity;
-
-		public Vector3 velocity { get { return m_Velocity; } }
-
-		public CollisionFlags Move(Vector3 motion)
-		{
-			float dt = Time.deltaTime;
-			m_Velocity = dt > 0f ? motion / dt : Vector3.zero;
-			transform.position += motion;
-			return CollisionFlags.None;
-		}
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 c = transform.TransformPoint(center);
-				return new Bounds(c, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f));
-			}
-		}
 
 		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
 		{

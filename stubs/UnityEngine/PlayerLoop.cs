@@ -460,21 +460,10 @@ namespace UnityEngine
 			}
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string methodName)
-		{
-			foreach (InvokeCall call in s_Invokes)
-			{
-				if (!call.cancelled && ReferenceEquals(call.target, mb) && (methodName == null || call.methodName == methodName))
-					return true;
-			}
-			return false;
-		}
-
 		static void LoadPendingLevel()
 		{
 			string name = pendingLevel;
 			pendingLevel = null;
-			Application.s_IsLoadingLevel = true;
 			foreach (GameObject go in sceneObjects.ToArray())
 			{
 				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && !go.m_DontDestroyOnLoad)
@@ -485,7 +474,6 @@ namespace UnityEngine
 			Time.LevelLoaded();
 			if (levelLoader != null)
 				levelLoader(name);
-			Application.s_IsLoadingLevel = false;
 		}
 	}
 
@@ -569,43 +557,6 @@ namespace UnityEngine
 		{
 			if (!SendTo(go, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		internal static void SendUpwards(GameObject go, string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = go.m_Transform; t != null; t = t.m_Parent)
-			{
-				if (SendTo(t.m_GameObject, methodName, value))
-					received = true;
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		internal static void Broadcast(GameObject go, string methodName, object value, SendMessageOptions options)
-		{
-			bool received = SendTo(go, methodName, value);
-			foreach (Transform child in go.m_Transform.m_Children.ToArray())
-			{
-				if (BroadcastActive(child.m_GameObject, methodName, value))
-					received = true;
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		static bool BroadcastActive(GameObject go, string methodName, object value)
-		{
-			if (!go.activeInHierarchy)
-				return false;
-			bool received = SendTo(go, methodName, value);
-			foreach (Transform child in go.m_Transform.m_Children.ToArray())
-			{
-				if (BroadcastActive(child.m_GameObject, methodName, value))
-					received = true;
-			}
-			return received;
 		}
 	}
 }

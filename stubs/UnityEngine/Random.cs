@@ -3,17 +3,11 @@ namespace UnityEngine
 {
 	public sealed class Random
 	{
-		static int s_Seed = System.Environment.TickCount;
-		static System.Random s_Generator = new System.Random(s_Seed);
+		static System.Random s_Generator = new System.Random(System.Environment.TickCount);
 
 		public static int seed
 		{
-			get { return s_Seed; }
-			set
-			{
-				s_Seed = value;
-				s_Generator = new System.Random(value);
-			}
+			set { s_Generator = new System.Random(value); }
 		}
 
 		// 0 to 1, both included
@@ -37,19 +31,6 @@ namespace UnityEngine
 			return s_Generator.Next(max + 1, min + 1);
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f)
-						return v;
-				}
-			}
-		}
-
 		public static Vector3 insideUnitSphere
 		{
 			get
@@ -60,32 +41,6 @@ namespace UnityEngine
 					if (v.sqrMagnitude <= 1f)
 						return v;
 				}
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = insideUnitSphere;
-					if (v.sqrMagnitude > 1E-06f)
-						return v.normalized;
-				}
-			}
-		}
-
-		public static Quaternion rotation
-		{
-			get
-			{
-				float u1 = value;
-				float u2 = value * 2f * Mathf.PI;
-				float u3 = value * 2f * Mathf.PI;
-				float a = Mathf.Sqrt(1f - u1);
-				float b = Mathf.Sqrt(u1);
-				return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
 			}
 		}
 	}

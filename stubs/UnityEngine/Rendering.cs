@@ -58,14 +58,6 @@ namespace UnityEngine
 			m_Colors[propertyName] = color;
 		}
 
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			if (m_Offsets.TryGetValue(propertyName, out v))
-				return v;
-			return Vector2.zero;
-		}
-
 		public void SetTextureOffset(string propertyName, Vector2 offset)
 		{
 			m_Offsets[propertyName] = offset;
@@ -74,8 +66,6 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get { return 0; } }
-		public virtual int height { get { return 0; } }
 	}
 
 	public class Texture2D : Texture
@@ -91,13 +81,8 @@ namespace UnityEngine
 			m_Pixels = new Color[width * height];
 		}
 
-		public override int width { get { return m_Width; } }
-		public override int height { get { return m_Height; } }
-
-		public Color[] GetPixels()
-		{
-			return GetPixels(0);
-		}
+		public int width { get { return m_Width; } }
+		public int height { get { return m_Height; } }
 
 		public Color[] GetPixels(int miplevel)
 		{
@@ -266,14 +251,6 @@ namespace UnityEngine
 	{
 		Vector3[] m_Positions = new Vector3[2];
 
-		public void SetVertexCount(int count)
-		{
-			Vector3[] positions = new Vector3[count];
-			for (int i = 0; i < count && i < m_Positions.Length; i++)
-				positions[i] = m_Positions[i];
-			m_Positions = positions;
-		}
-
 		public void SetPosition(int index, Vector3 position)
 		{
 			if (index < 0 || index >= m_Positions.Length)
@@ -283,16 +260,10 @@ namespace UnityEngine
 			}
 			m_Positions[index] = position;
 		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_Positions[index];
-		}
 	}
 
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
 	}
 }
