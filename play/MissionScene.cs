@@ -24,7 +24,6 @@ public static class MissionScene
 
 	public static void Build(bool tutorial)
 	{
-		GameManager.clearStaticVariables();
 		roots = new List<GameObject>();
 
 		Transform prefabs = Root("Prefabs").transform;
@@ -207,7 +206,6 @@ public static class MissionScene
 		Body(pc);
 		pc.gunHolster = Child(t, "GunHolster").transform;
 		pc.elbowNeck = Child(t, "ElbowNeck").transform;
-		pc.internalCameraPivot = Child(Child(t, "Shoulder").transform, "CameraPivot").transform;
 		pc.patchParent = Child(t, "PatchParent").transform;
 		pc.skinRenderer = Child<SkinnedMeshRenderer>(t, "Skin");
 		pc.ikLimb = Child<IKLimb>(t, "LeftArmIK");
@@ -231,6 +229,7 @@ public static class MissionScene
 		c.gunHandle = Child(c.transform, "GunHandle").transform;
 		c.headCenter = Child(c.transform, "HeadCenter").transform;
 		c.torsoCenter = Child(c.transform, "TorsoCenter").transform;
+		c.internalCameraPivot = Child(Child(c.transform, "Shoulder").transform, "CameraPivot").transform;
 		c.confusedParticle = Child<ParticleSystem>(c.transform, "Confused");
 		c.confusedParticle.gameObject.AddComponent<MeshRenderer>();
 	}

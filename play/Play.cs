@@ -126,17 +126,21 @@ public static class Play
 		return null;
 	}
 
-	// A finger on the grid: a tap on cell X Z, or pressed on the first cell, drawn through the others and lifted
+	// A finger on the grid: a tap on cell X Z, or pressed on the first cell, drawn through the others and lifted.
+	// It stays on its cell while the camera moves.
 	static string Cells(string[] words)
 	{
 		for (int i = 1; i + 1 < words.Length; i += 2)
 		{
 			GridCell cell = GridManager.gridManager.getCell(int.Parse(words[i]), int.Parse(words[i + 1]));
-			Vector3 point = GameManager.m.gameCamera.camera.WorldToScreenPoint(cell.position);
-			Input.SetMousePosition(point);
-			Input.SetTouches(new Touch { position = point, phase = i == 1 ? TouchPhase.Began : TouchPhase.Moved });
-			Input.SetMouseButton(0, true);
-			Frames(words.Length == 3 ? 2 : i == 1 ? 8 : 3);
+			for (int frame = 0; frame < (words.Length == 3 ? 2 : i == 1 ? 8 : 3); frame++)
+			{
+				Vector3 point = GameManager.m.gameCamera.camera.WorldToScreenPoint(cell.position);
+				Input.SetMousePosition(point);
+				Input.SetTouches(new Touch { position = point, phase = i == 1 && frame == 0 ? TouchPhase.Began : TouchPhase.Moved });
+				Input.SetMouseButton(0, true);
+				Frames(1);
+			}
 		}
 		Input.SetTouches();
 		Input.SetMouseButton(0, false);

@@ -9,6 +9,7 @@ public class LoadScreen : MonoBehaviour
 	
 	void Start()
 	{
+		GameManager.clearStaticVariables();
 		Application.LoadLevel(levelToLoad);
 	}
 }

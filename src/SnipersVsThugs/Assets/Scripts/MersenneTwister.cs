@@ -12,7 +12,7 @@ public class MersenneTwister
 	private uint[] mt = new uint[N];
 	private int mti;
 
-	public MersenneTwister() : this(Environment.TickCount)
+	public MersenneTwister() : this(UnityEngine.Random.Range(int.MinValue, int.MaxValue))
 	{
 	}
 

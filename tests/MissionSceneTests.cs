@@ -1,0 +1,210 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// A mission played through the start, on a squad created by the game's own squad creation.
+public class MissionSceneTests : GameTest
+{
+	GameManager game;
+
+	void StartMission(string level)
+	{
+		MetroSquadCreationData.startCreation(1);
+		MetroSquadCreationData.createSquad();
+		Play.Start(level);
+		Play.Run("frames 1");
+		game = GameManager.m;
+	}
+
+	// all four soldiers to one door
+	void ChooseDoor(string entry)
+	{
+		Play.Run("tap Level/" + entry + "/DoorIcon");
+		for (int i = 0; i < 4; i++)
+		{
+			Play.Run("tap TacOverlay/DoorEntry/DoorPanel/Portrait" + i);
+		}
+	}
+
+	// the breach at the chosen doors, then the countdown to the first planning phase
+	void BreachAt(string entry)
+	{
+		ChooseDoor(entry);
+		Play.Run("tap TacOverlay/BreachButton");
+		Play.Run("frames 70");
+	}
+
+	// every soldier keeps his tactic, then the turn is simulated and played back
+	void RunTurn()
+	{
+		if (NGUI_TacOverlay.tacOverlay.isGenericPopupUp)
+		{
+			Play.Run("tap TacOverlay/GenericPopup/OkButton");
+		}
+		for (int i = 0; i < 4; i++)
+		{
+			Play.Run("tap TacOverlay/SoldierBar/Soldier" + i + "/Mug");
+		}
+		Play.Run("tap TacOverlay/BreachButton");
+		for (int f = 0; f < 1000 && game.state != GameManager.GameState.ChoosingForTactic && game.state != GameManager.GameState.GameOver; f++)
+		{
+			Play.Run("frames 1");
+		}
+	}
+
+	string Text(string path)
+	{
+		return Play.Run("field " + path + " TextMesh text");
+	}
+
+	[Fact]
+	public void AMissionStartsWithTheSquadChoosingDoorsAndTheEnemiesHidden()
+	{
+		StartMission("Kabul1");
+
+		Assert.Equal(GameManager.GameState.SelectingDoors, game.state);
+		Assert.Equal("CHOOSE YOUR BREACH POINTS", Text("TacOverlay/NextTurnIndicator"));
+		Assert.Equal(PlayerValues.currSquadInfo.teamMembers.Select(m => m.lastName), game.playerCharacters.Select(pc => pc.myInfo.lastName));
+		Assert.Equal(6, game.enemyCharacters.Length);
+		Assert.All(game.enemyCharacters, e => Assert.True(e.isHidden));
+	}
+
+	[Fact]
+	public void ChoosingADoorStacksTheSquadThere()
+	{
+		StartMission("Kabul1");
+		ChooseDoor("EntryB");
+		Assert.Equal("B", Text("TacOverlay/SoldierBar/Soldier2/DoorLetter"));
+
+		Play.Run("tap TacOverlay/BreachButton");
+		Play.Run("frames 70");
+
+		Assert.Equal(GameManager.GameState.ChoosingForTactic, game.state);
+		Assert.All(game.playerCharacters, pc => Assert.Equal(0, pc.MyGridCell.zCoordinate));
+		Assert.Equal(new Vector2(12, 1), game.playerCharacters[0].entryDoor.ToVector2());
+	}
+
+	[Fact]
+	public void PlanningChoosesASoldiersMovement()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+
+		Play.Run("tap TacOverlay/SoldierBar/Soldier1/Mug");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Move/Slider");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Move2/Button");
+
+		Assert.Equal(Character.TacticVariation.HalfSpeed, game.playerCharacters[1].tacticVariation);
+		Assert.IsType<MoveHalfSpeed>(game.currentTactic);
+	}
+
+	[Fact]
+	public void PlanningDrawsASoldiersPathIntoTheRoom()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		ChooseWaypointPath path = ((MoveIndividual)game.currentTactic).cwp;
+		Assert.Equal(new Vector2(25, 11), path.path.lastCell().ToVector2());
+
+		Play.Run("cell 25 11 23 11 21 11 21 13");
+
+		Assert.Equal(new Vector2(21, 13), path.path.lastCell().ToVector2());
+		Play.Run("tap TacOverlay/UndoButton");
+		Assert.Equal(new Vector2(25, 11), path.path.lastCell().ToVector2());
+	}
+
+	[Fact]
+	public void ATurnIsSimulatedThenPlayedBack()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+
+		RunTurn();
+
+		Assert.Single(game.gameRecording.turns);
+		Assert.Equal(GridCell.doorState.Open, GridManager.gridManager.getCell(25, 11).myDoorState);
+		Assert.Equal(GameManager.GameState.ChoosingForTactic, game.state);
+		Assert.Equal(2, game.currentTurn);
+	}
+
+	[Fact]
+	public void EnemiesHearTheBreachAndMove()
+	{
+		StartMission("Kabul1");
+		Vector2[] spawned = game.enemyCharacters.Select(e => e.MyGridCell.ToVector2()).ToArray();
+		BreachAt("EntryA");
+
+		RunTurn();
+
+		Assert.All(game.enemyCharacters, e => Assert.True(e.isAlerted));
+		Assert.Contains(game.enemyCharacters, e => e.MyGridCell.ToVector2() != spawned[System.Array.IndexOf(game.enemyCharacters, e)]);
+	}
+
+	[Fact]
+	public void TheEndOfAMissionLeadsToTheAfterActionReport()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		for (int turn = 0; turn < 15 && game.state != GameManager.GameState.GameOver; turn++)
+		{
+			RunTurn();
+		}
+		for (int f = 0; f < 300 && !NGUI_TacOverlay.tacOverlay.prePostActionPopup.activeSelf; f++)
+		{
+			Play.Run("frames 1");
+		}
+		Assert.Equal(AfterActionReport.eMissionSuccess ? "MISSION COMPLETE" : "MISSION FAILURE", Text("TacOverlay/MissionComplete/Text"));
+
+		Play.Run("tap TacOverlay/PostActionPopup/PrePoport");
+		Play.Run("frames 2");
+
+		Assert.Equal("AfterActionReportUI", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ABombDefusalIsLostWhenTheBombsGoOff()
+	{
+		GameManager.currGameMode = GameManager.GameMode.BombDefusal;
+		StartMission("BLD_Kabul1");
+		Assert.Equal(2, game.bombs.Length);
+		BreachAt("EntryA");
+		for (int turn = 0; turn < 10 && game.state != GameManager.GameState.GameOver; turn++)
+		{
+			RunTurn();
+		}
+
+		Assert.Equal("MISSION FAILURE", Text("TacOverlay/MissionComplete/Text"));
+		Assert.True(game.timeForBombsToGoOff <= 0.005f);
+	}
+
+	[Fact]
+	public void TheUavShowsTheEnemiesBeforeTheDoorsAreChosen()
+	{
+		GameManager.useUav = true;
+		StartMission("Kabul1");
+		Assert.Equal(GameManager.GameState.UavReveal, game.state);
+
+		Play.Run("frames 300");
+
+		Assert.Equal(GameManager.GameState.SelectingDoors, game.state);
+		Assert.All(game.enemyCharacters, e => Assert.False(e.isHidden));
+	}
+
+	[Fact]
+	public void TheTutorialStacksTheSquadAtTheFirstDoor()
+	{
+		PlayerValues.tutorialMode = true;
+		Play.Start("TutorialLand2");
+		Play.Run("frames 1");
+		game = GameManager.m;
+		Assert.Equal(GameManager.GameState.WaitForTutAction, game.state);
+		Assert.Equal(new Vector2(25, 11), game.playerCharacters[0].entryDoor.ToVector2());
+
+		Play.Run("frames 160");
+		Play.Run("tap TacOverlay/SoldierBar/Soldier0/Mug");
+
+		Assert.IsType<TutorialPath>(game.currentTactic);
+	}
+}
