@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 // Each test starts as a new run of the program: an empty scene, the game's statics as they first were, its own save folder.
 public abstract class GameTest : IDisposable
@@ -19,6 +20,7 @@ public abstract class GameTest : IDisposable
 		PlayerLoop.Reset();
 		ResetStatics();
 		UnityEngine.Random.seed = 1;
+		Debug.errorCount = 0;
 	}
 
 	// The game keeps its state in statics; the engine's own are reset by PlayerLoop.Reset.
@@ -59,6 +61,34 @@ public abstract class GameTest : IDisposable
 			return Activator.CreateInstance(value.GetType(), value);
 		}
 		return value;
+	}
+
+	protected static void Tap(string path)
+	{
+		Assert.Null(Play.Run("tap " + path));
+	}
+
+	// a tap that slides the menu to another panel, then the frames the slide takes
+	protected static void Jump(string path)
+	{
+		Tap(path);
+		Play.Run("frames 45");
+	}
+
+	protected static void Type(string text)
+	{
+		Play.Run("type " + text);
+		Play.Run("enter");
+	}
+
+	protected static string Panel()
+	{
+		return Play.Run("field Slider MetroUISlider currPanelName");
+	}
+
+	protected static string Text(string path)
+	{
+		return Play.Run("field " + path + " TextMesh text");
 	}
 
 	protected static void Frames(int count)

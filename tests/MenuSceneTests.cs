@@ -4,36 +4,6 @@ using Xunit;
 // The menu scene as the start builds it, played through typed commands.
 public class MenuSceneTests : GameTest
 {
-	public MenuSceneTests()
-	{
-		MetroTab.lastPanel = string.Empty;
-		MetroData.Instance = null;
-		Debug.errorCount = 0;
-	}
-
-	static void Tap(string path)
-	{
-		Assert.Null(Play.Run("tap " + path));
-	}
-
-	// a tap that slides the menu to another panel, then the frames the slide takes
-	static void Jump(string path)
-	{
-		Tap(path);
-		Play.Run("frames 45");
-	}
-
-	static void Type(string text)
-	{
-		Play.Run("type " + text);
-		Play.Run("enter");
-	}
-
-	static string Panel()
-	{
-		return Play.Run("field Slider MetroUISlider currPanelName");
-	}
-
 	static void CreateSquad()
 	{
 		Jump("Slider/MainPanel/Squads");

@@ -38,41 +38,6 @@ public class MenuTests : GameTest
 // The Metro menu's jobs that the menu scene tests leave out, played through the start's typed commands.
 public class MenuJobTests : GameTest
 {
-	public MenuJobTests()
-	{
-		MetroTab.lastPanel = string.Empty;
-		MetroData.Instance = null;
-		Debug.errorCount = 0;
-	}
-
-	static void Tap(string path)
-	{
-		Assert.Null(Play.Run("tap " + path));
-	}
-
-	// a tap that slides the menu to another panel, then the frames the slide takes
-	static void Jump(string path)
-	{
-		Tap(path);
-		Play.Run("frames 45");
-	}
-
-	static void Type(string text)
-	{
-		Play.Run("type " + text);
-		Play.Run("enter");
-	}
-
-	static string Panel()
-	{
-		return Play.Run("field Slider MetroUISlider currPanelName");
-	}
-
-	static string Text(string path)
-	{
-		return Play.Run("field " + path + " TextMesh text");
-	}
-
 	static string Field(string path, string component, string member)
 	{
 		return Play.Run("field " + path + " " + component + " " + member);

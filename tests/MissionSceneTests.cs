@@ -52,11 +52,6 @@ public class MissionSceneTests : GameTest
 		}
 	}
 
-	string Text(string path)
-	{
-		return Play.Run("field " + path + " TextMesh text");
-	}
-
 	[Fact]
 	public void AMissionStartsWithTheSquadChoosingDoorsAndTheEnemiesHidden()
 	{
