@@ -30,7 +30,7 @@ public class FlankOpponent : AIBehavior
 				{
 					continue;
 				}
-				float cost = GridCell.LinearDistanceBetweenCells(myCell, cell) + exposure(cell, threats) - 2f * this.enemy.cellPreference(cell);
+				float cost = cellCost(myCell, cell, target, threats);
 				if (cost < bestCost)
 				{
 					best = cell;
@@ -45,6 +45,17 @@ public class FlankOpponent : AIBehavior
 		}
 		choose(best, bestTarget);
 		
+		return desire();
+	}
+	
+	// how far off a flanking cell is; float.MaxValue where it won't do
+	protected virtual float cellCost(GridCell myCell, GridCell cell, GridCell target, List<GridCell> threats)
+	{
+		return GridCell.LinearDistanceBetweenCells(myCell, cell) + exposure(cell, threats) - 2f * this.enemy.cellPreference(cell);
+	}
+	
+	protected virtual float desire()
+	{
 		return 0.3f + 0.6f * this.enemy.personality.aggression - 0.2f * this.enemy.personality.caution;
 	}
 }

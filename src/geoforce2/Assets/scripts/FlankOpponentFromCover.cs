@@ -2,54 +2,23 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // Moves to a cell that has cover itself but sees a soldier who is behind cover from here, in the open.
-public class FlankOpponentFromCover : AIBehavior
+public class FlankOpponentFromCover : FlankOpponent
 {
 	public FlankOpponentFromCover(EnemyCharacter _enemy) : base(_enemy)
 	{
 	}
 	
-	public override float score()
+	protected override float cellCost(GridCell myCell, GridCell cell, GridCell target, List<GridCell> threats)
 	{
-		this.chosenCell = null;
-		GridCell myCell = this.enemy.MyGridCell;
-		List<GridCell> threats = threatCells();
-		List<GridCell> reachable = this.enemy.cellsICanReach();
-		
-		GridCell best = null;
-		GridCell bestTarget = null;
-		float bestCost = float.MaxValue;
-		foreach (GridCell target in threats)
+		if (!cell.hasHalfCoverFromCell(target) || exposure(cell, threats) > 0)
 		{
-			//only soldiers that my current cell can't get at are worth flanking
-			if (!LineHelper.shotBlocked(myCell, target) && !target.hasHalfCoverFromCell(myCell))
-			{
-				continue;
-			}
-			foreach (GridCell cell in reachable)
-			{
-				if (cell == myCell || !cell.flanksCell(target) || !cell.hasHalfCoverFromCell(target))
-				{
-					continue;
-				}
-				if (exposure(cell, threats) > 0)
-				{
-					continue;
-				}
-				float cost = GridCell.LinearDistanceBetweenCells(myCell, cell) - 2f * this.enemy.cellPreference(cell);
-				if (cost < bestCost)
-				{
-					best = cell;
-					bestTarget = target;
-					bestCost = cost;
-				}
-			}
+			return float.MaxValue;
 		}
-		if (best == null)
-		{
-			return 0;
-		}
-		choose(best, bestTarget);
-		
+		return GridCell.LinearDistanceBetweenCells(myCell, cell) - 2f * this.enemy.cellPreference(cell);
+	}
+	
+	protected override float desire()
+	{
 		return 0.5f + 0.6f * this.enemy.personality.aggression + 0.2f * this.enemy.personality.caution;
 	}
 }
