@@ -95,6 +95,7 @@ public class MetroSceneEvent : MonoBehaviour
 			eventArgs.Add("mission_id", missionNameForApsalar);
 			Apsalar.SendEvent(eventArgs, "clk_begin_mission");
 			
+			PlayerValues.tutorialMode = false;
 			MetroTab.lastPanel = transform.parent.name;
 			LoadScreen.levelToLoad = sceneName;
 			Application.LoadLevel("LoadingLand");

@@ -1028,4 +1028,38 @@ public class CombatTests : GameTest, IDisposable
 		Place(pc, 9, 8, 0);
 		Assert.False(marksman.findSomeoneToShoot());
 	}
+
+	[Fact]
+	public void ConfusedSoldierTurnsOnTheMateNextToHimThoughHeCannotSeeHim()
+	{
+		World();
+		PlayerCharacter pc = Soldier("Smith", 5, 5, 0);
+		PlayerCharacter mate = Soldier("Jones", 4, 4, 0);
+		StartTurn();
+		pc.startLeaning(Cell(6, 5));
+		pc.recalculateVisibleCells();
+		Assert.False(pc.canSeeTargetCell(mate.MyGridCell));
+
+		pc.addStatusEffect(new TemporaryFriendlyFire(pc, 2f));
+
+		Assert.True(pc.findSomeoneToShoot());
+		Assert.Equal(mate, pc.personShootingAt);
+	}
+
+	[Fact]
+	public void TerroristKilledByAConfusedComradeIsAnEnemyDeath()
+	{
+		World();
+		EnemyCharacter e = Enemy("Tango", 5, 2, 0);
+		EnemyCharacter buddy = Enemy("Buddy", 5, 7, 0);
+		EnemyCharacter other = Enemy("Other", 6, 7, 0);
+		StartTurn();
+		Assert.False(other.isAlerted);
+
+		buddy.takeDamage(500, Character.damageType.bullet, Vector3.zero, e);
+
+		Assert.True(buddy.isDead());
+		Assert.Equal(1, GameManager.enemiesKilledInTurn);
+		Assert.True(other.isAlerted);
+	}
 }

@@ -111,4 +111,23 @@ public class MenuSceneTests : GameTest
 		Assert.Equal(3, GameManager.difficulty);
 		Assert.Equal("ZMissionsKabulPanel0", MetroTab.lastPanel);
 	}
+
+	[Fact]
+	public void AfterTheTutorialAMissionTakesTheSelectedSquad()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Tap("HeaderBar/LabelButton3");
+		Tap("MessageBox/OKButton");
+		Play.Run("frames 2");
+		Assert.Equal("TutorialLand2", Play.Run("scene"));
+		// the tutorial ends back in the menu
+		Play.Start("MetroUI");
+		Jump("HeaderBar/LabelButton3");
+		Jump("Slider/CampaignPanel/ZMissionsKabul");
+		Tap("Slider/ZMissionsKabul/ZMissionsKabulPanel0/Continue");
+		Play.Run("frames 2");
+		Assert.Equal("Kabul1", Play.Run("scene"));
+		Assert.Equal("Ann", GameManager.m.playerCharacters[0].myInfo.firstName);
+	}
 }

@@ -33,6 +33,36 @@ public class MenuTests : GameTest
 		Assert.False(widget.activeSelf);
 		Assert.True(kept.activeSelf);
 	}
+	[Fact]
+	public void CardListOffersANextPageOnlyWhileItemsAreLeft()
+	{
+		GameObject listObject = new GameObject("List");
+		listObject.SetActive(false);
+		MetroItemListCustom list = listObject.AddComponent<MetroItemListCustom>();
+		list.cardPrefab = new GameObject("Card", typeof(MetroItemListCustomCard));
+		list.prevPrefab = list.nextPrefab = new GameObject("Jump", typeof(MetroItemListCustomJump));
+		int count = 15;
+		list.onRefreshData = delegate(out System.Collections.Generic.List<object> items, out System.Collections.Generic.List<MetroCardDisplayData> displays)
+		{
+			items = new System.Collections.Generic.List<object>();
+			displays = new System.Collections.Generic.List<MetroCardDisplayData>();
+			for (int i = 0; i < count; i++)
+			{
+				items.Add(i);
+				displays.Add(new MetroCardDisplayData("Item" + i, null, "Icon"));
+			}
+		};
+		// a full first page holds 15 cards; after the 16 cards come the previous-page and the next-page card
+		listObject.SetActive(true);
+		Frames(1);
+		Assert.False(listObject.transform.Find("CurrPage").GetChild(17).gameObject.activeSelf);
+
+		count = 16;
+		listObject.SetActive(false);
+		listObject.SetActive(true);
+		Frames(1);
+		Assert.True(listObject.transform.Find("CurrPage").GetChild(17).gameObject.activeSelf);
+	}
 }
 
 // The Metro menu's jobs that the menu scene tests leave out, played through the start's typed commands.
@@ -515,5 +545,32 @@ public class MenuJobTests : GameTest
 		Tap("Slider/SellbackPanel/ItemsList/CurrPage/SellCard(Clone)");
 		Assert.Equal(1350, PlayerPrefs.GetInt("SilverAmount"));
 		Assert.Equal(0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void MessageBoxKeepsTheMenuFromSliding()
+	{
+		Play.Start("MetroUI");
+		OpenPurchase("GearHelmets", 1);
+		Play.Run("frames 2");
+		Assert.False(MetroUISlider.Instance.enableSliding);
+		Tap("MessageBox/CancelButton");
+		Assert.True(MetroUISlider.Instance.enableSliding);
+	}
+
+	[Fact]
+	public void SilverBoughtAfterReturningToTheMenuIsGrantedOnce()
+	{
+		GoogleIAB.TestAddProduct("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99");
+		for (int visit = 1; visit <= 2; visit++)
+		{
+			Play.Start("MetroUI");
+			Jump("HeaderBar/LabelButton6");
+			GoogleIAB.TestApproveNextPurchase();
+			Tap("Slider/StorePanel/_silver4000");
+			Tap("MessageBox/OKButton");
+			Play.Run("frames 2");
+			Assert.Equal(1500 + visit * 4000, MetroData.Instance.Silver);
+		}
 	}
 }

@@ -202,4 +202,152 @@ public class MissionSceneTests : GameTest
 
 		Assert.IsType<TutorialPath>(game.currentTactic);
 	}
+
+	// the level is built, then changed before the GameManager's Start runs
+	void StartMission(string level, System.Action<LevelManager> change)
+	{
+		MetroSquadCreationData.startCreation(1);
+		MetroSquadCreationData.createSquad();
+		PlayerLoop.levelLoader = name =>
+		{
+			Scenes.Load(name);
+			change((LevelManager)Object.FindObjectOfType(typeof(LevelManager)));
+		};
+		Application.LoadLevel(level);
+		Play.Run("frames 3");
+		game = GameManager.m;
+	}
+
+	void Replay()
+	{
+		Play.Run("tap TacOverlay/ReplayButton");
+		for (int f = 0; f < 1000 && game.state != GameManager.GameState.ChoosingForTactic; f++)
+		{
+			Play.Run("frames 1");
+		}
+	}
+
+	// the frames in which a replay ticks it
+	class TickedEvent : RecTimerEvent
+	{
+		public System.Collections.Generic.List<int> frames = new System.Collections.Generic.List<int>();
+
+		public override void tick()
+		{
+			frames.Add(Time.frameCount);
+		}
+	}
+
+	[Fact]
+	public void TheChosenEnemyLayoutSaysWhetherTheEnemiesAreShown()
+	{
+		GameManager.difficulty = 4;
+		StartMission("Kabul1", lm =>
+		{
+			LevelManager.EnemyLayout hard = new LevelManager.EnemyLayout();
+			hard.enemiesToSpawn = lm.enemyLayouts[0].enemiesToSpawn;
+			hard.spawnPoints = new System.Collections.Generic.List<EnemySpawnPoint>(lm.enemyLayouts[0].spawnPoints);
+			hard.guaranteedSpawnPoints = new System.Collections.Generic.List<EnemySpawnPoint>();
+			hard.showEnemies = true;
+			lm.enemyLayoutsHard = new System.Collections.Generic.List<LevelManager.EnemyLayout> { hard };
+		});
+
+		Assert.Equal(GameManager.GameState.SelectingDoors, game.state);
+		Assert.All(game.enemyCharacters, e => Assert.False(e.isHidden));
+	}
+
+	[Fact]
+	public void TheTurnAfterAReplayStillSlowsDownAtItsEnd()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		RunTurn();
+		Replay();
+		Assert.Equal(GameManager.GameState.ChoosingForTactic, game.state);
+
+		for (int i = 0; i < 4; i++)
+		{
+			Play.Run("tap TacOverlay/SoldierBar/Soldier" + i + "/Mug");
+		}
+		Play.Run("tap TacOverlay/BreachButton");
+		float slowest = 1f;
+		for (int f = 0; f < 1000 && game.state != GameManager.GameState.ChoosingForTactic && game.state != GameManager.GameState.GameOver; f++)
+		{
+			Play.Run("frames 1");
+			if (game.state == GameManager.GameState.TurnPlayback)
+			{
+				slowest = Mathf.Min(slowest, Time.timeScale);
+			}
+		}
+
+		Assert.True(slowest < 0.5f);
+	}
+
+	[Fact]
+	public void EachReplayTicksATimerEventAsOftenAsTheFirst()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		RunTurn();
+		TickedEvent timer = new TickedEvent();
+		game.gameRecording.CurrentTurn.timerEvents.Add(timer);
+
+		Replay();
+		int first = timer.frames.Count;
+		Replay();
+
+		Assert.NotEqual(0, first);
+		Assert.Equal(first, timer.frames.Count - first);
+	}
+
+	// a soldier stood on a cell of the room, as a turn would have moved him there
+	static void PutOn(Character c, int x, int z)
+	{
+		c.MyGridCell.occupants.Remove(c);
+		c.transform.position = GridManager.gridManager.getCell(x, z).position;
+		c.virtuaMan.position = c.transform.position;
+		c.setupGridCoordinates();
+	}
+
+	[Fact]
+	public void AMedicTapsTheFallenMateHeIsToStabilize()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		PlayerCharacter[] squad = game.playerCharacters;
+		Assert.Equal(CharacterInfo.EnumeratedSpec.Medic, squad[1].myInfo.enumeratedSpec);
+		PutOn(squad[1], 23, 11);
+		PutOn(squad[2], 21, 11);
+		PutOn(squad[3], 24, 12);
+		squad[2].takeDamage(1000, Character.damageType.bullet, Vector3.zero, game.enemyCharacters[0]);
+		squad[3].takeDamage(1000, Character.damageType.bullet, Vector3.zero, game.enemyCharacters[0]);
+		Play.Run("tap TacOverlay/SoldierBar/Soldier1/Mug");
+		Play.Run("frames 15");
+		game.startChoosingForStabilize();
+		Play.Run("frames 3");
+
+		Play.Run("cell 24 12");
+
+		Assert.Equal(squad[3], ((UseStabilize)game.currentTactic).useSpecial.targetCharacter);
+	}
+
+	[Fact]
+	public void ATapOnAnEnemyNotYetSeenDoesNotMakeHimTheSurpriseTarget()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		EnemyCharacter hidden = game.enemyCharacters[0];
+		// his body, which a tap hits, on the enemies' layer
+		hidden.gameObject.AddComponent<CharacterController>();
+		hidden.gameObject.layer = LayerMasks.enemyLayer;
+		Play.Run("tap TacOverlay/SoldierBar/Soldier2/Mug");
+		Play.Run("frames 15");
+		game.startChoosingForSurprise();
+		Play.Run("frames 3");
+
+		Play.Run("cell " + hidden.MyGridCell.xCoordinate + " " + hidden.MyGridCell.zCoordinate);
+
+		Assert.True(hidden.isHidden);
+		Assert.Null(((SurpriseTactic)game.currentTactic).chooseSurprise.targetCharacter);
+	}
 }

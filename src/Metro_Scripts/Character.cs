@@ -379,9 +379,10 @@ public class Character : MonoBehaviour {
             GameManager.m.addADeadEnemy(dyingGuy);
         }
 
+		if(this.isEnemy())
+            GameManager.m.enemyDied(deathAction);
 		if(this.isEnemy() && shooter.isPlayer())
         {
-            GameManager.m.enemyDied(deathAction);
 
             ((PlayerCharacter)shooter).enemyAssists[this.recordingId] = false;
             ((PlayerCharacter)shooter).enemyKills[this.recordingId] = true;
@@ -403,7 +404,7 @@ public class Character : MonoBehaviour {
             eventArgs.Add("enemy_soldier_position", this.myCoordinateString());
             Apsalar.SendEvent(eventArgs, "killed_enemy_" + myLocationString);
         }
-        else
+        else if(!this.isEnemy())
         {
             GameManager.m.playerDied(deathAction);
 

@@ -636,7 +636,7 @@ public class GameManager : MonoBehaviour
 			//Doing some updating for the entry type
 	        NGUI_TacOverlay.tacOverlay.doorEntryManager.AfterUav();
 
-			if(levelManager.enemyLayouts[0].showEnemies)
+			if(eLayout.showEnemies)
 			{
 				foreach(EnemyCharacter eC in enemyCharacters)
 				{
@@ -656,7 +656,7 @@ public class GameManager : MonoBehaviour
 	        betweenTurnCountdown = 2;
 	        NGUI_TacOverlay.tacOverlay.nextTurnIndicator.gameObject.SetActive(false);
 
-			if(levelManager.enemyLayouts[0].showEnemies)
+			if(eLayout.showEnemies)
 			{
 				foreach(EnemyCharacter eC in enemyCharacters)
 				{
@@ -1215,6 +1215,7 @@ public class GameManager : MonoBehaviour
 			gameRecording.currentPlaybackTime = 0;
 			gameRecording.currentTimerEventIndex = 0;
 			gameRecording.currentEventIndex = 0;
+			gameRecording.CurrentTurn.activeTimerEvents.Clear();
 			
 			Time.timeScale=1f;
             AudioController.SetCategoryPitch("SFX", 1);
@@ -1348,6 +1349,7 @@ public class GameManager : MonoBehaviour
 		if (gameRecording.currentPlaybackTime == 0)
 		{
 			jump0=true;
+			turnSlowdownStarted=false;
 			if(doingBombDefusal())
 			{
 				NGUI_TacOverlay.tacOverlay.whiteFlash.alpha=0;

@@ -549,7 +549,6 @@ public class PlayerCharacter : Character{
 					// pivoting
 					closeUpShotTarget = pc;
 					canShootCloseUpshot = true;
-					return true;
 				}
 			}
 		}

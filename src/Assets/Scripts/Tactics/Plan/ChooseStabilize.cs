@@ -112,7 +112,7 @@ public class ChooseStabilize: Choice {
                     if (potentialCell != null) {
                         if (allowedCells.Contains(potentialCell)) {
                             GameManager.m.gameCamera.movementClaimed = true;
-                            selectTarget(allowedMans[allowedCells.IndexOf(potentialCell)]);
+                            selectTarget(allowedMans.Find(m => m.MyGridCell == potentialCell));
                             NGUI_TacOverlay.tacOverlay.slideInChoices();
                         }
                     }
@@ -137,7 +137,7 @@ public class ChooseStabilize: Choice {
                 GridCell potentialCell = DrawnPath.Vec3ToGridCell(hit.point);
                 if (potentialCell != null) {
                     if (allowedCells.Contains(potentialCell)) {
-                        selectTarget(allowedMans[allowedCells.IndexOf(potentialCell)]);
+                        selectTarget(allowedMans.Find(m => m.MyGridCell == potentialCell));
                         NGUI_TacOverlay.tacOverlay.slideInChoices();
                     }
                 }

@@ -70,7 +70,7 @@ public class ChooseSurprise: Choice {
                 if (Physics.Raycast(gameCam.ScreenPointToRay(GarnotixInput.lastPosition),out hit,1000f,LayerMasks.enemyOrPassableGrid)) {
                     //check for direct character selection
                     EnemyCharacter potentialTarget = hit.collider.GetComponent<EnemyCharacter>();
-                    if (potentialTarget != null) {
+                    if (potentialTarget != null && !potentialTarget.isHidden) {
                         GameManager.m.gameCamera.movementClaimed = true;
                         selectTarget(potentialTarget);
                         return; 
@@ -97,7 +97,7 @@ public class ChooseSurprise: Choice {
             if (!GarnotixInput.FingerMovedSinceFirstDown() && !UICamera.hoveredObject && Physics.Raycast(gameCam.ScreenPointToRay(GarnotixInput.lastPosition),out hit, 1000f,LayerMasks.enemyOrPassableGrid)) {
                 //check for direct character selection
                 EnemyCharacter potentialTarget = hit.collider.GetComponent<EnemyCharacter>();
-                if (potentialTarget != null) {
+                if (potentialTarget != null && !potentialTarget.isHidden) {
                     GameManager.m.gameCamera.movementClaimed = true;
                     selectTarget(potentialTarget);
                     return;

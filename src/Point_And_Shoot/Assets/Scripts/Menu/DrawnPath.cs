@@ -597,7 +597,7 @@ public class DrawnPath : MonoBehaviour
         }
 
         int vertexIndex = 0;
-        for (int t = 0; t < triangles.Length - 6; t += 6)
+        for (int t = 0; t < triangles.Length; t += 6)
         {
             triangles[t] = vertexIndex;
             triangles[t + 1] = vertexIndex + 1;

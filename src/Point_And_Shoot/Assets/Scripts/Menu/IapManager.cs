@@ -63,7 +63,6 @@ public class IapManager : MonoBehaviour
     void GoogleIAB_Supported()
     {
         GoogleIABManager.purchaseSucceededEvent += GoogleIAB_purchaseSuccessfulEvent;
-        GoogleIABManager.purchaseFailedEvent += StoreKitManager_purchaseFailedEvent;
         GoogleIABManager.queryInventorySucceededEvent += GoogleIABManager_queryInventorySucceededEvent;
         GoogleIABManager.queryInventoryFailedEvent += GoogleIABManager_queryInventoryFailedEvent;
         GoogleIABManager.consumePurchaseFailedEvent += GoogleIABManager_consumePurchaseFailedEvent;
@@ -152,6 +151,14 @@ public class IapManager : MonoBehaviour
     void OnDisable()
     {
         GoogleIAB.unbindService();
+        GoogleIABManager.billingSupportedEvent -= GoogleIAB_Supported;
+        GoogleIABManager.billingNotSupportedEvent -= GoogleIAB_NotSupported;
+        GoogleIABManager.purchaseFailedEvent -= StoreKitManager_purchaseFailedEvent;
+        GoogleIABManager.purchaseSucceededEvent -= GoogleIAB_purchaseSuccessfulEvent;
+        GoogleIABManager.queryInventorySucceededEvent -= GoogleIABManager_queryInventorySucceededEvent;
+        GoogleIABManager.queryInventorySucceededEvent -= GoogleIABManager_refreshInventorySucceededEvent;
+        GoogleIABManager.queryInventoryFailedEvent -= GoogleIABManager_queryInventoryFailedEvent;
+        GoogleIABManager.consumePurchaseFailedEvent -= GoogleIABManager_consumePurchaseFailedEvent;
     }
 
     public void BuyTheThing(MetroIapCard theThing)

@@ -218,7 +218,7 @@ public class MetroItemListCustom : MonoBehaviour, IRefreshable
 			aCards[counter].SetActive(true);
 			aCards[counter].transform.localPosition = GetPos(counter + indexOffset, 0f);
 		}
-		if(counter == itemsOnPage)
+		if(aStartIndex + counter < items.Count)
 		{
 			aCards[nextCard].SetActive(true);
 		}

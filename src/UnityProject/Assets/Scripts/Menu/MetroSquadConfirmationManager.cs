@@ -59,10 +59,6 @@ public class MetroSquadConfirmationManager : MonoBehaviour
                 MetroUISlider.Instance.enableSliding = true;
             }
         }
-        else
-        {
-            MetroUISlider.Instance.enableSliding = true;
-        }
 
         if (Application.isEditor)
         {

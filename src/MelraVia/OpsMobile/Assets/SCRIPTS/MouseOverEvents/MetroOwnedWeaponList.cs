@@ -275,7 +275,7 @@ public class MetroOwnedWeaponList : MonoBehaviour, IRefreshable
 			aCards[j].transform.localPosition = GetPos(j + indexOffset, 0);
 		}
 		
-		if(j == numCards)
+		if(aStartIndex + j < activeItems.Count)
 		{
 			aCards[nextCard].SetActive(true);
 		}
