@@ -30,7 +30,7 @@ public static class AfterActionScene
 		GameObject saveQuitButton = Button(t, "SaveQuitButton", root);
 		GameObject replayButton = Button(t, "ReplayButton", root);
 		GameObject facebookButton = Button(t, "FacebookButton", root);
-		aar.buttonColliders = new Collider[] { continueButton.GetComponent<Collider>(), saveQuitButton.GetComponent<Collider>(), replayButton.GetComponent<Collider>(), facebookButton.GetComponent<Collider>() };
+		aar.buttonColliders = new Collider[] { continueButton.AddComponent<BoxCollider>(), saveQuitButton.AddComponent<BoxCollider>(), replayButton.AddComponent<BoxCollider>(), facebookButton.AddComponent<BoxCollider>() };
 
 		Transform team = Child(t, "TeamReport").transform;
 		aar.teamReportScreen = team.gameObject;
@@ -151,7 +151,6 @@ public static class AfterActionScene
 	{
 		NGUI_GenericButton button = Child<NGUI_GenericButton>(parent, name);
 		button.target = report;
-		button.gameObject.AddComponent<BoxCollider>();
 		return button.gameObject;
 	}
 

@@ -48,7 +48,7 @@ public static class MenuScene
 		string[] navPanels = { "MainPanel", "SquadPanel", "CampaignPanel", "MarketPanel", "ArmoryPanel", "StorePanel" };
 		for (int i = 0; i < navPanels.Length; i++)
 		{
-			Jump("LabelButton" + (i + 1), header.transform, navPanels[i], typeof(UILabel), typeof(MetroColorIfPanel)).GetComponent<UILabel>().text = navPanels[i];
+			Jump("LabelButton" + (i + 1), header.transform, navPanels[i], typeof(UILabel), typeof(MetroColorIfPanel));
 		}
 
 		GameObject box = Root("MessageBox", typeof(MetroMessageBox));
@@ -430,7 +430,7 @@ public static class MenuScene
 		soldier.gunHandle = Make("GunHandle", go.transform).transform;
 		soldier.internalCameraPivot = Make("CameraPivot", go.transform).transform;
 		soldier.patchParent = Make("PatchParent", go.transform).transform;
-		soldier.headCenter = Make("HeadCenter", Make("Head", go.transform).transform).transform;
+		soldier.headCenter = Make("HeadCenter", go.transform).transform;
 		soldier.skinRenderer = Make("Skin", go.transform, typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
 		soldier.ikLimb = Make("LeftArmIK", go.transform, typeof(IKLimb)).GetComponent<IKLimb>();
 		soldier.ikLimb.target = Make("Target", soldier.ikLimb.transform).transform;

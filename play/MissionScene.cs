@@ -178,9 +178,8 @@ public static class MissionScene
 	static GameManager.InsertionPoint InsertionPoint(Transform level, int d, GameObject doorEntry)
 	{
 		GameManager.InsertionPoint ip = new GameManager.InsertionPoint();
-		ip.name = ((char)('A' + d)).ToString();
 		ip.doorCell = doors[d];
-		Transform entry = Child(level, "Entry" + ip.name).transform;
+		Transform entry = Child(level, "Entry" + (char)('A' + d)).transform;
 		entry.position = new Vector3(doors[d].x, 0, doors[d].y);
 		ip.breachCutscene = entry.gameObject.AddComponent<BreachCutscene>();
 		ip.breachCutscene.breachChargePoint = Child(entry, "BreachCharge").transform;
@@ -247,7 +246,6 @@ public static class MissionScene
 		Transform arm = Child(pivot.transform, "CameraArm").transform;
 		GameCamera cam = Child<GameCamera>(arm, "GameCamera");
 		cam.gameObject.AddComponent<Camera>();
-		cam.gameObject.tag = "MainCamera";
 		cam.fadeThing = cam.gameObject.AddComponent<PlayMakerFSM>();
 		cam.pivot = pivot.transform;
 		cam.isoTrans = Child(pivot.transform, "IsoArm").transform;
@@ -256,7 +254,6 @@ public static class MissionScene
 		cam.overTrans = cam.isoTrans;
 		cam.rotatedPivot = Root("RotatedPivot").transform;
 		cam.followCam = Root("FollowCamera").AddComponent<Camera>();
-		cam.followCam.enabled = false;
 		cam.broCamera = Root("ActionCamera").AddComponent<Camera>();
 		cam.broCamera.enabled = false;
 		cam.broCamera.gameObject.AddComponent<ActionCamera>();

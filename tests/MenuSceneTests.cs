@@ -55,11 +55,14 @@ public class MenuSceneTests : GameTest
 	[Fact]
 	public void BuyingAnItemTakesItsSilver()
 	{
+		PlayerPrefs.SetInt("prevPurchases_virt", 4);
 		Play.Start("MetroUI");
 		Buy("GearHelmets", 1);
 		Assert.Equal("900", Play.Run("label HeaderBar/SilverLabel"));
 		Assert.Equal(900, PlayerPrefs.GetInt("SilverAmount"));
+		Assert.Equal(5, PlayerPrefs.GetInt("prevPurchases_virt"));
 		Assert.Equal(1, MetroData.Instance.CreateInventoryObject().HasItem("Prefab_Helmet_SealMICH2000_SAS_FlippedDown"));
+		Assert.Contains("\"Prefab_Helmet_SealMICH2000_SAS_FlippedDown\":\"GearHelmets,1,", PlayerPrefs.GetString("Inventory"));
 		Assert.Equal(0, Debug.errorCount);
 	}
 
@@ -75,6 +78,7 @@ public class MenuSceneTests : GameTest
 		Tap("Slider/EquipGearHelmets/EquipGearHelmetsPanel1/Purchasable/PurchasableButton");
 		Assert.Contains("\"Helmet\":\"Prefab_Helmet_SealMICH2000_SAS_FlippedDown\"", PlayerPrefs.GetString("Squad1Soldier2"));
 		Assert.Equal(0, MetroData.Instance.CreateInventoryObject().HasItem("Prefab_Helmet_SealMICH2000_SAS_FlippedDown"));
+		Assert.Equal(1, MetroData.Instance.CreateInventoryObject().HasItem("Prefab_Helmet_SpecForcesMICH2000"));
 		Assert.Equal(0, Debug.errorCount);
 	}
 
@@ -91,6 +95,7 @@ public class MenuSceneTests : GameTest
 		Tap("Slider/EquipTab/EquipTabPanel4/Purchasable/PurchasableButton");
 		Assert.Contains("\"Gun\":\"Prefab_AR15_Base\"", PlayerPrefs.GetString("Squad1Soldier1"));
 		Assert.Equal("active", Play.Run("active Slider/EquipTab/EquipTabPanel4/EquippedLabel"));
+		Assert.Equal(0, MetroData.Instance.CreateInventoryObject().HasItem("Prefab_AR15_Base"));
 		Assert.Equal(0, Debug.errorCount);
 	}
 

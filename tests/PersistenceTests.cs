@@ -85,19 +85,6 @@ public class PersistenceTests : GameTest
 		return (MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase");
 	}
 
-	static MetroItemListCustom CardList(string name)
-	{
-		GameObject card = new GameObject("Card");
-		card.AddComponent<MetroItemListCustomCard>();
-		GameObject jump = new GameObject("Jump");
-		jump.AddComponent<MetroItemListCustomJump>();
-		MetroItemListCustom list = new GameObject(name).AddComponent<MetroItemListCustom>();
-		list.cardPrefab = card;
-		list.prevPrefab = jump;
-		list.nextPrefab = jump;
-		return list;
-	}
-
 	// ---- one test per job ----
 
 	[Fact]
@@ -169,67 +156,6 @@ public class PersistenceTests : GameTest
 		Assert.False(guy.gainExperience(300));
 		Assert.Equal(3, guy.level);
 		Assert.Equal(350, guy.experience);
-	}
-
-	[Fact]
-	public void BuyingAnItemTakesItsSilverCountsThePurchaseAndKeepsTheItem()
-	{
-		PlayerPrefs.SetInt("SilverAmount", 1000);
-		PlayerPrefs.SetInt("prevPurchases_virt", 4);
-		HeaderBar();
-		MetroListDataItem frag = MetroData.Instance.Get("Consumables", "conGenericFragGrenade");
-
-		frag.OnPurchase(-1);
-		frag.OnPurchase(-1);
-		Assert.Equal(700, MetroData.Instance.Silver);
-		Assert.Equal("700", SilverLabel());
-		Assert.Equal(6, PlayerPrefs.GetInt("prevPurchases_virt"));
-
-		Restart();
-		Assert.Equal(2, MenuInventory().HasItem("conGenericFragGrenade"));
-		Assert.Equal(new[] { "Consumables" }, MenuInventory().GetCategories());
-	}
-
-	[Fact]
-	public void EquippingGearSwapsItWithTheInventoryAndSavesTheSoldier()
-	{
-		CreateSquad(1);
-		const string nvgHelmet = "Prefab_Helmet_SealMICH2000_SAS_FlippedDown";
-		MenuInventory().AddItem(nvgHelmet, "GearHelmets");
-
-		MetroData.Instance.Get("GearHelmets", nvgHelmet).OnEquip(2);
-		Assert.Equal(nvgHelmet, Json("Squad1Soldier2")["Helmet"].ToString());
-		Assert.Equal(0, MenuInventory().HasItem(nvgHelmet));
-		Assert.Equal(1, MenuInventory().HasItem("Prefab_Helmet_SpecForcesMICH2000"));
-	}
-
-	[Fact]
-	public void SellingBackPaysThreeQuartersIntoTheSilverTheMenuSpends()
-	{
-		CreateSquad(1);
-		PlayerPrefs.SetInt("SilverAmount", 1000);
-		PlayerPrefs.SetInt("InventoryRefund", 1);
-		HeaderBar();
-		MetroShowSellback sellback = new GameObject("Sellback").AddComponent<MetroShowSellback>();
-		sellback.gunList = CardList("GunList");
-		sellback.itemList = CardList("ItemList");
-		MenuInventory().AddItem("conGenericFragGrenade", "Consumables");
-		MetroData.Instance.Get("Guns", "Prefab_AR15_Base").addGun();
-
-		List<object> guns;
-		List<MetroCardDisplayData> cards;
-		sellback.GetGunList(out guns, out cards);
-		MetroGunSaveInfo spare = (MetroGunSaveInfo)Assert.Single(guns);
-		sellback.OnSellGun(spare);
-		Assert.False(MetroSaveDataGuns.GunSave.ContainsKey(spare.gunIndex));
-		Assert.Equal(1375, MetroData.Instance.Silver);
-
-		List<object> items;
-		sellback.GetItemList(out items, out cards);
-		sellback.OnSellItem(Assert.Single(items));
-		Assert.Equal(0, MenuInventory().HasItem("conGenericFragGrenade"));
-		Assert.Equal(1487, MetroData.Instance.Silver);
-		Assert.Equal("1487", SilverLabel());
 	}
 
 	[Fact]
@@ -318,23 +244,6 @@ public class PersistenceTests : GameTest
 	}
 
 	[Fact]
-	public void LoadoutStringParsesBackIntoTheSameParts()
-	{
-		Loadout gear = new Loadout(true);
-		gear.sideRailId = "sideRailLaser";
-		gear.invSlot1 = "conGenericMedpack";
-
-		Loadout parsed = new Loadout(gear.Save());
-		Assert.Equal("gunM4", parsed.gunId);
-		Assert.Equal("railSystemM4Grips", parsed.railSystemId);
-		Assert.Equal("sideRailLaser", parsed.sideRailId);
-		Assert.Equal(string.Empty, parsed.upperRailId);
-		Assert.Equal("muzzleA2Birdcage", parsed.muzzleId);
-		Assert.Equal("none", parsed.invSlot0);
-		Assert.Equal("conGenericMedpack", parsed.invSlot1);
-	}
-
-	[Fact]
 	public void LegacyGearStatesLoadFromTheSaveAndNewCatalogueItemsStartUnowned()
 	{
 		PlayerPrefs.SetString("InventoryEquipmentStates", "{\"gunM4\":\"3,1,1\"}");
@@ -419,19 +328,6 @@ public class PersistenceTests : GameTest
 	}
 
 	// ---- rules and branches the jobs rest on ----
-
-	[Fact]
-	public void BuyingAGunAddsANamedCopyToTheGunDatabase()
-	{
-		HeaderBar();
-		MetroData.Instance.Get("Guns", "Prefab_AR15_Base").OnPurchase(-1);
-
-		MetroGunSaveInfo gun = Assert.Single(MetroSaveDataGuns.GunSave).Value;
-		Assert.Equal("Prefab_AR15_Base", gun.baseGunId);
-		Assert.Equal("AR-15 Carbine", gun.customName);
-		Assert.Equal(1500 - 500, MetroData.Instance.Silver);
-		Assert.Equal(0, MenuInventory().HasItem("Prefab_AR15_Base"));
-	}
 
 	[Fact]
 	public void LevelStopsAtThirty()

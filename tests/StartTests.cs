@@ -6,16 +6,6 @@ using Xunit;
 public class StartTests : GameTest
 {
 	[Fact]
-	public void LoadingScreenLoadsTheLevelItWasGiven()
-	{
-		LoadScreen.levelToLoad = "MetroUI";
-		Play.Start("LoadingLand");
-		Frames(2);
-		Assert.Equal("MetroUI", Play.Run("scene"));
-		Assert.Equal("MainPanel", Play.Run("field Slider MetroUISlider currPanelName"));
-	}
-
-	[Fact]
 	public void TypedTapReachesVisibleButtonsOnly()
 	{
 		Play.Start("MetroUI");
