@@ -126,6 +126,7 @@ public class MetroListDataSquad : MetroListDataItem
 				selectedSquadLibraryItem.RefreshLinks();
 			}
 			
+			MetroData.Instance.SaveAll();
 			MetroUISlider.Instance.ScrollTo("SquadPanel");
 		}
 		else

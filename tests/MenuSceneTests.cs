@@ -4,10 +4,10 @@ using Xunit;
 // The menu scene as the start builds it, played through typed commands.
 public class MenuSceneTests : GameTest
 {
-	static void CreateSquad()
+	static void CreateSquad(string squad = "SquadsPanel0")
 	{
 		Jump("Slider/MainPanel/Squads");
-		Jump("Slider/Squads/SquadsPanel0/Owned/OwnedButton");
+		Jump("Slider/Squads/" + squad + "/Owned/OwnedButton");
 		Tap("Slider/PortraitPanel1/editFirstName");
 		Type("ann");
 		for (int i = 1; i <= 4; i++)
@@ -80,6 +80,22 @@ public class MenuSceneTests : GameTest
 		Assert.Equal(0, MetroData.Instance.CreateInventoryObject().HasItem("Prefab_Helmet_SealMICH2000_SAS_FlippedDown"));
 		Assert.Equal(1, MetroData.Instance.CreateInventoryObject().HasItem("Prefab_Helmet_SpecForcesMICH2000"));
 		Assert.Equal(0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void NewSquadShowsSelectedAndTheSquadSelectedIsSaved()
+	{
+		PlayerPrefs.SetInt("SilverAmount", 5000);
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("Slider/SquadPanel/ChangeSquad");
+		Tap("Slider/Squads/SquadsPanel1/Purchasable/PurchasableButton");
+		Tap("MessageBox/OKButton");
+		CreateSquad("SquadsPanel1");
+		Assert.Equal("active", Play.Run("active Slider/Squads/SquadsPanel1/Owned/OwnedLabel"));
+		Tap("Slider/Squads/SquadsPanel0/Owned/OwnedButton");
+		Assert.Equal(1, PlayerPrefs.GetInt("CurrentlySelectedSquad"));
+		Assert.Contains("\"SquadIndex\":1", PlayerPrefs.GetString("SelectedSquad"));
 	}
 
 	[Fact]

@@ -321,6 +321,7 @@ public class MetroSquadCreationData
         {
             dataList.RefreshLinks();
         }
+        MetroData.Instance.Get("Squads", "Squad" + si).RefreshLinks();
 
         if (savedSelectedSquad.SquadIndex == 1)
         {
