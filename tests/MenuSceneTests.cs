@@ -99,6 +99,17 @@ public class MenuSceneTests : GameTest
 	}
 
 	[Fact]
+	public void GearNotBoughtIsNotPutOn()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("Slider/SquadPanel/Soldier1");
+		Jump("Slider/Soldier1Panel/GearVests");
+		Tap("Slider/EquipGearVests/EquipGearVestsPanel1/Purchasable/PurchasableButton");
+		Assert.Equal("Prefab_Vest_SPEAR", MetroData.Instance.GetSquaddie(1, 1).vest);
+	}
+
+	[Fact]
 	public void BoughtGunEquippedOnASoldierIsSaved()
 	{
 		Play.Start("MetroUI");

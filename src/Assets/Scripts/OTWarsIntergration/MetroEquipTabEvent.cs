@@ -36,6 +36,11 @@ public class MetroEquipTabEvent : MonoBehaviour
 				}
 				return;
 			}
+			// gear that costs silver is put on only from the inventory
+			if(item is MetroListDataGear && item.silverCost > 0 && MetroData.Instance.CreateInventoryObject().HasItem(item.gameObject.name) == 0)
+			{
+				return;
+			}
 			
 			// consumables go into the slot picked on the soldier's panel
 			item.OnEquip(soldier, (consumableSlot != 0) ? consumableSlot : MetroData.Instance.CurrentItemSlot);
