@@ -132,6 +132,10 @@ public static class MenuScene
 			{
 				Jump(gear, soldierPanel.transform, "Equip" + gear + "Panel0");
 			}
+			for (int slot = 1; slot <= 2; slot++)
+			{
+				Jump("Slot" + slot, soldierPanel.transform, "EquipConsumablesPanel0", typeof(MetroSetInventorySlot)).GetComponent<MetroSetInventorySlot>().inventorySlot = slot;
+			}
 			// the soldier's guns: opening the list hands them to the equip tab for this soldier
 			GameObject gunList = Make("GunList", soldierPanel.transform, typeof(MetroOwnedWeaponList));
 			GunList(gunList, card, prevCard, nextCard, i, equipTabObject, workbench);
@@ -148,6 +152,8 @@ public static class MenuScene
 		{
 			Tab("Equip" + gear, slider, gear, equipPanel);
 		}
+		// the soldier's own consumables (the market's tab shows the squad-wide ones)
+		Tab("EquipConsumables", slider, string.Empty, equipPanel).rawData = MetroData.Instance.GetCategory("Consumables").FindAll(item => !item.globalConsumable);
 
 		GameObject campaign = Panel("CampaignPanel", slider);
 		foreach (string missions in missionTabs)
@@ -233,11 +239,12 @@ public static class MenuScene
 		return button;
 	}
 
-	static void Tab(string name, Transform slider, string dataString, GameObject detailPanelPrefab)
+	static MetroItemListTab Tab(string name, Transform slider, string dataString, GameObject detailPanelPrefab)
 	{
 		MetroItemListTab tab = Panel(name, slider, typeof(MetroItemListTab)).GetComponent<MetroItemListTab>();
 		tab.dataString = dataString;
 		tab.detailPanelPrefab = detailPanelPrefab;
+		return tab;
 	}
 
 	static void GunList(GameObject go, GameObject card, GameObject prevCard, GameObject nextCard, int soldierID, GameObject detailTab, MetroWorkbenchDetailsPanel workbench)

@@ -110,6 +110,23 @@ public class MenuSceneTests : GameTest
 	}
 
 	[Fact]
+	public void ConsumablePutInASoldiersSlotGoesWithHimOnTheMission()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("Slider/SquadPanel/Soldier1");
+		Jump("Slider/Soldier1Panel/Slot2");
+		Tap("Slider/EquipConsumables/EquipConsumablesPanel2/Purchasable/PurchasableButton");
+		Assert.Contains("\"InvSlot1\":\"conSickNastyEnergyDrink\"", PlayerPrefs.GetString("Squad1Soldier1"));
+		Jump("HeaderBar/LabelButton3");
+		Jump("MessageBox/CancelButton");
+		Jump("Slider/CampaignPanel/ZMissionsKabul");
+		Tap("Slider/ZMissionsKabul/ZMissionsKabulPanel0/Continue");
+		Play.Run("frames 2");
+		Assert.Equal("conSickNastyEnergyDrink(Clone)", GameManager.m.playerCharacters[0].itemTwo.name);
+	}
+
+	[Fact]
 	public void BoughtGunEquippedOnASoldierIsSaved()
 	{
 		Play.Start("MetroUI");
