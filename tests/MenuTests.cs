@@ -323,6 +323,17 @@ public class MenuJobTests : GameTest
 	}
 
 	[Fact]
+	public void GunNamedOnTheWorkbenchIsSaved()
+	{
+		Play.Start("MetroUI");
+		Buy("Guns", 0);
+		GunOnWorkbench();
+		Tap("Slider/WorkbenchDetailsPanel/GunName");
+		Type("desert fox");
+		Assert.Contains(",Desert fox,", PlayerPrefs.GetString("GunDatabase"));
+	}
+
+	[Fact]
 	public void GunNameIsCutToTwentyLettersAndAnEmptyNameKeepsTheOldOne()
 	{
 		Play.Start("MetroUI");

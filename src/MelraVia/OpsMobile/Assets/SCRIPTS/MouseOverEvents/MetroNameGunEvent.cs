@@ -92,6 +92,7 @@ public class MetroNameGunEvent : MonoBehaviour
 				}
 				
 				workbench.customGun.customName = gunName;
+				MetroData.Instance.SaveAll();
 				nameLabel.text = gunName;
 				keyboard = null;
 				
