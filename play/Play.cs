@@ -147,7 +147,8 @@ public static class Play
 		return Frames(2);
 	}
 
-	// An object by its path in the scene, "Root/Child/Grandchild", inactive ones included.
+	// An object by its path in the scene, "Root/Child/Grandchild", inactive ones included; a step "Name#N" takes
+	// the Nth child of that name, from 0.
 	public static GameObject Find(string path)
 	{
 		string[] names = path.Trim('/').Split('/');
@@ -155,7 +156,11 @@ public static class Play
 		{
 			if (root.name == names[0])
 			{
-				Transform found = names.Length == 1 ? root.transform : root.transform.Find(path.Trim('/').Substring(names[0].Length + 1));
+				Transform found = root.transform;
+				for (int i = 1; i < names.Length && found != null; i++)
+				{
+					found = Child(found, names[i]);
+				}
 				if (found != null)
 				{
 					return found.gameObject;
@@ -163,6 +168,20 @@ public static class Play
 			}
 		}
 		throw new ArgumentException("no object " + path);
+	}
+
+	static Transform Child(Transform parent, string step)
+	{
+		string[] parts = step.Split('#');
+		int skip = parts.Length > 1 ? int.Parse(parts[1]) : 0;
+		foreach (Transform child in parent)
+		{
+			if (child.name == parts[0] && skip-- == 0)
+			{
+				return child;
+			}
+		}
+		return null;
 	}
 
 	static TouchScreenKeyboard Keyboard()

@@ -100,6 +100,18 @@ public class MenuSceneTests : GameTest
 	}
 
 	[Fact]
+	public void AnyGunOfTheArmoryGoesOnTheWorkbench()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("HeaderBar/LabelButton5");
+		Jump("Slider/ArmoryPanel/GunList/CurrPage/ItemCard(Clone)#2");
+		Assert.Equal("WorkbenchDetailsPanel", Panel());
+		MetroOwnedWeaponList armory = Play.Find("Slider/ArmoryPanel/GunList").GetComponent<MetroOwnedWeaponList>();
+		Assert.Same(armory.activeItems[2], Play.Find("Slider/WorkbenchDetailsPanel").GetComponent<MetroWorkbenchDetailsPanel>().customGun);
+	}
+
+	[Fact]
 	public void LaunchingAMissionLoadsItsLevelThroughTheLoadingScreen()
 	{
 		Play.Start("MetroUI");
