@@ -316,7 +316,9 @@ public static class MenuScene
 		Make("OwnedLabel", owned.transform);
 		GameObject purchasableButton = Make("PurchasableButton", Make("Purchasable", t).transform);
 		Make("Label", purchasableButton.transform, typeof(TextMesh));
-		Make("WorkbenchShortcut", t);
+		UIButtonMessage shortcut = Make("WorkbenchShortcut", t, typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+		shortcut.target = panel;
+		shortcut.functionName = "goToWorkbench";
 		Make("EquippedLabel", t, typeof(TextMesh));
 		Make("Count", t, typeof(UILabel));
 		Make("StarText", t, typeof(UILabel));

@@ -112,6 +112,20 @@ public class MenuSceneTests : GameTest
 	}
 
 	[Fact]
+	public void WorkbenchShortcutTakesTheSoldiersGunToTheWorkbench()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("HeaderBar/LabelButton2");
+		Jump("Slider/SquadPanel/Soldier1");
+		Tap("Slider/Soldier1Panel/Guns");
+		Jump("Slider/EquipTab/EquipTabPanel2/WorkbenchShortcut");
+		Assert.Equal("WorkbenchDetailsPanel", Panel());
+		MetroGunSaveInfo gun = Play.Find("Slider/EquipTab/EquipTabPanel2").GetComponent<MetroDetailPanel>().customGun;
+		Assert.Same(gun, Play.Find("Slider/WorkbenchDetailsPanel").GetComponent<MetroWorkbenchDetailsPanel>().customGun);
+	}
+
+	[Fact]
 	public void LaunchingAMissionLoadsItsLevelThroughTheLoadingScreen()
 	{
 		Play.Start("MetroUI");
