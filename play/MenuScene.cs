@@ -294,6 +294,7 @@ public static class MenuScene
 		MetroFullscreenView view = Make("White", description, typeof(MetroFullscreenView)).GetComponent<MetroFullscreenView>();
 		view.onButton = Make("FullScreenIcon", panel, typeof(MetroFullScreenButton)).GetComponent<MetroFullScreenButton>();
 		view.offButton = Make("FullScreenDownIcon", panel, typeof(MetroFullScreenButton)).GetComponent<MetroFullScreenButton>();
+		view.offButton.gameObject.SetActive(false);
 		Make("Stats", panel);
 	}
 
@@ -304,9 +305,10 @@ public static class MenuScene
 		detail.statPrefab = stat;
 		detail.equipTab = equipTab;
 		Transform t = panel.transform;
-		Make("Title", t, typeof(TextMesh));
-		Make("Description", t, typeof(TextMesh));
 		FullscreenView(t);
+		Make("Title", t.Find("ItemDescription"), typeof(TextMesh));
+		Make("Description", t.Find("ItemDescription"), typeof(TextMesh));
+		t.Find("FullScreenIcon").gameObject.SetActive(false);
 		Make("StatItems", MetroHelper.GetChild(t, "Stats"));
 		Make("SquadPortrait", t, typeof(UITexture));
 		Make("Colors", t);

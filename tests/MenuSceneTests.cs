@@ -123,6 +123,7 @@ public class MenuSceneTests : GameTest
 		Assert.Equal("WorkbenchDetailsPanel", Panel());
 		MetroGunSaveInfo gun = Play.Find("Slider/EquipTab/EquipTabPanel2").GetComponent<MetroDetailPanel>().customGun;
 		Assert.Same(gun, Play.Find("Slider/WorkbenchDetailsPanel").GetComponent<MetroWorkbenchDetailsPanel>().customGun);
+		Assert.Equal("inactive", Play.Run("active Slider/WorkbenchDetailsPanel/FullScreenDownIcon"));
 	}
 
 	[Fact]

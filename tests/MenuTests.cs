@@ -122,7 +122,7 @@ public class MenuJobTests : GameTest
 		Jump("HeaderBar/LabelButton4");
 		Jump("Slider/MarketPanel/Guns");
 		string gun = "Slider/Guns/GunsPanel0/";
-		Assert.Equal("AR-15 Carbine", Text(gun + "Title"));
+		Assert.Equal("AR-15 Carbine", Text(gun + "ItemDescription/Title"));
 		string stat = gun + "Stats/StatItems/Stat";
 		Assert.Equal("Damage", Text(stat + "3/Name"));
 		Assert.Equal("100", Text(stat + "3/Description"));
@@ -137,6 +137,7 @@ public class MenuJobTests : GameTest
 		Assert.Equal("+12", Text(helmet + "1/Description"));
 		Assert.Equal("0.62", Field(helmet + "1/Value", "UISlider", "sliderValue"));
 		Assert.StartsWith("error: no object", Play.Run("active " + helmet + "2"));
+		Assert.Equal("inactive", Play.Run("active Slider/GearHelmets/GearHelmetsPanel1/FullScreenIcon"));
 		Assert.Equal(0, Debug.errorCount);
 	}
 
@@ -399,6 +400,7 @@ public class MenuJobTests : GameTest
 		Assert.Equal("True", Field(panel + "ItemDescription/White", "MetroFullscreenView", "isFullscreen"));
 		Assert.Equal("inactive", Play.Run("active " + panel + "Stats"));
 		Assert.Equal("active", Play.Run("active " + panel + "FullScreenDownIcon"));
+		Assert.Equal("inactive", Play.Run("active " + panel + "ItemDescription/Title"));
 		Transform gun = Play.Find(panel + "ItemDescription/PreviewObj").transform;
 
 		float scale = gun.localScale.x;
@@ -414,6 +416,7 @@ public class MenuJobTests : GameTest
 		Tap(panel + "FullScreenDownIcon");
 		Assert.Equal("False", Field(panel + "ItemDescription/White", "MetroFullscreenView", "isFullscreen"));
 		Assert.Equal("active", Play.Run("active " + panel + "Stats"));
+		Assert.Equal("active", Play.Run("active " + panel + "ItemDescription/Description"));
 		Assert.Equal(0, Debug.errorCount);
 	}
 
