@@ -127,7 +127,9 @@ public static class MenuScene
 		for (int i = 1; i <= 4; i++)
 		{
 			Jump("Soldier" + i, squadPanel.transform, "Soldier" + i + "Panel");
+			SoldierPreview(squadPanel.transform, i);
 			GameObject soldierPanel = Panel("Soldier" + i + "Panel", slider);
+			SoldierPreview(soldierPanel.transform, i);
 			foreach (string gear in gearTabs)
 			{
 				Jump(gear, soldierPanel.transform, "Equip" + gear + "Panel0");
@@ -400,6 +402,18 @@ public static class MenuScene
 		MetroSquadCreationButton button = Make(name, parent, typeof(MetroSquadCreationButton)).GetComponent<MetroSquadCreationButton>();
 		button.methodToCall = method;
 		button.squadCreationManager = creator;
+	}
+
+	// a soldier of the selected squad: his model (with gear and gun), name, class and level; off until the slider shows
+	// its panel
+	static void SoldierPreview(Transform panel, int index)
+	{
+		Transform preview = Make("SoldierPreview" + index, panel, typeof(MetroSoldierPreview)).transform;
+		preview.gameObject.SetActive(false);
+		preview.GetComponent<MetroSoldierPreview>().squaddieIndex = index;
+		Make("Name", preview, typeof(UILabel)).GetComponent<UILabel>().text = "Placeholder Name";
+		Make("Class", preview, typeof(TextMesh));
+		Make("Level", preview, typeof(UILabel));
 	}
 
 	static MetroSquadConfirmationManager ConfirmationPanel(Transform slider, MetroSquadCreationManager creator)

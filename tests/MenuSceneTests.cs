@@ -53,6 +53,22 @@ public class MenuSceneTests : GameTest
 	}
 
 	[Fact]
+	public void SquadScreensShowTheSelectedSquadsSoldiers()
+	{
+		Play.Start("MetroUI");
+		Jump("HeaderBar/LabelButton2");
+		Assert.Equal(0, Debug.errorCount);
+		CreateSquad();
+		Assert.StartsWith("Ann ", Play.Run("label Slider/SquadPanel/SoldierPreview1/Name"));
+		MetroSoldierPreview preview = Play.Find("Slider/SquadPanel/SoldierPreview2").GetComponent<MetroSoldierPreview>();
+		Assert.Same(preview.transform, preview.soldierMan.transform.parent);
+		Assert.Equal(MetroData.Instance.GetSquaddie(1, 2).gunId, preview.soldierMan.myGun.gunIndex);
+		Jump("Slider/SquadPanel/Soldier2");
+		Assert.Same(Play.Find("Slider/Soldier2Panel/SoldierPreview2").transform, preview.soldierMan.transform.parent);
+		Assert.Equal(0, Debug.errorCount);
+	}
+
+	[Fact]
 	public void BuyingAnItemTakesItsSilver()
 	{
 		PlayerPrefs.SetInt("prevPurchases_virt", 4);

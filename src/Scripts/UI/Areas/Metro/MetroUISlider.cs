@@ -148,6 +148,18 @@ public class MetroUISlider : MonoBehaviour
 				break;
 			}
 		}
+		
+		// the soldier previews of the panel shown take the soldier models anew (they spawn them when enabled), once the
+		// selected squad is made
+		MetroSaveDataSquad selectedSquad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
+		foreach(MetroSoldierPreview preview in MetroHelper.GetComponents<MetroSoldierPreview>(panel))
+		{
+			if(!preview.creationMode)
+			{
+				preview.gameObject.SetActive(false);
+				preview.gameObject.SetActive(((MetroSaveDataSquad)MetroData.Instance.GetSave("Squad" + selectedSquad.SquadIndex)).isCreated);
+			}
+		}
 	}
 	
 	private void Turn(int aDirection)
