@@ -127,7 +127,9 @@ public static class MenuScene
 		for (int i = 1; i <= 4; i++)
 		{
 			Jump("Soldier" + i, squadPanel.transform, "Soldier" + i + "Panel");
+			SoldierPreview(squadPanel.transform, i);
 			GameObject soldierPanel = Panel("Soldier" + i + "Panel", slider);
+			SoldierPreview(soldierPanel.transform, i);
 			foreach (string gear in gearTabs)
 			{
 				Jump(gear, soldierPanel.transform, "Equip" + gear + "Panel0");
@@ -301,6 +303,7 @@ public static class MenuScene
 		MetroFullscreenView view = Make("White", description, typeof(MetroFullscreenView)).GetComponent<MetroFullscreenView>();
 		view.onButton = Make("FullScreenIcon", panel, typeof(MetroFullScreenButton)).GetComponent<MetroFullScreenButton>();
 		view.offButton = Make("FullScreenDownIcon", panel, typeof(MetroFullScreenButton)).GetComponent<MetroFullScreenButton>();
+		view.offButton.gameObject.SetActive(false);
 		Make("Stats", panel);
 	}
 
@@ -311,9 +314,10 @@ public static class MenuScene
 		detail.statPrefab = stat;
 		detail.equipTab = equipTab;
 		Transform t = panel.transform;
-		Make("Title", t, typeof(TextMesh));
-		Make("Description", t, typeof(TextMesh));
 		FullscreenView(t);
+		Make("Title", t.Find("ItemDescription"), typeof(TextMesh));
+		Make("Description", t.Find("ItemDescription"), typeof(TextMesh));
+		t.Find("FullScreenIcon").gameObject.SetActive(false);
 		Make("StatItems", MetroHelper.GetChild(t, "Stats"));
 		Make("SquadPortrait", t, typeof(UITexture));
 		Make("Colors", t);
@@ -323,7 +327,9 @@ public static class MenuScene
 		Make("OwnedLabel", owned.transform);
 		GameObject purchasableButton = Make("PurchasableButton", Make("Purchasable", t).transform);
 		Make("Label", purchasableButton.transform, typeof(TextMesh));
-		Make("WorkbenchShortcut", t);
+		UIButtonMessage shortcut = Make("WorkbenchShortcut", t, typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+		shortcut.target = panel;
+		shortcut.functionName = "goToWorkbench";
 		Make("EquippedLabel", t, typeof(TextMesh));
 		Make("Count", t, typeof(UILabel));
 		Make("StarText", t, typeof(UILabel));
@@ -403,6 +409,18 @@ public static class MenuScene
 		MetroSquadCreationButton button = Make(name, parent, typeof(MetroSquadCreationButton)).GetComponent<MetroSquadCreationButton>();
 		button.methodToCall = method;
 		button.squadCreationManager = creator;
+	}
+
+	// a soldier of the selected squad: his model (with gear and gun), name, class and level; off until the slider shows
+	// its panel
+	static void SoldierPreview(Transform panel, int index)
+	{
+		Transform preview = Make("SoldierPreview" + index, panel, typeof(MetroSoldierPreview)).transform;
+		preview.gameObject.SetActive(false);
+		preview.GetComponent<MetroSoldierPreview>().squaddieIndex = index;
+		Make("Name", preview, typeof(UILabel)).GetComponent<UILabel>().text = "Placeholder Name";
+		Make("Class", preview, typeof(TextMesh));
+		Make("Level", preview, typeof(UILabel));
 	}
 
 	static MetroSquadConfirmationManager ConfirmationPanel(Transform slider, MetroSquadCreationManager creator)

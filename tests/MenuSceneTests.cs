@@ -53,6 +53,22 @@ public class MenuSceneTests : GameTest
 	}
 
 	[Fact]
+	public void SquadScreensShowTheSelectedSquadsSoldiers()
+	{
+		Play.Start("MetroUI");
+		Jump("HeaderBar/LabelButton2");
+		Assert.Equal(0, Debug.errorCount);
+		CreateSquad();
+		Assert.StartsWith("Ann ", Play.Run("label Slider/SquadPanel/SoldierPreview1/Name"));
+		MetroSoldierPreview preview = Play.Find("Slider/SquadPanel/SoldierPreview2").GetComponent<MetroSoldierPreview>();
+		Assert.Same(preview.transform, preview.soldierMan.transform.parent);
+		Assert.Equal(MetroData.Instance.GetSquaddie(1, 2).gunId, preview.soldierMan.myGun.gunIndex);
+		Jump("Slider/SquadPanel/Soldier2");
+		Assert.Same(Play.Find("Slider/Soldier2Panel/SoldierPreview2").transform, preview.soldierMan.transform.parent);
+		Assert.Equal(0, Debug.errorCount);
+	}
+
+	[Fact]
 	public void BuyingAnItemTakesItsSilver()
 	{
 		PlayerPrefs.SetInt("prevPurchases_virt", 4);
@@ -141,6 +157,33 @@ public class MenuSceneTests : GameTest
 		Assert.Equal("active", Play.Run("active Slider/EquipTab/EquipTabPanel4/EquippedLabel"));
 		Assert.Equal(0, MetroData.Instance.CreateInventoryObject().HasItem("Prefab_AR15_Base"));
 		Assert.Equal(0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void AnyGunOfTheArmoryGoesOnTheWorkbench()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("HeaderBar/LabelButton5");
+		Jump("Slider/ArmoryPanel/GunList/CurrPage/ItemCard(Clone)#2");
+		Assert.Equal("WorkbenchDetailsPanel", Panel());
+		MetroOwnedWeaponList armory = Play.Find("Slider/ArmoryPanel/GunList").GetComponent<MetroOwnedWeaponList>();
+		Assert.Same(armory.activeItems[2], Play.Find("Slider/WorkbenchDetailsPanel").GetComponent<MetroWorkbenchDetailsPanel>().customGun);
+	}
+
+	[Fact]
+	public void WorkbenchShortcutTakesTheSoldiersGunToTheWorkbench()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("HeaderBar/LabelButton2");
+		Jump("Slider/SquadPanel/Soldier1");
+		Tap("Slider/Soldier1Panel/Guns");
+		Jump("Slider/EquipTab/EquipTabPanel2/WorkbenchShortcut");
+		Assert.Equal("WorkbenchDetailsPanel", Panel());
+		MetroGunSaveInfo gun = Play.Find("Slider/EquipTab/EquipTabPanel2").GetComponent<MetroDetailPanel>().customGun;
+		Assert.Same(gun, Play.Find("Slider/WorkbenchDetailsPanel").GetComponent<MetroWorkbenchDetailsPanel>().customGun);
+		Assert.Equal("inactive", Play.Run("active Slider/WorkbenchDetailsPanel/FullScreenDownIcon"));
 	}
 
 	[Fact]
