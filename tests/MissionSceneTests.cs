@@ -350,4 +350,28 @@ public class MissionSceneTests : GameTest
 		Assert.True(hidden.isHidden);
 		Assert.Null(((SurpriseTactic)game.currentTactic).chooseSurprise.targetCharacter);
 	}
+
+	// in the second turn, a soldier picks his first or second item from the sidebar
+	void PlanItem(int soldier, int item)
+	{
+		BreachAt("EntryA");
+		RunTurn();
+		Play.Run("tap TacOverlay/SoldierBar/Soldier" + soldier + "/Mug");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Item/Slider");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Item" + item + "/Button");
+	}
+
+	[Fact]
+	public void AMedpackPlannedInTurnTwoIsUsedInThatTurn()
+	{
+		StartMission("Kabul1");
+		PlanItem(1, 1);
+		Assert.EndsWith("(USING A MEDPACK)", Text("TacOverlay/CommandPanel"));
+
+		RunTurn();
+
+		Assert.Null(game.playerCharacters[1].itemOne);
+	}
 }

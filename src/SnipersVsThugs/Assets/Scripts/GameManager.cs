@@ -3222,6 +3222,7 @@ public class GameManager : MonoBehaviour
 		{
 			toss = new UseGrenade(currentlyFocusedOnSoldier,isFlash);
 		}
+		currentlyFocusedOnSoldier.tacticVariation = Character.TacticVariation.UseGrenade;
 		currentlyFocusedOnSoldier.rememberedUseGrenade = toss;
 		currentlyFocusedOnSoldier.personalTactic = toss;
 		startChoosingForTactic(toss);
@@ -3239,6 +3240,7 @@ public class GameManager : MonoBehaviour
 		{
 			captain = new CatchTactic(currentlyFocusedOnSoldier,isFlash);
 		}
+		currentlyFocusedOnSoldier.tacticVariation = Character.TacticVariation.CatchTactic;
 		currentlyFocusedOnSoldier.rememberedCatch = captain;
 		currentlyFocusedOnSoldier.personalTactic = captain;
 		startChoosingForTactic(captain);
@@ -3263,6 +3265,7 @@ public class GameManager : MonoBehaviour
 				poppa = new ThrowAndGo(currentlyFocusedOnSoldier);
 			}
 		}
+		currentlyFocusedOnSoldier.tacticVariation = Character.TacticVariation.ThrowAndGo;
 		currentlyFocusedOnSoldier.rememberedThrowAndGo = poppa;
 		currentlyFocusedOnSoldier.personalTactic = poppa;
 		startChoosingForTactic(poppa);
@@ -3280,6 +3283,7 @@ public class GameManager : MonoBehaviour
 		{
 			item = new UseItem(currentlyFocusedOnSoldier);
 		}
+		currentlyFocusedOnSoldier.tacticVariation = Character.TacticVariation.UseConsumable;
 		currentlyFocusedOnSoldier.rememberedUseItem = item;
 		currentlyFocusedOnSoldier.personalTactic = item;
 		startChoosingForTactic(item);
