@@ -226,6 +226,7 @@ public static class MissionScene
 	static void Body(Character c)
 	{
 		c.gunHandle = Child(c.transform, "GunHandle").transform;
+		c.grenadeHandle = Child(c.transform, "GrenadeHandle").transform;
 		c.headCenter = Child(c.transform, "HeadCenter").transform;
 		c.torsoCenter = Child(c.transform, "TorsoCenter").transform;
 		c.internalCameraPivot = Child(Child(c.transform, "Shoulder").transform, "CameraPivot").transform;

@@ -374,4 +374,19 @@ public class MissionSceneTests : GameTest
 
 		Assert.Null(game.playerCharacters[1].itemOne);
 	}
+
+	[Fact]
+	public void AFragGrenadeFliesToItsCellAndGoesOffThere()
+	{
+		StartMission("Kabul1");
+		PlanItem(0, 1);
+		Play.Run("cell 18 11");
+
+		RunTurn();
+
+		Assert.Null(game.playerCharacters[0].itemOne);
+		RecEventThrowGrenade toss = game.gameRecording.CurrentTurn.timerEvents.OfType<RecEventThrowGrenade>().Single();
+		Assert.Equal(game.playerCharacters[0].transform.position, toss.startPos);
+		Assert.True(Vector3.Distance(GridManager.gridManager.getCell(18, 11).position, toss.thrownGrenade.transform.position) < 0.01f);
+	}
 }
