@@ -389,4 +389,22 @@ public class MissionSceneTests : GameTest
 		Assert.Equal(game.playerCharacters[0].transform.position, toss.startPos);
 		Assert.True(Vector3.Distance(GridManager.gridManager.getCell(18, 11).position, toss.thrownGrenade.transform.position) < 0.01f);
 	}
+
+	[Fact]
+	public void HalfSpeedIsKeptForAManWhoseWalkToTheDoorIsBeyondItsReach()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		Play.Run("tap TacOverlay/SoldierBar/Soldier2/Mug");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Move/Slider");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Move2/Button");
+		Play.Run("tap TacOverlay/SoldierBar/Soldier3/Mug");
+		Assert.Equal(Character.TacticVariation.HalfSpeed, game.playerCharacters[2].tacticVariation);
+
+		RunTurn();
+
+		Assert.Equal(2, game.currentTurn);
+	}
 }

@@ -306,7 +306,7 @@ public class ChooseWaypointPath : Choice
 	
 	public override bool legalToConfirm()
 	{
-		return path.physicalLength() <= maxPathDistance() + 0.01f;
+		return path.Length() <= fixedLength || path.physicalLength() <= maxPathDistance() + 0.01f;
 	}
 	
 	//cuts the path back until it fits his distance and ends on a cell nobody else has claimed or stands on
