@@ -350,4 +350,61 @@ public class MissionSceneTests : GameTest
 		Assert.True(hidden.isHidden);
 		Assert.Null(((SurpriseTactic)game.currentTactic).chooseSurprise.targetCharacter);
 	}
+
+	// in the second turn, a soldier picks his first or second item from the sidebar
+	void PlanItem(int soldier, int item)
+	{
+		BreachAt("EntryA");
+		RunTurn();
+		Play.Run("tap TacOverlay/SoldierBar/Soldier" + soldier + "/Mug");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Item/Slider");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Item" + item + "/Button");
+	}
+
+	[Fact]
+	public void AMedpackPlannedInTurnTwoIsUsedInThatTurn()
+	{
+		StartMission("Kabul1");
+		PlanItem(1, 1);
+		Assert.EndsWith("(USING A MEDPACK)", Text("TacOverlay/CommandPanel"));
+
+		RunTurn();
+
+		Assert.Null(game.playerCharacters[1].itemOne);
+	}
+
+	[Fact]
+	public void AFragGrenadeFliesToItsCellAndGoesOffThere()
+	{
+		StartMission("Kabul1");
+		PlanItem(0, 1);
+		Play.Run("cell 18 11");
+
+		RunTurn();
+
+		Assert.Null(game.playerCharacters[0].itemOne);
+		RecEventThrowGrenade toss = game.gameRecording.CurrentTurn.timerEvents.OfType<RecEventThrowGrenade>().Single();
+		Assert.Equal(game.playerCharacters[0].transform.position, toss.startPos);
+		Assert.True(Vector3.Distance(GridManager.gridManager.getCell(18, 11).position, toss.thrownGrenade.transform.position) < 0.01f);
+	}
+
+	[Fact]
+	public void HalfSpeedIsKeptForAManWhoseWalkToTheDoorIsBeyondItsReach()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		Play.Run("tap TacOverlay/SoldierBar/Soldier2/Mug");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Move/Slider");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Move2/Button");
+		Play.Run("tap TacOverlay/SoldierBar/Soldier3/Mug");
+		Assert.Equal(Character.TacticVariation.HalfSpeed, game.playerCharacters[2].tacticVariation);
+
+		RunTurn();
+
+		Assert.Equal(2, game.currentTurn);
+	}
 }
