@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Play
 {
 	public const string Help =
-		"commands: tap PATH | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
+		"commands: tap PATH | swipe DX | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
 		"          field PATH COMPONENT MEMBER | tree [PATH] | scene | drag DX DY | drag2 DX DY | pinch DELTA | twist ANGLE\n" +
 		"          cell X Z [X Z ...] | help | quit";
 
@@ -58,6 +58,8 @@ public static class Play
 				}
 				tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				return Frames(1);
+			case "swipe":
+				return Swipe(Number(words[1]));
 			case "send":
 				GameObject target = Find(words[1]);
 				if (words.Length > 3)
@@ -124,6 +126,22 @@ public static class Play
 			PlayerLoop.RunFrame();
 		}
 		return null;
+	}
+
+	// A finger pressed mid-screen, moved DX pixels over a few frames and lifted.
+	static string Swipe(float dx)
+	{
+		for (int frame = 0; frame <= 5; frame++)
+		{
+			Vector3 point = new Vector3(Screen.width / 2 + dx * frame / 5, Screen.height / 2, 0f);
+			Input.SetMousePosition(point);
+			Input.SetTouches(new Touch { position = point, phase = frame == 0 ? TouchPhase.Began : TouchPhase.Moved });
+			Input.SetMouseButton(0, true);
+			Frames(1);
+		}
+		Input.SetTouches();
+		Input.SetMouseButton(0, false);
+		return Frames(1);
 	}
 
 	// A finger on the grid: a tap on cell X Z, or pressed on the first cell, drawn through the others and lifted.

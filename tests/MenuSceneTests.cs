@@ -135,4 +135,18 @@ public class MenuSceneTests : GameTest
 		Assert.Equal("Kabul1", Play.Run("scene"));
 		Assert.Equal("Ann", GameManager.m.playerCharacters[0].myInfo.firstName);
 	}
+
+	[Fact]
+	public void SwipingTurnsTheTabsPanels()
+	{
+		Play.Start("MetroUI");
+		Jump("HeaderBar/LabelButton4");
+		Jump("Slider/MarketPanel/Guns");
+		foreach (string swipe in new[] { "-100 GunsPanel0", "-600 GunsPanel1", "600 GunsPanel0" })
+		{
+			Assert.Null(Play.Run("swipe " + swipe.Split(' ')[0]));
+			Play.Run("frames 45");
+			Assert.Equal(swipe.Split(' ')[1], Panel());
+		}
+	}
 }
