@@ -90,6 +90,7 @@ public static class MenuScene
 		GameObject main = Panel("MainPanel", slider);
 		Jump("Squads", main.transform, "SquadsPanel0");
 		Make("GameCenterButton", main.transform, typeof(MetroGameCenterButton));
+		Jump("Settings", main.transform, "SettingsPanel");
 
 		GameObject workbenchObject = Panel("WorkbenchDetailsPanel", slider, typeof(MetroWorkbenchDetailsPanel));
 		MetroWorkbenchDetailsPanel workbench = workbenchObject.GetComponent<MetroWorkbenchDetailsPanel>();
@@ -185,6 +186,10 @@ public static class MenuScene
 		Root("GarbageDay", typeof(GarbageDay)).SetActive(true);
 		GameObject iapManager = Root("IapManager", typeof(IapManager));
 		iapManager.GetComponent<IapManager>().IAPRestoreRoot = store;
+		// the volume sliders start after the IapManager, which brings the AudioController
+		GameObject settings = Panel("SettingsPanel", slider);
+		Make("Music", settings.transform, typeof(UISlider), typeof(MetroSliderSave)).GetComponent<MetroSliderSave>().music = true;
+		Make("SFX", settings.transform, typeof(UISlider), typeof(MetroSliderSave));
 		iapManager.SetActive(true);
 		soldierMeshes.SetActive(true);
 		header.SetActive(true);

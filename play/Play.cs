@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Play
 {
 	public const string Help =
-		"commands: tap PATH | swipe DX | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
+		"commands: tap PATH | swipe DX | slide PATH VALUE | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
 		"          field PATH COMPONENT MEMBER | tree [PATH] | scene | drag DX DY | drag2 DX DY | pinch DELTA | twist ANGLE\n" +
 		"          cell X Z [X Z ...] | help | quit";
 
@@ -25,7 +25,7 @@ public static class Play
 				Console.WriteLine(answer);
 			}
 		}
-		PlayerPrefs.Save();
+		PlayerLoop.ApplicationQuit();
 		return 0;
 	}
 
@@ -60,6 +60,14 @@ public static class Play
 				return Frames(1);
 			case "swipe":
 				return Swipe(Number(words[1]));
+			case "slide":
+				GameObject slid = Find(words[1]);
+				if (!slid.activeInHierarchy)
+				{
+					return "error: " + words[1] + " is hidden";
+				}
+				slid.GetComponent<UISlider>().sliderValue = Number(words[2]);
+				return Frames(1);
 			case "send":
 				GameObject target = Find(words[1]);
 				if (words.Length > 3)

@@ -99,6 +99,21 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	// the typed quit (Unity destroys the scene and writes the prefs), maybe a save file lost, and a new run of the menu
+	protected void QuitAndStart(string lostFile = null)
+	{
+		Play.Run("quit");
+		PlayerLoop.ApplicationQuit();
+		if (lostFile != null)
+		{
+			File.Delete(Path.Combine(saveDir, lostFile));
+		}
+		PlayerLoop.Reset();
+		PlayerPrefs.Reload();
+		ResetStatics();
+		Play.Start("MetroUI");
+	}
+
 	public void Dispose()
 	{
 		PlayerLoop.Reset();

@@ -4,26 +4,6 @@ using Xunit;
 public class MenuTests : GameTest
 {
 	[Fact]
-	public void SliderRestoresItsSavedVolumeAndSavesItWhenDestroyed()
-	{
-		new GameObject("AudioManager", typeof(AudioController));
-		PlayerPrefs.SetFloat("Slider_Music", 0.25f);
-		GameObject music = new GameObject("Music", typeof(UISlider), typeof(MetroSliderSave));
-		music.GetComponent<MetroSliderSave>().music = true;
-		Frames(1);
-		Assert.Equal(0.25f, music.GetComponent<UISlider>().sliderValue);
-		Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
-
-		GameObject sfx = new GameObject("Sfx", typeof(UISlider), typeof(MetroSliderSave));
-		Frames(1);
-		Assert.Equal(1f, AudioController.GetCategoryVolume("Explosion"));
-		sfx.GetComponent<UISlider>().sliderValue = 0.5f;
-		Object.Destroy(sfx);
-		Frames(1);
-		Assert.Equal(0.5f, PlayerPrefs.GetFloat("Slider_Sfx"));
-	}
-
-	[Fact]
 	public void WidgetMarkedForAndroidHidesItself()
 	{
 		GameObject widget = new GameObject("RestoreButton", typeof(MetroHideOnAndroid));
@@ -572,5 +552,18 @@ public class MenuJobTests : GameTest
 			Play.Run("frames 2");
 			Assert.Equal(1500 + visit * 4000, MetroData.Instance.Silver);
 		}
+	}
+
+	[Fact]
+	public void MusicVolumeSetOnTheSettingsPanelStaysForTheNextRun()
+	{
+		Play.Start("MetroUI");
+		Jump("Slider/MainPanel/Settings");
+		Assert.Equal("SettingsPanel", Panel());
+		Assert.Null(Play.Run("slide Slider/SettingsPanel/Music 0.25"));
+		QuitAndStart();
+		Assert.Equal("0.25", Field("Slider/SettingsPanel/Music", "UISlider", "sliderValue"));
+		Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
+		Assert.Equal(1f, AudioController.GetCategoryVolume("SFX"));
 	}
 }

@@ -73,13 +73,15 @@ namespace UnityEngine
 			return roots.ToArray();
 		}
 
-		// what Unity does when the application quits: OnApplicationQuit to every behaviour, then PlayerPrefs saved
+		// what Unity does when the application quits: OnApplicationQuit to every behaviour, every object destroyed, then PlayerPrefs saved
 		public static void ApplicationQuit()
 		{
 			if (s_QuitDone)
 				return;
 			s_QuitDone = true;
 			RunPhase("OnApplicationQuit");
+			foreach (GameObject go in SceneRoots())
+				DestroyGameObject(go);
 			PlayerPrefs.Save();
 		}
 
