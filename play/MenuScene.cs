@@ -190,6 +190,8 @@ public static class MenuScene
 		GameObject settings = Panel("SettingsPanel", slider);
 		Make("Music", settings.transform, typeof(UISlider), typeof(MetroSliderSave)).GetComponent<MetroSliderSave>().music = true;
 		Make("SFX", settings.transform, typeof(UISlider), typeof(MetroSliderSave));
+		Make("BackupToCloud", settings.transform, typeof(PlayerPrefsCloud), typeof(UIButtonMessage)).GetComponent<UIButtonMessage>().functionName = "SendToCloud";
+		Make("RestoreFromCloud", settings.transform, typeof(PlayerPrefsCloud), typeof(UIButtonMessage)).GetComponent<UIButtonMessage>().functionName = "LoadFromCloud";
 		iapManager.SetActive(true);
 		soldierMeshes.SetActive(true);
 		header.SetActive(true);

@@ -566,4 +566,25 @@ public class MenuJobTests : GameTest
 		Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
 		Assert.Equal(1f, AudioController.GetCategoryVolume("SFX"));
 	}
+
+	[Fact]
+	public void CloudBackupBringsTheProgressBackAfterTheLocalSaveIsLost()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Buy("Guns", 0);
+		Jump("HeaderBar/LabelButton1");
+		Jump("Slider/MainPanel/Settings");
+		Tap("Slider/SettingsPanel/BackupToCloud");
+		QuitAndStart("PlayerPrefs.json");
+		Assert.Equal("1500", Play.Run("label HeaderBar/SilverLabel"));
+		Jump("Slider/MainPanel/Settings");
+		Tap("Slider/SettingsPanel/RestoreFromCloud");
+		Assert.Equal("1000", Play.Run("label HeaderBar/SilverLabel"));
+		Assert.Equal(1000, PlayerValues.silver);
+		Assert.True(((MetroSaveDataSquad)MetroData.Instance.GetSave("Squad1")).isCreated);
+		Buy("Consumables", 0);
+		Assert.Contains("Prefab_AR15_Base", PlayerPrefs.GetString("GunDatabase"));
+		Assert.Equal(0, Debug.errorCount);
+	}
 }

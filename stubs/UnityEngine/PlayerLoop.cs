@@ -479,7 +479,7 @@ namespace UnityEngine
 		}
 	}
 
-	// finds the methods Unity calls by name: declared on the script's type or a base below MonoBehaviour, public or not
+	// finds the methods Unity calls by name: declared on the script's type or a base below MonoBehaviour, public or not, static ones too
 	internal static class Messages
 	{
 		static Dictionary<(Type, string), MethodInfo[]> s_Candidates = new Dictionary<(Type, string), MethodInfo[]>();
@@ -493,7 +493,7 @@ namespace UnityEngine
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
-				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1)
 						list.Add(m);

@@ -86,6 +86,13 @@ public class PlayerPrefsCloud : MonoBehaviour
         }
 
         PlayerPrefs.Save();
+        SaveGame.ReloadFromPlayerPrefs();
+        foreach (MetroSaveDataItem saveData in FindObjectsOfType(typeof(MetroSaveDataItem)))
+        {
+            saveData.Load();
+            saveData.RefreshLinks();
+        }
+        MetroHeaderBar.Instance.UpdateBar();
 
     }
 }
