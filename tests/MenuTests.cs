@@ -430,9 +430,10 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void SilverBoughtByInAppPurchaseIsGrantedOnlyWhenTheStoreTakesPayment()
 	{
-		GoogleIAB.TestAddProduct("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99");
 		Play.Start("MetroUI");
 		Jump("HeaderBar/LabelButton6");
+		Assert.Equal("4,000 Silver", Text("Slider/StorePanel/_silver4000/Name"));
+		Assert.Equal("$0.99", Text("Slider/StorePanel/_silver4000/Price"));
 		Tap("Slider/StorePanel/_silver4000");
 		Assert.Equal("Buy 4,000 Silver?", Text("MessageBox/Header"));
 		Tap("MessageBox/OKButton");
@@ -457,7 +458,6 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void RestoringPurchasesGivesBackWhatTheStoreOwns()
 	{
-		GoogleIAB.TestAddProduct("permanentxpdouble", "Permanent XP Doubler (Breach & Clear)", "Double XP", "$2.99");
 		// bought on an earlier install: the store owns it, this save does not
 		GoogleIAB.TestApproveNextPurchase();
 		GoogleIAB.purchaseProduct("permanentxpdouble");
@@ -475,7 +475,6 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void RestoringPurchasesGivesNoSilverAgain()
 	{
-		GoogleIAB.TestAddProduct("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99");
 		Play.Start("MetroUI");
 		Jump("HeaderBar/LabelButton6");
 		GoogleIAB.TestApproveNextPurchase();
@@ -541,7 +540,6 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void SilverBoughtAfterReturningToTheMenuIsGrantedOnce()
 	{
-		GoogleIAB.TestAddProduct("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99");
 		for (int visit = 1; visit <= 2; visit++)
 		{
 			Play.Start("MetroUI");

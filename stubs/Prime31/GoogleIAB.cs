@@ -1,10 +1,23 @@
 // Stand-in for Prime31's GoogleIAB on a machine that takes no payment: every purchase is answered as cancelled, unpaid, unless a test's own call (TestApproveNextPurchase) lets one succeed; no key is checked or made.
 using System.Collections.Generic;
 
-// The service binds; the catalogue is empty unless a test adds products (TestAddProduct).
+// The service binds; the store holds the game's products.
 public class GoogleIAB
 {
-	static List<GoogleSkuInfo> catalogue = new List<GoogleSkuInfo>();
+	static List<GoogleSkuInfo> catalogue = new List<GoogleSkuInfo>
+	{
+		new GoogleSkuInfo("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99"),
+		new GoogleSkuInfo("silver8000", "8,000 Silver (Breach & Clear)", "A bag of silver", "$1.99"),
+		new GoogleSkuInfo("silver18000", "18,000 Silver (Breach & Clear)", "A sack of silver", "$3.99"),
+		new GoogleSkuInfo("silver48000", "48,000 Silver (Breach & Clear)", "A chest of silver", "$9.99"),
+		new GoogleSkuInfo("silver100000", "100,000 Silver (Breach & Clear)", "A vault of silver", "$19.99"),
+		new GoogleSkuInfo("jtfbundle", "JTF2 Squad (Breach & Clear)", "Unlocks the JTF2 squad", "$1.99"),
+		new GoogleSkuInfo("goldguns", "Gold Guns (Breach & Clear)", "Three gold-plated rifles", "$2.99"),
+		new GoogleSkuInfo("permanentsilverdouble", "Permanent Silver Doubler (Breach & Clear)", "Double silver", "$4.99"),
+		new GoogleSkuInfo("permanentxpdouble", "Permanent XP Doubler (Breach & Clear)", "Double XP", "$2.99"),
+		new GoogleSkuInfo("charitypatch", "Operation Ward 57 Custom Patch (Breach & Clear)", "A custom patch", "$0.99"),
+		new GoogleSkuInfo("charitypatch2", "Yellow Ribbon Fund Custom Patch (Breach & Clear)", "A custom patch", "$0.99")
+	};
 	static List<GooglePurchase> owned = new List<GooglePurchase>();
 	static bool approveNextPurchase;
 
@@ -57,12 +70,6 @@ public class GoogleIAB
 
 	public static void unbindService()
 	{
-	}
-
-	// Test hook: the store knows this product (its details come back from queryInventory).
-	public static void TestAddProduct(string productId, string title, string description, string price)
-	{
-		catalogue.Add(new GoogleSkuInfo(productId, title, description, price));
 	}
 
 	// Test hook: the next purchaseProduct succeeds (answered with purchaseSucceededEvent on a later frame) instead of being cancelled.

@@ -93,6 +93,9 @@ public class IapManager : MonoBehaviour
             pList += product.productId + " " + product.description + " " + product.price + "\n";
 
         }
+        // the cards read the products when enabled
+        IAPRestoreRoot.SetActive(false);
+        IAPRestoreRoot.SetActive(true);
     }
 
 	void GoogleIABManager_refreshInventorySucceededEvent(List<GooglePurchase> purchases, List<GoogleSkuInfo> arg2)
