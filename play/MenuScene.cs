@@ -180,12 +180,15 @@ public static class MenuScene
 			iap.price = Make("Price", iapCard.transform, typeof(TextMesh)).GetComponent<TextMesh>();
 			iap.silverIcon = Make("SilverIcon", iapCard.transform, typeof(UISprite)).GetComponent<UISprite>();
 		}
+		UIButtonMessage restore = Make("RestoreButton", store.transform, typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+		restore.functionName = "RestorePurchases";
 
 		// switched on in the order the code needs: the soldier meshes and the header before the panels that call them,
 		// the slider (Awake) before the lists under it (OnEnable)
 		Root("GarbageDay", typeof(GarbageDay)).SetActive(true);
 		GameObject iapManager = Root("IapManager", typeof(IapManager));
 		iapManager.GetComponent<IapManager>().IAPRestoreRoot = store;
+		restore.target = iapManager;
 		// the volume sliders start after the IapManager, which brings the AudioController
 		GameObject settings = Panel("SettingsPanel", slider);
 		Make("Music", settings.transform, typeof(UISlider), typeof(MetroSliderSave)).GetComponent<MetroSliderSave>().music = true;

@@ -88,10 +88,9 @@ public class MenuJobTests : GameTest
 		return MetroSaveDataGuns.GunSave[1];
 	}
 
-	// what the store's restore button sends
 	static void Restore()
 	{
-		Assert.Null(Play.Run("send IapManager RestorePurchases"));
+		Tap("Slider/StorePanel/RestoreButton");
 		Play.Run("frames 2");
 	}
 
