@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Play
 {
 	public const string Help =
-		"commands: tap PATH | swipe DX | slide PATH VALUE | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
+		"commands: tap PATH | swipe DX | slide PATH VALUE | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
 		"          field PATH COMPONENT MEMBER | tree [PATH] | scene | drag DX DY | drag2 DX DY | pinch DELTA | twist ANGLE\n" +
 		"          cell X Z [X Z ...] | help | quit";
 
@@ -67,17 +67,6 @@ public static class Play
 					return "error: " + words[1] + " is hidden";
 				}
 				slid.GetComponent<UISlider>().sliderValue = Number(words[2]);
-				return Frames(1);
-			case "send":
-				GameObject target = Find(words[1]);
-				if (words.Length > 3)
-				{
-					target.SendMessage(words[2], Rest(words, 3), SendMessageOptions.RequireReceiver);
-				}
-				else
-				{
-					target.SendMessage(words[2], SendMessageOptions.RequireReceiver);
-				}
 				return Frames(1);
 			case "type":
 				Keyboard().text = Rest(words, 1);
