@@ -8,7 +8,7 @@ using UnityEngine;
 public static class Play
 {
 	public const string Help =
-		"commands: tap PATH | send PATH MESSAGE [ARG] | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
+		"commands: tap PATH | swipe DX | slide PATH VALUE | type TEXT | enter | frames [N] | label PATH | active PATH\n" +
 		"          field PATH COMPONENT MEMBER | tree [PATH] | scene | drag DX DY | drag2 DX DY | pinch DELTA | twist ANGLE\n" +
 		"          cell X Z [X Z ...] | help | quit";
 
@@ -25,7 +25,7 @@ public static class Play
 				Console.WriteLine(answer);
 			}
 		}
-		PlayerPrefs.Save();
+		PlayerLoop.ApplicationQuit();
 		return 0;
 	}
 
@@ -58,16 +58,15 @@ public static class Play
 				}
 				tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				return Frames(1);
-			case "send":
-				GameObject target = Find(words[1]);
-				if (words.Length > 3)
+			case "swipe":
+				return Swipe(Number(words[1]));
+			case "slide":
+				GameObject slid = Find(words[1]);
+				if (!slid.activeInHierarchy)
 				{
-					target.SendMessage(words[2], Rest(words, 3), SendMessageOptions.RequireReceiver);
+					return "error: " + words[1] + " is hidden";
 				}
-				else
-				{
-					target.SendMessage(words[2], SendMessageOptions.RequireReceiver);
-				}
+				slid.GetComponent<UISlider>().sliderValue = Number(words[2]);
 				return Frames(1);
 			case "type":
 				Keyboard().text = Rest(words, 1);
@@ -124,6 +123,22 @@ public static class Play
 			PlayerLoop.RunFrame();
 		}
 		return null;
+	}
+
+	// A finger pressed mid-screen, moved DX pixels over a few frames and lifted.
+	static string Swipe(float dx)
+	{
+		for (int frame = 0; frame <= 5; frame++)
+		{
+			Vector3 point = new Vector3(Screen.width / 2 + dx * frame / 5, Screen.height / 2, 0f);
+			Input.SetMousePosition(point);
+			Input.SetTouches(new Touch { position = point, phase = frame == 0 ? TouchPhase.Began : TouchPhase.Moved });
+			Input.SetMouseButton(0, true);
+			Frames(1);
+		}
+		Input.SetTouches();
+		Input.SetMouseButton(0, false);
+		return Frames(1);
 	}
 
 	// A finger on the grid: a tap on cell X Z, or pressed on the first cell, drawn through the others and lifted.

@@ -4,26 +4,6 @@ using Xunit;
 public class MenuTests : GameTest
 {
 	[Fact]
-	public void SliderRestoresItsSavedVolumeAndSavesItWhenDestroyed()
-	{
-		new GameObject("AudioManager", typeof(AudioController));
-		PlayerPrefs.SetFloat("Slider_Music", 0.25f);
-		GameObject music = new GameObject("Music", typeof(UISlider), typeof(MetroSliderSave));
-		music.GetComponent<MetroSliderSave>().music = true;
-		Frames(1);
-		Assert.Equal(0.25f, music.GetComponent<UISlider>().sliderValue);
-		Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
-
-		GameObject sfx = new GameObject("Sfx", typeof(UISlider), typeof(MetroSliderSave));
-		Frames(1);
-		Assert.Equal(1f, AudioController.GetCategoryVolume("Explosion"));
-		sfx.GetComponent<UISlider>().sliderValue = 0.5f;
-		Object.Destroy(sfx);
-		Frames(1);
-		Assert.Equal(0.5f, PlayerPrefs.GetFloat("Slider_Sfx"));
-	}
-
-	[Fact]
 	public void WidgetMarkedForAndroidHidesItself()
 	{
 		GameObject widget = new GameObject("RestoreButton", typeof(MetroHideOnAndroid));
@@ -108,10 +88,9 @@ public class MenuJobTests : GameTest
 		return MetroSaveDataGuns.GunSave[1];
 	}
 
-	// what the store's restore button sends
 	static void Restore()
 	{
-		Assert.Null(Play.Run("send IapManager RestorePurchases"));
+		Tap("Slider/StorePanel/RestoreButton");
 		Play.Run("frames 2");
 	}
 
@@ -464,9 +443,10 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void SilverBoughtByInAppPurchaseIsGrantedOnlyWhenTheStoreTakesPayment()
 	{
-		GoogleIAB.TestAddProduct("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99");
 		Play.Start("MetroUI");
 		Jump("HeaderBar/LabelButton6");
+		Assert.Equal("4,000 Silver", Text("Slider/StorePanel/_silver4000/Name"));
+		Assert.Equal("$0.99", Text("Slider/StorePanel/_silver4000/Price"));
 		Tap("Slider/StorePanel/_silver4000");
 		Assert.Equal("Buy 4,000 Silver?", Text("MessageBox/Header"));
 		Tap("MessageBox/OKButton");
@@ -491,7 +471,6 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void RestoringPurchasesGivesBackWhatTheStoreOwns()
 	{
-		GoogleIAB.TestAddProduct("permanentxpdouble", "Permanent XP Doubler (Breach & Clear)", "Double XP", "$2.99");
 		// bought on an earlier install: the store owns it, this save does not
 		GoogleIAB.TestApproveNextPurchase();
 		GoogleIAB.purchaseProduct("permanentxpdouble");
@@ -509,7 +488,6 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void RestoringPurchasesGivesNoSilverAgain()
 	{
-		GoogleIAB.TestAddProduct("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99");
 		Play.Start("MetroUI");
 		Jump("HeaderBar/LabelButton6");
 		GoogleIAB.TestApproveNextPurchase();
@@ -575,7 +553,6 @@ public class MenuJobTests : GameTest
 	[Fact]
 	public void SilverBoughtAfterReturningToTheMenuIsGrantedOnce()
 	{
-		GoogleIAB.TestAddProduct("silver4000", "4,000 Silver (Breach & Clear)", "A pouch of silver", "$0.99");
 		for (int visit = 1; visit <= 2; visit++)
 		{
 			Play.Start("MetroUI");
@@ -586,5 +563,39 @@ public class MenuJobTests : GameTest
 			Play.Run("frames 2");
 			Assert.Equal(1500 + visit * 4000, MetroData.Instance.Silver);
 		}
+	}
+
+	[Fact]
+	public void MusicVolumeSetOnTheSettingsPanelStaysForTheNextRun()
+	{
+		Play.Start("MetroUI");
+		Jump("Slider/MainPanel/Settings");
+		Assert.Equal("SettingsPanel", Panel());
+		Assert.Null(Play.Run("slide Slider/SettingsPanel/Music 0.25"));
+		QuitAndStart();
+		Assert.Equal("0.25", Field("Slider/SettingsPanel/Music", "UISlider", "sliderValue"));
+		Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
+		Assert.Equal(1f, AudioController.GetCategoryVolume("SFX"));
+	}
+
+	[Fact]
+	public void CloudBackupBringsTheProgressBackAfterTheLocalSaveIsLost()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Buy("Guns", 0);
+		Jump("HeaderBar/LabelButton1");
+		Jump("Slider/MainPanel/Settings");
+		Tap("Slider/SettingsPanel/BackupToCloud");
+		QuitAndStart("PlayerPrefs.json");
+		Assert.Equal("1500", Play.Run("label HeaderBar/SilverLabel"));
+		Jump("Slider/MainPanel/Settings");
+		Tap("Slider/SettingsPanel/RestoreFromCloud");
+		Assert.Equal("1000", Play.Run("label HeaderBar/SilverLabel"));
+		Assert.Equal(1000, PlayerValues.silver);
+		Assert.True(((MetroSaveDataSquad)MetroData.Instance.GetSave("Squad1")).isCreated);
+		Buy("Consumables", 0);
+		Assert.Contains("Prefab_AR15_Base", PlayerPrefs.GetString("GunDatabase"));
+		Assert.Equal(0, Debug.errorCount);
 	}
 }
