@@ -346,6 +346,7 @@ public static class MissionScene
 		o.breachButtonBackground = breach.GetComponent<UISprite>();
 		o.breachButtonText = Child<TextMesh>(breach.transform, "Text");
 		o.quitButtonText = Child<TextMesh>(Button(t, "QuitButton", "QuitButton").transform, "Text");
+		o.quitButtonText.text = "QUIT";
 		o.undoButton = Button(t, "UndoButton", "UndoButton");
 		o.cameraButton = Hidden(Button(t, "CameraButton", "IsoSwitchButton"));
 		o.isoBox = Child<UISprite>(o.cameraButton.transform, "Iso");

@@ -175,6 +175,14 @@ public class MissionSceneTests : GameTest
 	}
 
 	[Fact]
+	public void OneTapOnQuitWhileChoosingDoorsOpensTheQuitPopup()
+	{
+		StartMission("Kabul1");
+		Play.Run("tap TacOverlay/QuitButton");
+		Assert.True(NGUI_TacOverlay.tacOverlay.isQuitPopupUp);
+	}
+
+	[Fact]
 	public void TheUavShowsTheEnemiesBeforeTheDoorsAreChosen()
 	{
 		GameManager.useUav = true;
