@@ -18,7 +18,7 @@ public static class MissionScene
 	static readonly float[] squadFacing = { 270, 0 };
 	static readonly Vector2[] cover = { new Vector2(6, 8), new Vector2(7, 8), new Vector2(8, 8), new Vector2(14, 24), new Vector2(15, 24), new Vector2(16, 24), new Vector2(20, 15), new Vector2(20, 16) };
 	static readonly Vector3[] enemies = { new Vector3(5, 180, 5), new Vector3(8, 90, 20), new Vector3(12, 90, 10), new Vector3(15, 0, 8), new Vector3(18, 270, 20), new Vector3(20, 180, 26) };
-	static readonly Vector2[] bombSpots = { new Vector2(7, 8), new Vector2(15, 24), new Vector2(20, 16) };
+	static readonly Vector2[] bombSpots = { new Vector2(7, 8), new Vector2(20, 16) };
 
 	static List<GameObject> roots;
 

@@ -34,8 +34,8 @@ public class MissionSceneTests : GameTest
 		Play.Run("frames 70");
 	}
 
-	// every soldier keeps his tactic, then the turn is simulated and played back
-	void RunTurn()
+	// every soldier keeps his tactic or has the path drawn through the given cells, then the turn is simulated and played back
+	void RunTurn(params string[] paths)
 	{
 		if (NGUI_TacOverlay.tacOverlay.isGenericPopupUp)
 		{
@@ -44,6 +44,10 @@ public class MissionSceneTests : GameTest
 		for (int i = 0; i < 4; i++)
 		{
 			Play.Run("tap TacOverlay/SoldierBar/Soldier" + i + "/Mug");
+			if (i < paths.Length && paths[i] != "")
+			{
+				Play.Run("cell " + paths[i]);
+			}
 		}
 		Play.Run("tap TacOverlay/BreachButton");
 		for (int f = 0; f < 1000 && game.state != GameManager.GameState.ChoosingForTactic && game.state != GameManager.GameState.GameOver; f++)
@@ -172,6 +176,35 @@ public class MissionSceneTests : GameTest
 
 		Assert.Equal("MISSION FAILURE", Text("TacOverlay/MissionComplete/Text"));
 		Assert.True(game.timeForBombsToGoOff <= 0.005f);
+	}
+
+	[Fact]
+	public void ABombDefusalIsWonByDefusingEveryBombInTime()
+	{
+		GameManager.currGameMode = GameManager.GameMode.BombDefusal;
+		StartMission("BLD_Kabul1");
+		for (int i = 0; i < 4; i++)
+		{
+			Play.Run("tap Level/Entry" + "AABB"[i] + "/DoorIcon");
+			Play.Run("tap TacOverlay/DoorEntry/DoorPanel/Portrait" + i);
+		}
+		Play.Run("tap TacOverlay/BreachButton");
+		Play.Run("frames 70");
+		RunTurn();
+		RunTurn("25 11 21 16", "", "12 1 9 5", "12 0 10 3");
+		RunTurn("", "", "9 5 7 7");
+		for (int turn = 0; turn < 5 && game.state != GameManager.GameState.GameOver; turn++)
+		{
+			RunTurn();
+		}
+		for (int f = 0; f < 300 && !NGUI_TacOverlay.tacOverlay.prePostActionPopup.activeSelf; f++)
+		{
+			Play.Run("frames 1");
+		}
+
+		Assert.Equal("MISSION COMPLETE", Text("TacOverlay/MissionComplete/Text"));
+		Assert.All(game.bombs, b => Assert.Equal(Bomb.BombState.Defused, b.myState));
+		Assert.True(AfterActionReport.eMissionSuccess && game.timeForBombsToGoOff > 0);
 	}
 
 	[Fact]
