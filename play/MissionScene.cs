@@ -305,6 +305,7 @@ public static class MissionScene
 		o.prePostActionPopup = Hidden(Child(t, "PostActionPopup"));
 		Button(o.prePostActionPopup.transform, "PrePoport", "PrePoport");
 		Button(o.prePostActionPopup.transform, "RestartMission", "RestartMission");
+		Child<TextMesh>(o.prePostActionPopup.transform, "AViewAARText");
 		o.missionCompleteTextHolder = Hidden(Child(t, "MissionComplete"));
 		o.missionCompleteText = Child<TextMesh>(o.missionCompleteTextHolder.transform, "Text");
 

@@ -135,4 +135,31 @@ public class MenuSceneTests : GameTest
 		Assert.Equal("Kabul1", Play.Run("scene"));
 		Assert.Equal("Ann", GameManager.m.playerCharacters[0].myInfo.firstName);
 	}
+
+	[Fact]
+	public void TheTutorialRunsToItsEndAndBackToTheMenu()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		Tap("HeaderBar/LabelButton3");
+		Tap("MessageBox/OKButton");
+		Play.Run("frames 160");
+		string[] paths = { "25 11 24 11 23 10", "25 11 24 11 23 12", "25 11 24 11", "25 11 24 10" };
+		for (int i = 0; i < 4; i++)
+		{
+			Tap("TacOverlay/SoldierBar/Soldier" + i + "/Mug");
+			Play.Run("cell " + paths[i]);
+		}
+		Tap("TacOverlay/BreachButton");
+		for (int f = 0; f < 1000 && Play.Run("active TacOverlay/PostActionPopup") == "inactive"; f++)
+		{
+			Play.Run("frames 1");
+		}
+		Assert.Equal(LocStrings.strings["tComplete"], Text("TacOverlay/PostActionPopup/AViewAARText"));
+		Assert.Equal(0, Debug.errorCount);
+
+		Tap("TacOverlay/PostActionPopup/PrePoport");
+		Play.Run("frames 2");
+		Assert.Equal("MetroUI", Play.Run("scene"));
+	}
 }

@@ -52,7 +52,7 @@ public class TutorialManager : MonoBehaviour
 		else if (state == TutorialState.ChoosingPaths)
 		{
 			// the soldier's portrait was pressed and his path has reached the goal
-			if (overlay.currentlyFlashingSoldierMug == -1 && GameManager.m.currentTactic != null && GameManager.m.currentTactic.allChoicesMade)
+			if (overlay.currentlyFlashingSoldierMug == -1 && GameManager.m.currentTactic != null && GameManager.m.currentTactic.choice.legalToConfirm())
 			{
 				if (overlay.verticalFinger != null)
 				{
