@@ -18,7 +18,7 @@ public static class MissionScene
 	static readonly float[] squadFacing = { 270, 0 };
 	static readonly Vector2[] cover = { new Vector2(6, 8), new Vector2(7, 8), new Vector2(8, 8), new Vector2(14, 24), new Vector2(15, 24), new Vector2(16, 24), new Vector2(20, 15), new Vector2(20, 16) };
 	static readonly Vector3[] enemies = { new Vector3(5, 180, 5), new Vector3(8, 90, 20), new Vector3(12, 90, 10), new Vector3(15, 0, 8), new Vector3(18, 270, 20), new Vector3(20, 180, 26) };
-	static readonly Vector2[] bombSpots = { new Vector2(7, 8), new Vector2(15, 24), new Vector2(20, 16) };
+	static readonly Vector2[] bombSpots = { new Vector2(7, 8), new Vector2(20, 16) };
 
 	static List<GameObject> roots;
 
@@ -306,6 +306,7 @@ public static class MissionScene
 		o.prePostActionPopup = Hidden(Child(t, "PostActionPopup"));
 		Button(o.prePostActionPopup.transform, "PrePoport", "PrePoport");
 		Button(o.prePostActionPopup.transform, "RestartMission", "RestartMission");
+		Child<TextMesh>(o.prePostActionPopup.transform, "AViewAARText");
 		o.missionCompleteTextHolder = Hidden(Child(t, "MissionComplete"));
 		o.missionCompleteText = Child<TextMesh>(o.missionCompleteTextHolder.transform, "Text");
 
@@ -347,6 +348,7 @@ public static class MissionScene
 		o.breachButtonBackground = breach.GetComponent<UISprite>();
 		o.breachButtonText = Child<TextMesh>(breach.transform, "Text");
 		o.quitButtonText = Child<TextMesh>(Button(t, "QuitButton", "QuitButton").transform, "Text");
+		o.quitButtonText.text = "QUIT";
 		o.undoButton = Button(t, "UndoButton", "UndoButton");
 		o.cameraButton = Hidden(Button(t, "CameraButton", "IsoSwitchButton"));
 		o.isoBox = Child<UISprite>(o.cameraButton.transform, "Iso");
