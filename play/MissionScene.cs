@@ -252,6 +252,7 @@ public static class MissionScene
 		cam.isoTrans.localPosition = new Vector3(0, 40, 0);
 		cam.isoTrans.localEulerAngles = new Vector3(90, 0, 0);
 		cam.overTrans = cam.isoTrans;
+		cam.worldUnitsPerMousePixel = new Vector2(0.06f, 0.06f);
 		cam.rotatedPivot = Root("RotatedPivot").transform;
 		cam.followCam = Root("FollowCamera").AddComponent<Camera>();
 		cam.broCamera = Root("ActionCamera").AddComponent<Camera>();

@@ -99,10 +99,10 @@ public static class Play
 				return Frames(1);
 			case "pinch":
 				Gesture.RaisePinch(new PinchInfo { magnitude = Number(words[1]) });
-				return Frames(1);
+				return TwoFingers();
 			case "twist":
 				Gesture.RaiseRotate(new RotateInfo { magnitude = Number(words[1]) });
-				return Frames(1);
+				return TwoFingers();
 			case "help":
 				return Help;
 			case "quit":
@@ -124,6 +124,15 @@ public static class Play
 			PlayerLoop.RunFrame();
 		}
 		return null;
+	}
+
+	// Two fingers on the screen while a pinch or twist runs (a third of a second), then lifted.
+	static string TwoFingers()
+	{
+		Input.SetTouches(new Touch { phase = TouchPhase.Moved }, new Touch { phase = TouchPhase.Moved });
+		Frames(10);
+		Input.SetTouches();
+		return Frames(1);
 	}
 
 	// A finger on the grid: a tap on cell X Z, or pressed on the first cell, drawn through the others and lifted.

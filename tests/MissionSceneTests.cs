@@ -350,4 +350,22 @@ public class MissionSceneTests : GameTest
 		Assert.True(hidden.isHidden);
 		Assert.Null(((SurpriseTactic)game.currentTactic).chooseSurprise.targetCharacter);
 	}
+
+	[Fact]
+	public void DragTwistAndPinchMoveTurnAndZoomTheCamera()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		Play.Run("frames 60");
+		GameCamera cam = game.gameCamera;
+		float x = cam.pivot.position.x, zoom = cam.notFov;
+
+		Play.Run("drag -100 0");
+		Play.Run("twist 40");
+		Play.Run("pinch 20");
+
+		Assert.True(cam.pivot.position.x < x - 3);
+		Assert.Equal(10, cam.pivot.eulerAngles.y, 1);
+		Assert.True(cam.notFov < zoom - 10);
+	}
 }
