@@ -17,7 +17,8 @@ public static class MissionScene
 	};
 	static readonly float[] squadFacing = { 270, 0 };
 	static readonly Vector2[] cover = { new Vector2(6, 8), new Vector2(7, 8), new Vector2(8, 8), new Vector2(14, 24), new Vector2(15, 24), new Vector2(16, 24), new Vector2(20, 15), new Vector2(20, 16) };
-	static readonly Vector3[] enemies = { new Vector3(5, 180, 5), new Vector3(8, 90, 20), new Vector3(12, 90, 10), new Vector3(15, 0, 8), new Vector3(18, 270, 20), new Vector3(20, 180, 26) };
+	// the enemies (x, facing, z): the first three on easy, six on the standard layout, all on hard and very hard
+	static readonly Vector3[] enemies = { new Vector3(5, 180, 5), new Vector3(8, 90, 20), new Vector3(12, 90, 10), new Vector3(15, 0, 8), new Vector3(18, 270, 20), new Vector3(20, 180, 26), new Vector3(4, 90, 28), new Vector3(10, 180, 30), new Vector3(23, 270, 29) };
 	static readonly Vector2[] bombSpots = { new Vector2(7, 8), new Vector2(15, 24), new Vector2(20, 16) };
 
 	static List<GameObject> roots;
@@ -59,17 +60,18 @@ public static class MissionScene
 
 		PlayerCharacter soldier = Soldier(prefabs);
 		EnemyCharacter terrorist = Terrorist(prefabs);
-		lm.enemyLayouts = new List<LevelManager.EnemyLayout> { new LevelManager.EnemyLayout() };
-		lm.enemyLayouts[0].enemiesToSpawn = enemies.Length;
-		lm.enemyLayouts[0].spawnPoints = new List<EnemySpawnPoint>();
+		List<EnemySpawnPoint> spawns = new List<EnemySpawnPoint>();
 		foreach (Vector3 e in enemies)
 		{
 			EnemySpawnPoint spawn = Child<EnemySpawnPoint>(level.transform, "EnemySpawn");
 			spawn.transform.position = new Vector3(e.x, -0.5f, e.z);
 			spawn.initialOrientation = e.y;
 			spawn.prefab = terrorist;
-			lm.enemyLayouts[0].spawnPoints.Add(spawn);
+			spawns.Add(spawn);
 		}
+		lm.enemyLayoutsEasy = Layouts(spawns.GetRange(0, 3));
+		lm.enemyLayouts = Layouts(spawns.GetRange(0, 6));
+		lm.enemyLayoutsHard = lm.enemyLayoutsVeryHard = Layouts(spawns);
 		lm.bombSpawnEnemyTypes = new List<EnemySpawnPoint> { lm.enemyLayouts[0].spawnPoints[0] };
 		Bomb bomb = Child<Bomb>(prefabs, "Bomb");
 		bomb.gameObject.AddComponent<MeshRenderer>();
@@ -173,6 +175,15 @@ public static class MissionScene
 			cell.setDefaultSoundAbsorption();
 		}
 		return g;
+	}
+
+	// one layout of the level's enemies, each spawn point taken
+	static List<LevelManager.EnemyLayout> Layouts(List<EnemySpawnPoint> spawns)
+	{
+		LevelManager.EnemyLayout layout = new LevelManager.EnemyLayout();
+		layout.enemiesToSpawn = spawns.Count;
+		layout.spawnPoints = spawns;
+		return new List<LevelManager.EnemyLayout> { layout };
 	}
 
 	static GameManager.InsertionPoint InsertionPoint(Transform level, int d, GameObject doorEntry)

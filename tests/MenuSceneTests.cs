@@ -135,4 +135,22 @@ public class MenuSceneTests : GameTest
 		Assert.Equal("Kabul1", Play.Run("scene"));
 		Assert.Equal("Ann", GameManager.m.playerCharacters[0].myInfo.firstName);
 	}
+
+	[Fact]
+	public void AnEasierMissionHoldsFewerEnemiesAndAHarderOneMore()
+	{
+		Play.Start("MetroUI");
+		CreateSquad();
+		foreach (string difficulty in new[] { "Difficulty2:3", "Difficulty4:9" })
+		{
+			Jump("HeaderBar/LabelButton3");
+			Play.Run("tap MessageBox/CancelButton");
+			Jump("Slider/CampaignPanel/ZMissionsKabul");
+			Tap("Slider/ZMissionsKabul/ZMissionsKabulPanel0/" + difficulty.Split(':')[0]);
+			Tap("Slider/ZMissionsKabul/ZMissionsKabulPanel0/Continue");
+			Play.Run("frames 2");
+			Assert.Equal(difficulty.Split(':')[1], GameManager.m.enemyCharacters.Length.ToString());
+			Play.Start("MetroUI");
+		}
+	}
 }
