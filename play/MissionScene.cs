@@ -36,6 +36,8 @@ public static class MissionScene
 
 		GridManager grid = level.AddComponent<GridManager>();
 		grid.grids = new[] { Grid(level.transform) };
+		grid.fogOfWar = Child<FogOfWar>(level.transform, "FogOfWar");
+		grid.fogOfWar.gameObject.AddComponent<MeshRenderer>();
 		LevelManager lm = level.AddComponent<LevelManager>();
 		Room room = Child<Room>(level.transform, "Room");
 		room.bottomLeftCellVec = new[] { new Vector2(1, 1) };

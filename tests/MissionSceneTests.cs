@@ -368,4 +368,17 @@ public class MissionSceneTests : GameTest
 		Assert.Equal(10, cam.pivot.eulerAngles.y, 1);
 		Assert.True(cam.notFov < zoom - 10);
 	}
+
+	[Fact]
+	public void TheBreachLiftsTheFogOffTheRoomOnly()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		RunTurn();
+
+		FogOfWar fog = GridManager.gridManager.fogOfWar;
+		Color[] cells = ((Texture2D)fog.renderer.material.mainTexture).GetPixels(0);
+		Assert.Equal(fog.visibleColor, cells[11 * 28 + 20]);
+		Assert.Equal(fog.unseenColor, cells[0]);
+	}
 }
