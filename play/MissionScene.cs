@@ -46,6 +46,13 @@ public static class MissionScene
 		room.roomOverheadPrefab = Child<MeshRenderer>(prefabs, "RoomOverhead");
 		lm.room = room;
 		lm.initialCameraPosition = new Vector3(20, 0, 11);
+		// the level's props: its ambient loop, a sign with a scrolling texture, a railing by door A that shots hit
+		Child<AmbientSound>(level.transform, "Ambience").sfxName = "AmbienceKabul";
+		Child<ScrollingUVs>(level.transform, "ScrollingSign").gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material("");
+		BoxCollider railing = Child<EnvironmentObject>(level.transform, "Railing").gameObject.AddComponent<BoxCollider>();
+		railing.gameObject.layer = LayerMasks.environmentLayer;
+		railing.center = new Vector3(24.25f, 0.5f, 13);
+		railing.size = new Vector3(1.5f, 3, 0.2f);
 		BoxCollider floor = Child<BoxCollider>(level.transform, "Floor");
 		floor.gameObject.layer = 8;
 		floor.center = new Vector3(Wide / 2f - 0.5f, -1f, Long / 2f - 0.5f);

@@ -381,4 +381,53 @@ public class MissionSceneTests : GameTest
 		Assert.Equal(fog.visibleColor, cells[11 * 28 + 20]);
 		Assert.Equal(fog.unseenColor, cells[0]);
 	}
+
+	[Fact]
+	public void TheAmbienceFallsSilentWhileTimeIsStopped()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		RunTurn();
+		Play.Run("frames 1");
+		AudioObject ambience = Object.FindObjectsOfType(typeof(AudioObject)).Cast<AudioObject>().Single(a => a.audioID == "AmbienceKabul");
+		Assert.Equal(0, ambience.volume);
+
+		Play.Run("tap TacOverlay/ReplayButton");
+		Play.Run("frames 5");
+		Assert.Equal(1, ambience.volume);
+	}
+
+	[Fact]
+	public void TheLevelsSignScrollsItsTexture()
+	{
+		StartMission("Kabul1");
+		Play.Run("frames 30");
+
+		Assert.Equal("(1.1, 0.0)", Play.Run("field Level/ScrollingSign ScrollingUVs uvOffset"));
+		Assert.Equal(0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void ASurpriseShotSparksOnTheRailingInItsWay()
+	{
+		MetroSquadCreationData.startCreation(1);
+		MetroSquadCreationData.createSquad();
+		SaveGame.ReloadFromPlayerPrefs();
+		// a weapons sergeant of level 30, who has his surprise
+		PlayerValues.currSquadInfo.teamMembers[2].level = 30;
+		SaveGame.SaveToPlayerPrefs();
+		Play.Start("Kabul1");
+		Play.Run("frames 1");
+		game = GameManager.m;
+		BreachAt("EntryA");
+		RunTurn();
+		Play.Run("tap TacOverlay/SoldierBar/Soldier2/Mug");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Tactic/Slider");
+		Play.Run("frames 15");
+		Play.Run("tap TacOverlay/Sidebar/Tactic2/Button");
+		RunTurn();
+
+		Assert.Contains(PlayerLoop.SceneRoots(), g => g.name == "default(Clone)" && Mathf.Abs(g.transform.position.z - 13) < 0.2f);
+	}
 }
