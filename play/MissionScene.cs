@@ -17,7 +17,8 @@ public static class MissionScene
 	};
 	static readonly float[] squadFacing = { 270, 0 };
 	static readonly Vector2[] cover = { new Vector2(6, 8), new Vector2(7, 8), new Vector2(8, 8), new Vector2(14, 24), new Vector2(15, 24), new Vector2(16, 24), new Vector2(20, 15), new Vector2(20, 16) };
-	static readonly Vector3[] enemies = { new Vector3(5, 180, 5), new Vector3(8, 90, 20), new Vector3(12, 90, 10), new Vector3(15, 0, 8), new Vector3(18, 270, 20), new Vector3(20, 180, 26) };
+	// the enemies (x, facing, z): the first three on easy, six on the standard layout, all on hard and very hard
+	static readonly Vector3[] enemies = { new Vector3(5, 180, 5), new Vector3(8, 90, 20), new Vector3(12, 90, 10), new Vector3(15, 0, 8), new Vector3(18, 270, 20), new Vector3(20, 180, 26), new Vector3(4, 90, 28), new Vector3(10, 180, 30), new Vector3(23, 270, 29) };
 	static readonly Vector2[] bombSpots = { new Vector2(7, 8), new Vector2(20, 16) };
 
 	static List<GameObject> roots;
@@ -35,6 +36,8 @@ public static class MissionScene
 
 		GridManager grid = level.AddComponent<GridManager>();
 		grid.grids = new[] { Grid(level.transform) };
+		grid.fogOfWar = Child<FogOfWar>(level.transform, "FogOfWar");
+		grid.fogOfWar.gameObject.AddComponent<MeshRenderer>();
 		LevelManager lm = level.AddComponent<LevelManager>();
 		Room room = Child<Room>(level.transform, "Room");
 		room.bottomLeftCellVec = new[] { new Vector2(1, 1) };
@@ -43,6 +46,13 @@ public static class MissionScene
 		room.roomOverheadPrefab = Child<MeshRenderer>(prefabs, "RoomOverhead");
 		lm.room = room;
 		lm.initialCameraPosition = new Vector3(20, 0, 11);
+		// the level's props: its ambient loop, a sign with a scrolling texture, a railing by door A that shots hit
+		Child<AmbientSound>(level.transform, "Ambience").sfxName = "AmbienceKabul";
+		Child<ScrollingUVs>(level.transform, "ScrollingSign").gameObject.AddComponent<MeshRenderer>().sharedMaterial = new Material("");
+		BoxCollider railing = Child<EnvironmentObject>(level.transform, "Railing").gameObject.AddComponent<BoxCollider>();
+		railing.gameObject.layer = LayerMasks.environmentLayer;
+		railing.center = new Vector3(24.25f, 0.5f, 13);
+		railing.size = new Vector3(1.5f, 3, 0.2f);
 		BoxCollider floor = Child<BoxCollider>(level.transform, "Floor");
 		floor.gameObject.layer = 8;
 		floor.center = new Vector3(Wide / 2f - 0.5f, -1f, Long / 2f - 0.5f);
@@ -59,17 +69,18 @@ public static class MissionScene
 
 		PlayerCharacter soldier = Soldier(prefabs);
 		EnemyCharacter terrorist = Terrorist(prefabs);
-		lm.enemyLayouts = new List<LevelManager.EnemyLayout> { new LevelManager.EnemyLayout() };
-		lm.enemyLayouts[0].enemiesToSpawn = enemies.Length;
-		lm.enemyLayouts[0].spawnPoints = new List<EnemySpawnPoint>();
+		List<EnemySpawnPoint> spawns = new List<EnemySpawnPoint>();
 		foreach (Vector3 e in enemies)
 		{
 			EnemySpawnPoint spawn = Child<EnemySpawnPoint>(level.transform, "EnemySpawn");
 			spawn.transform.position = new Vector3(e.x, -0.5f, e.z);
 			spawn.initialOrientation = e.y;
 			spawn.prefab = terrorist;
-			lm.enemyLayouts[0].spawnPoints.Add(spawn);
+			spawns.Add(spawn);
 		}
+		lm.enemyLayoutsEasy = Layouts(spawns.GetRange(0, 3));
+		lm.enemyLayouts = Layouts(spawns.GetRange(0, 6));
+		lm.enemyLayoutsHard = lm.enemyLayoutsVeryHard = Layouts(spawns);
 		lm.bombSpawnEnemyTypes = new List<EnemySpawnPoint> { lm.enemyLayouts[0].spawnPoints[0] };
 		Bomb bomb = Child<Bomb>(prefabs, "Bomb");
 		bomb.gameObject.AddComponent<MeshRenderer>();
@@ -175,6 +186,15 @@ public static class MissionScene
 		return g;
 	}
 
+	// one layout of the level's enemies, each spawn point taken
+	static List<LevelManager.EnemyLayout> Layouts(List<EnemySpawnPoint> spawns)
+	{
+		LevelManager.EnemyLayout layout = new LevelManager.EnemyLayout();
+		layout.enemiesToSpawn = spawns.Count;
+		layout.spawnPoints = spawns;
+		return new List<LevelManager.EnemyLayout> { layout };
+	}
+
 	static GameManager.InsertionPoint InsertionPoint(Transform level, int d, GameObject doorEntry)
 	{
 		GameManager.InsertionPoint ip = new GameManager.InsertionPoint();
@@ -253,6 +273,7 @@ public static class MissionScene
 		cam.isoTrans.localPosition = new Vector3(0, 40, 0);
 		cam.isoTrans.localEulerAngles = new Vector3(90, 0, 0);
 		cam.overTrans = cam.isoTrans;
+		cam.worldUnitsPerMousePixel = new Vector2(0.06f, 0.06f);
 		cam.rotatedPivot = Root("RotatedPivot").transform;
 		cam.followCam = Root("FollowCamera").AddComponent<Camera>();
 		cam.broCamera = Root("ActionCamera").AddComponent<Camera>();

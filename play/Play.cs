@@ -98,10 +98,10 @@ public static class Play
 				return Frames(1);
 			case "pinch":
 				Gesture.RaisePinch(new PinchInfo { magnitude = Number(words[1]) });
-				return Frames(1);
+				return TwoFingers();
 			case "twist":
 				Gesture.RaiseRotate(new RotateInfo { magnitude = Number(words[1]) });
-				return Frames(1);
+				return TwoFingers();
 			case "help":
 				return Help;
 			case "quit":
@@ -138,6 +138,15 @@ public static class Play
 		}
 		Input.SetTouches();
 		Input.SetMouseButton(0, false);
+		return Frames(1);
+	}
+
+	// Two fingers on the screen while a pinch or twist runs (a third of a second), then lifted.
+	static string TwoFingers()
+	{
+		Input.SetTouches(new Touch { phase = TouchPhase.Moved }, new Touch { phase = TouchPhase.Moved });
+		Frames(10);
+		Input.SetTouches();
 		return Frames(1);
 	}
 
