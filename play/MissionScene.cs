@@ -200,11 +200,12 @@ public static class MissionScene
 		GameManager.InsertionPoint ip = new GameManager.InsertionPoint();
 		ip.doorCell = doors[d];
 		Transform entry = Child(level, "Entry" + (char)('A' + d)).transform;
-		entry.position = new Vector3(doors[d].x, 0, doors[d].y);
 		ip.breachCutscene = entry.gameObject.AddComponent<BreachCutscene>();
 		ip.breachCutscene.breachChargePoint = Child(entry, "BreachCharge").transform;
 		ip.cameraPoint = Child(entry, "CameraPoint").transform;
 		ip.doorIconDrawPoint = Button(entry, "DoorIcon", "Door," + d, doorEntry).transform;
+		// the charge, the camera and the door's icon at the door
+		entry.position = new Vector3(doors[d].x, 0, doors[d].y);
 		ip.spawnPoints = new PlayerSpawnPoint[4];
 		for (int i = 0; i < 4; i++)
 		{

@@ -124,6 +124,8 @@ public class MissionSceneTests : GameTest
 
 		Assert.Single(game.gameRecording.turns);
 		Assert.Equal(GridCell.doorState.Open, GridManager.gridManager.getCell(25, 11).myDoorState);
+		// the charge goes off at the door
+		Assert.Contains(PlayerLoop.SceneRoots(), g => g.name == "frag(Clone)" && Vector3.Distance(g.transform.position, new Vector3(25, 0, 11)) < 1);
 		Assert.Equal(GameManager.GameState.ChoosingForTactic, game.state);
 		Assert.Equal(2, game.currentTurn);
 	}
