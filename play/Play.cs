@@ -51,22 +51,12 @@ public static class Play
 			switch (words[0])
 			{
 			case "tap":
-				GameObject tapped = Find(Rest(words, 1));
-				if (!tapped.activeInHierarchy)
-				{
-					return "error: " + Rest(words, 1) + " is hidden";
-				}
-				tapped.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Shown(Rest(words, 1)).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				return Frames(1);
 			case "swipe":
 				return Swipe(Number(words[1]));
 			case "slide":
-				GameObject slid = Find(words[1]);
-				if (!slid.activeInHierarchy)
-				{
-					return "error: " + words[1] + " is hidden";
-				}
-				slid.GetComponent<UISlider>().sliderValue = Number(words[2]);
+				Shown(words[1]).GetComponent<UISlider>().sliderValue = Number(words[2]);
 				return Frames(1);
 			case "type":
 				Keyboard().text = Rest(words, 1);
@@ -130,15 +120,9 @@ public static class Play
 	{
 		for (int frame = 0; frame <= 5; frame++)
 		{
-			Vector3 point = new Vector3(Screen.width / 2 + dx * frame / 5, Screen.height / 2, 0f);
-			Input.SetMousePosition(point);
-			Input.SetTouches(new Touch { position = point, phase = frame == 0 ? TouchPhase.Began : TouchPhase.Moved });
-			Input.SetMouseButton(0, true);
-			Frames(1);
+			Press(new Vector3(Screen.width / 2 + dx * frame / 5, Screen.height / 2, 0f), frame == 0);
 		}
-		Input.SetTouches();
-		Input.SetMouseButton(0, false);
-		return Frames(1);
+		return Lift(1);
 	}
 
 	// Two fingers on the screen while a pinch or twist runs (a third of a second), then lifted.
@@ -159,16 +143,27 @@ public static class Play
 			GridCell cell = GridManager.gridManager.getCell(int.Parse(words[i]), int.Parse(words[i + 1]));
 			for (int frame = 0; frame < (words.Length == 3 ? 2 : i == 1 ? 8 : 3); frame++)
 			{
-				Vector3 point = GameManager.m.gameCamera.camera.WorldToScreenPoint(cell.position);
-				Input.SetMousePosition(point);
-				Input.SetTouches(new Touch { position = point, phase = i == 1 && frame == 0 ? TouchPhase.Began : TouchPhase.Moved });
-				Input.SetMouseButton(0, true);
-				Frames(1);
+				Press(GameManager.m.gameCamera.camera.WorldToScreenPoint(cell.position), i == 1 && frame == 0);
 			}
 		}
+		return Lift(2);
+	}
+
+	// The finger (mouse and touch) down on a point of the screen for a frame.
+	static void Press(Vector3 point, bool began)
+	{
+		Input.SetMousePosition(point);
+		Input.SetTouches(new Touch { position = point, phase = began ? TouchPhase.Began : TouchPhase.Moved });
+		Input.SetMouseButton(0, true);
+		Frames(1);
+	}
+
+	// The finger lifted, then the frames after it.
+	static string Lift(int frames)
+	{
 		Input.SetTouches();
 		Input.SetMouseButton(0, false);
-		return Frames(2);
+		return Frames(frames);
 	}
 
 	// An object by its path in the scene, "Root/Child/Grandchild", inactive ones included; a step "Name#N" takes
@@ -192,6 +187,17 @@ public static class Play
 			}
 		}
 		throw new ArgumentException("no object " + path);
+	}
+
+	// An object that a finger can reach: found and shown.
+	static GameObject Shown(string path)
+	{
+		GameObject found = Find(path);
+		if (!found.activeInHierarchy)
+		{
+			throw new InvalidOperationException(path + " is hidden");
+		}
+		return found;
 	}
 
 	static Transform Child(Transform parent, string step)

@@ -152,12 +152,13 @@ public class MetroUISlider : MonoBehaviour
 		// the soldier previews of the panel shown take the soldier models anew (they spawn them when enabled), once the
 		// selected squad is made
 		MetroSaveDataSquad selectedSquad = (MetroSaveDataSquad)MetroData.Instance.GetSave("SelectedSquad");
+		bool squadCreated = ((MetroSaveDataSquad)MetroData.Instance.GetSave("Squad" + selectedSquad.SquadIndex)).isCreated;
 		foreach(MetroSoldierPreview preview in MetroHelper.GetComponents<MetroSoldierPreview>(panel))
 		{
 			if(!preview.creationMode)
 			{
 				preview.gameObject.SetActive(false);
-				preview.gameObject.SetActive(((MetroSaveDataSquad)MetroData.Instance.GetSave("Squad" + selectedSquad.SquadIndex)).isCreated);
+				preview.gameObject.SetActive(squadCreated);
 			}
 		}
 	}
