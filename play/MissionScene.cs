@@ -118,6 +118,7 @@ public static class MissionScene
 		game.behindManCam = Child<Camera>(gm.transform, "BehindManCamera");
 		game.soldierBar = Overlay(ui, doorEntry, prefabs);
 		game.gameCamera = Cameras(pivot);
+		game.gameCamera.flybyCam = Flyby(level.transform);
 
 		PoolManager pools = pool.AddComponent<PoolManager>();
 		pools.pools = new[] { Pool<CellVisual>(prefabs, "ContainsEnemyCell"), Pool<CellVisual>(prefabs, "AllowedCell"), Pool<CellVisual>(prefabs, "BombCell"), Pool<TracerBullet>(prefabs, "tracerBullet") };
@@ -281,6 +282,22 @@ public static class MissionScene
 		cam.broCamera.enabled = false;
 		cam.broCamera.gameObject.AddComponent<ActionCamera>();
 		return cam;
+	}
+
+	// the level's intro: its own camera flies over the far end of the room, along it and down to door A
+	static LevelFlyby Flyby(Transform level)
+	{
+		LevelFlyby flyby = Child<LevelFlyby>(level, "Flyby");
+		flyby.cam = flyby.gameObject.AddComponent<Camera>();
+		Vector3[] points = { new Vector3(12, 30, 40), new Vector3(12, 25, 16), new Vector3(32, 12, 11) };
+		flyby.nodes = new Transform[points.Length];
+		for (int i = 0; i < points.Length; i++)
+		{
+			flyby.nodes[i] = Child(flyby.transform, "Node" + i).transform;
+			flyby.nodes[i].position = points[i];
+			flyby.nodes[i].LookAt(new Vector3(13, 0, 16));
+		}
+		return flyby;
 	}
 
 	// NGUI_TacOverlay with its panels, buttons and labels; returns the soldier bar

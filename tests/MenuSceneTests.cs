@@ -19,6 +19,18 @@ public class MenuSceneTests : GameTest
 		Jump("Slider/SquadConfirmationPanel/Complete");
 	}
 
+	// the first squad, then the second one bought and made, which is left selected
+	static void CreateTwoSquads()
+	{
+		PlayerPrefs.SetInt("SilverAmount", 5000);
+		Play.Start("MetroUI");
+		CreateSquad();
+		Jump("Slider/SquadPanel/ChangeSquad");
+		Tap("Slider/Squads/SquadsPanel1/Purchasable/PurchasableButton");
+		Tap("MessageBox/OKButton");
+		CreateSquad("SquadsPanel1");
+	}
+
 	static void Buy(string tab, int panel)
 	{
 		Jump("HeaderBar/LabelButton4");
@@ -101,17 +113,22 @@ public class MenuSceneTests : GameTest
 	[Fact]
 	public void NewSquadShowsSelectedAndTheSquadSelectedIsSaved()
 	{
-		PlayerPrefs.SetInt("SilverAmount", 5000);
-		Play.Start("MetroUI");
-		CreateSquad();
-		Jump("Slider/SquadPanel/ChangeSquad");
-		Tap("Slider/Squads/SquadsPanel1/Purchasable/PurchasableButton");
-		Tap("MessageBox/OKButton");
-		CreateSquad("SquadsPanel1");
+		CreateTwoSquads();
 		Assert.Equal("active", Play.Run("active Slider/Squads/SquadsPanel1/Owned/OwnedLabel"));
 		Tap("Slider/Squads/SquadsPanel0/Owned/OwnedButton");
 		Assert.Equal(1, PlayerPrefs.GetInt("CurrentlySelectedSquad"));
 		Assert.Contains("\"SquadIndex\":1", PlayerPrefs.GetString("SelectedSquad"));
+	}
+
+	[Fact]
+	public void ARestoreFromTheCloudSelectsTheSquadSelectedAtTheBackup()
+	{
+		CreateTwoSquads();
+		PlayerPrefsCloud.SendToCloud();
+		Tap("Slider/Squads/SquadsPanel0/Owned/OwnedButton");
+		PlayerPrefsCloud.LoadFromCloud();
+		Assert.Equal(2, PlayerValues.CurrentlySelectedSquadIndex);
+		Assert.Equal("active", Play.Run("active Slider/Squads/SquadsPanel1/Owned/OwnedLabel"));
 	}
 
 	[Fact]
@@ -202,6 +219,13 @@ public class MenuSceneTests : GameTest
 		Assert.Equal("Kabul1", Play.Run("scene"));
 		Assert.Equal(3, GameManager.difficulty);
 		Assert.Equal("ZMissionsKabulPanel0", MetroTab.lastPanel);
+		// the level opens on its flyby, which then hands over to the game camera
+		Play.Run("frames 2");
+		Assert.Equal("True", Play.Run("field Level/Flyby Camera enabled"));
+		Assert.Equal("False", Play.Run("field CameraPivot/CameraArm/GameCamera Camera enabled"));
+		Play.Run("frames 130");
+		Assert.Equal("False", Play.Run("field Level/Flyby Camera enabled"));
+		Assert.Equal("True", Play.Run("field CameraPivot/CameraArm/GameCamera Camera enabled"));
 	}
 
 	[Fact]

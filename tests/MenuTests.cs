@@ -583,7 +583,8 @@ public class MenuJobTests : GameTest
 	{
 		Play.Start("MetroUI");
 		CreateSquad();
-		Buy("Guns", 0);
+		Buy("GearHelmets", 1);
+		Buy("Consumables", 0);
 		Jump("HeaderBar/LabelButton1");
 		Jump("Slider/MainPanel/Settings");
 		Tap("Slider/SettingsPanel/BackupToCloud");
@@ -591,11 +592,13 @@ public class MenuJobTests : GameTest
 		Assert.Equal("1500", Play.Run("label HeaderBar/SilverLabel"));
 		Jump("Slider/MainPanel/Settings");
 		Tap("Slider/SettingsPanel/RestoreFromCloud");
-		Assert.Equal("1000", Play.Run("label HeaderBar/SilverLabel"));
-		Assert.Equal(1000, PlayerValues.silver);
-		Assert.True(((MetroSaveDataSquad)MetroData.Instance.GetSave("Squad1")).isCreated);
+		Assert.Equal("800", Play.Run("label HeaderBar/SilverLabel"));
+		Assert.Equal(800, PlayerValues.silver);
+		// the menu's cards show what was restored
+		Assert.Equal("1", Play.Run("label Slider/GearHelmets/GearHelmetsPanel1/Count"));
+		Assert.Equal("active", Play.Run("active Slider/Squads/SquadsPanel0/Owned/OwnedLabel"));
 		Buy("Consumables", 0);
-		Assert.Contains("Prefab_AR15_Base", PlayerPrefs.GetString("GunDatabase"));
+		Assert.Equal("2", Play.Run("label Slider/Consumables/ConsumablesPanel0/Count"));
 		Assert.Equal(0, Debug.errorCount);
 	}
 }

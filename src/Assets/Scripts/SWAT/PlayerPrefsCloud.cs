@@ -87,10 +87,15 @@ public class PlayerPrefsCloud : MonoBehaviour
 
         PlayerPrefs.Save();
         SaveGame.ReloadFromPlayerPrefs();
+        PlayerValues.CurrentlySelectedSquadIndex = PlayerPrefs.GetInt("CurrentlySelectedSquad", 1);
         foreach (MetroSaveDataItem saveData in FindObjectsOfType(typeof(MetroSaveDataItem)))
         {
             saveData.Load();
             saveData.RefreshLinks();
+        }
+        foreach (MetroListDataItem item in FindObjectsOfType(typeof(MetroListDataItem)))
+        {
+            item.RefreshLinks();
         }
         MetroHeaderBar.Instance.UpdateBar();
 
