@@ -189,13 +189,18 @@ public static class Play
 		throw new ArgumentException("no object " + path);
 	}
 
-	// An object that a finger can reach: found and shown.
+	// An object that a finger can reach: found, shown, and its collider (if it has one) on.
 	static GameObject Shown(string path)
 	{
 		GameObject found = Find(path);
 		if (!found.activeInHierarchy)
 		{
 			throw new InvalidOperationException(path + " is hidden");
+		}
+		Collider collider = found.GetComponent<Collider>();
+		if (collider != null && !collider.enabled)
+		{
+			throw new InvalidOperationException(path + " cannot be pressed");
 		}
 		return found;
 	}

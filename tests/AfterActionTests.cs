@@ -214,21 +214,27 @@ public class AfterActionTests : GameTest
 	}
 
 	[Fact]
-	public void FacebookBoxBlocksTheButtonsUntilClosed()
+	public void SharingAVictoryFailsSignedOutAndOkBringsBackTheButtons()
 	{
 		CreateSquad(Leader, Sergeant, Breacher, Medic);
 		AfterActionReport aar = EndMission(2, true);
 
 		Tap("FacebookButton");
 		Assert.True(aar.messageBox.activeSelf);
-		Assert.All(aar.buttonColliders, c => Assert.False(c.enabled));
 		Assert.Equal(LocStrings.strings["facebookMessage"], aar.facebookMessage.text);
-		Tap("MessageBox/FacebookOKButton");
-		Assert.Equal(LocStrings.strings["facebookMessage2"], aar.facebookMessage.text);
-		Assert.False(aar.fbButtons[1].activeSelf);
-		Tap("FacebookButton");
+		Assert.Equal("error: AfterActionReport/ContinueButton cannot be pressed", Play.Run("tap AfterActionReport/ContinueButton"));
 		Tap("MessageBox/FacebookCancelButton");
 		Assert.False(aar.messageBox.activeSelf);
-		Assert.All(aar.buttonColliders, c => Assert.True(c.enabled));
+
+		int silver = PlayerValues.silver;
+		Tap("FacebookButton");
+		Tap("MessageBox/FacebookOKButton");
+		Assert.Equal(LocStrings.strings["facebookMessage3"], aar.facebookMessage.text);
+		Assert.False(aar.posting);
+		Assert.Equal(silver, PlayerValues.silver);
+		Tap("MessageBox/FacebookOKButton");
+		Assert.False(aar.messageBox.activeSelf);
+		Tap("ContinueButton");
+		Assert.Equal(0, aar.currentSoldierId);
 	}
 }

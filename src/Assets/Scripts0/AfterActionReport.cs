@@ -156,6 +156,8 @@ public class AfterActionReport : MonoBehaviour
 	{
 		SaveGame.Init();
 		
+		Facebook.postFailedEvent += failedEvent;
+		
 		tContinueText.text = LocStrings.strings["continue"].ToUpper();
 		
 		if(GameManager.currGameMode == GameManager.GameMode.BombDefusal) {
@@ -854,6 +856,8 @@ public class AfterActionReport : MonoBehaviour
 				}
 				
 				posted = true;
+				posting = true;
+				Facebook.postMessage(PlayerValues.currMissionLocationFacebook());
 			}
 		}
         else if (buttonId == "ReplayButton") {
