@@ -87,7 +87,6 @@ public class PlayerPrefsCloud : MonoBehaviour
 
         PlayerPrefs.Save();
         SaveGame.ReloadFromPlayerPrefs();
-        PlayerValues.CurrentlySelectedSquadIndex = PlayerPrefs.GetInt("CurrentlySelectedSquad", 1);
         foreach (MetroSaveDataItem saveData in FindObjectsOfType(typeof(MetroSaveDataItem)))
         {
             saveData.Load();

@@ -225,6 +225,7 @@ public class PlayerValues
 
         silver = PlayerPrefs.GetInt("SilverAmount", DEFAULT_SILVER);
         gold = PlayerPrefs.GetInt("GoldAmount", DEFAULT_GOLD);
+        currSquadIndexInitialized = false;
 
     }
     #endregion
