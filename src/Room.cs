@@ -117,6 +117,7 @@ public class Room : Zone {
 		foreach (Renderer roomOverhead in roomOverheads) {
 			roomOverhead.material.SetColor("_TintColor", new Color(colorTo.r, colorTo.g, colorTo.b, 0f));
 			roomOverhead.enabled = enable;
+			roomOverhead.gameObject.SetActive(enable);
 		}
 	}
 

@@ -401,7 +401,7 @@ public class Shot {
 		}
 
 		shotDamage *= GRAZE_MULTIPLIER;
-		if (shotDamage < 0) {
+		if (shotDamage < 1) {
 			// minimum damage of one to hit shield etc
 			shotDamage = 1;
 		}
@@ -610,7 +610,7 @@ public class Shot {
 
 				tempShotSpreadAtDistance = Mathf.RoundToInt (tempShotSpreadAtDistance + (bulletsLeft - tempShotSpreadAtDistance)*shotgunAccuracyHelper);
 
-                int transferedBulletsForTileEffect = UnityEngine.Random.Range(0, 10);
+                int transferedBulletsForTileEffect = UnityEngine.Random.Range(0, 11);
                 switch (transferedBulletsForTileEffect)
                 {
                     case 0: transferedBulletsForTileEffect = 0; 
@@ -657,7 +657,7 @@ public class Shot {
                 finalDamage = tempShotSpreadAtDistance * demageOnMaxDistanceByOneBullet;
                 if (shooter.isPlayer() && shooter.myInfo.isWeaponsSergeant())
                 {
-                    finalDamage *= Statistics.damageMultiplierForDistance(shooter.ModifiedSpecial(), distance); 
+                    finalDamage *= Statistics.damageMultiplierForDistance(shooter.ModifiedSpecial(), t_enemy.distance); 
                 }
 
 
@@ -778,7 +778,7 @@ public class Shot {
 
 				tempShotSpreadAtDistance = Mathf.RoundToInt (tempShotSpreadAtDistance + (bulletsLeft - tempShotSpreadAtDistance)*shotgunAccuracyHelper);
 
-                int transferedBulletsForTileEffect = UnityEngine.Random.Range(0, 10);
+                int transferedBulletsForTileEffect = UnityEngine.Random.Range(0, 11);
                 switch (transferedBulletsForTileEffect)
                 {
                     case 0:

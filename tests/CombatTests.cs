@@ -269,6 +269,30 @@ public class CombatTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void SwappedGearTradesTheOldPiecesHealthForTheNew()
+	{
+		World();
+		PlayerCharacter pc = Soldier("Smith", 2, 2, 0);
+		pc.myLoadout.uniform = "Prefab_Uniform_SpecForcesRaidBDU";
+		pc.myLoadout.vest = "Prefab_Vest_SPEAR";
+		pc.myLoadout.helmet = "Prefab_Helmet_SpecForcesMICH2000";
+		pc.loadMyGear();
+		int withSpear = pc.maxHealth;
+
+		pc.myLoadout.uniform = "Prefab_Uniform_SAS";
+		pc.myLoadout.vest = "Prefab_Vest_SAS_NoPatch";
+		pc.myLoadout.helmet = "Prefab_Helmet_SealMICH2000_SAS_FlippedUp";
+		pc.loadMyGear();
+		pc.myLoadout.uniform = "Prefab_Uniform_SpecForcesRaidBDU";
+		pc.myLoadout.vest = "Prefab_Vest_SPEAR";
+		pc.myLoadout.helmet = "Prefab_Helmet_SpecForcesMICH2000";
+		pc.loadMyGear();
+
+		Assert.Equal(withSpear, pc.maxHealth);
+		Assert.Equal(withSpear, pc.health);
+	}
+
+	[Fact]
 	public void EnteringACellMovesTheSoldierAndLetsEnemiesSpotHim()
 	{
 		World();
@@ -469,6 +493,21 @@ public class CombatTests : GameTest, IDisposable
 		Assert.Equal("crit", Label(first));
 		Assert.Equal(far, Field<Character>(Events<RecEventTakeDamage>().Single(), "victim"));
 		Assert.Equal(1, pc.numKills);
+	}
+
+	[Fact]
+	public void AShotgunBlastPlaysThePumpAnimation()
+	{
+		World();
+		PlayerCharacter pc = Soldier("Smith", 5, 2, 0, "Prefab_M1014");
+		StartTurn();
+		gm.state = GameManager.GameState.TurnPlayback;
+
+		// as the played-back gunshot of a pump shotgun sets it
+		pc.playShotgunPump = true;
+		Frames(1);
+
+		Assert.True(Field<Dictionary<string, bool>>(pc.mecanimAnimator, "m_Bools")["shootShotgunPump"]);
 	}
 
 	[Fact]
@@ -723,6 +762,27 @@ public class CombatTests : GameTest, IDisposable
 		Assert.True(Cell(2, 2).isClaimed());
 		Assert.True(Cell(2, 5).isClaimed());
 		Assert.IsType<TacticMoveAI>(medic.myAI);
+	}
+
+	[Fact]
+	public void ABreacherConfirmsStabilizeOnHimselfAndSlotZeroSelectsItemOne()
+	{
+		World();
+		PlayerCharacter pc = Soldier("Smith", 2, 2, 0, "gunM4", CharacterInfo.EnumeratedSpec.Breacher, 1, "conGenericMedpack", "conSickNastyEnergyDrink");
+		StartTurn();
+		PlanningKit();
+		pc.currItemSlot = 0;
+		EquipmentPiece drink = pc.itemTwo;
+
+		pc.SelectedItem = drink;
+		Assert.Equal(drink, pc.SelectedItem);
+		Assert.Equal(drink, pc.itemOne);
+
+		UseStabilize tactic = new UseStabilize(pc);
+		Assert.True(tactic.useSpecial.legalToConfirm());
+		tactic.useSpecial.choiceConfirmed();
+		Assert.True(Cell(2, 2).isClaimed());
+		Assert.IsType<UseItemAI>(pc.myAI);
 	}
 
 	[Fact]

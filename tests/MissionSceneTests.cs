@@ -282,6 +282,24 @@ public class MissionSceneTests : GameTest
 	}
 
 	[Fact]
+	public void ShowingAndHidingTheSpawnPointVisualsKeepsTheEnemyLayout()
+	{
+		StartMission("Kabul1");
+		LevelManager level = game.levelManager;
+		int spawnPoints = level.enemyLayouts[0].spawnPoints.Count;
+		foreach (EnemySpawnPoint point in Object.FindObjectsOfType(typeof(EnemySpawnPoint)))
+		{
+			point.visual = new GameObject("Visual");
+		}
+
+		level.gameObject.SendMessage("ShowEnemySpawnVisuals");
+		Assert.Equal(spawnPoints, level.enemyLayouts[0].spawnPoints.Count);
+		level.gameObject.SendMessage("DestroyEnemySpawnVisuals");
+		Assert.Equal(spawnPoints, level.enemyLayouts[0].spawnPoints.Count);
+		Assert.True(spawnPoints > 0);
+	}
+
+	[Fact]
 	public void TheChosenEnemyLayoutSaysWhetherTheEnemiesAreShown()
 	{
 		GameManager.difficulty = 4;

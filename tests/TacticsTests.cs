@@ -265,6 +265,57 @@ public class TacticsTests : GameTest
 	}
 
 	[Fact]
+	public void ADoorCellWithoutItsWorldBlockOpensClosesAndBreaks()
+	{
+		Level(
+			"..#....",
+			"..D....",
+			"..#....");
+		Room(3, 0, 6, 2, new Vector2(2, 1));
+		Frames(1);
+		PlayerCharacter pc = Soldier(0, 1, 90f, 5f);
+		GridCell door = Cell(2, 1);
+		door.gridCellWorld = null;
+
+		door.openDoor(false, 0f, pc);
+		Assert.Equal(GridCell.doorState.Open, door.myDoorState);
+		door.closeDoor();
+		Assert.Equal(GridCell.doorState.Closed, door.myDoorState);
+		door.breakDoor();
+		Assert.Equal(GridCell.doorState.Broken, door.myDoorState);
+	}
+
+	[Fact]
+	public void ARoomsOverheadGlowShowsAndHides()
+	{
+		Level(
+			"....",
+			"....");
+		Room room = Room(0, 0, 3, 1);
+		Frames(1);
+		room.ToggleOverheadGlow(true);
+		Assert.True(room.roomOverheads[0].gameObject.activeSelf);
+		room.ToggleOverheadGlow(false);
+		Assert.False(room.roomOverheads[0].gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AGridBuiltByRaycastHasEveryCell()
+	{
+		Level(
+			"....",
+			"....");
+		GridManager.Grid grid = new GridManager.Grid();
+		grid.cellsWide = 3;
+		grid.cellsLong = 2;
+		GridManager.gridManager.grids = new GridManager.Grid[] { grid };
+		GridManager.gridManager.InitializeGrids(true);
+		GridManager.gridManager.RaiseDoors();
+		Assert.True(GridManager.gridManager.getCell(2, 1).passable);
+		Assert.Equal(2, GridManager.gridManager.getCell(2, 1).xCoordinate);
+	}
+
+	[Fact]
 	public void OpeningADoorRevealsTheRoomAndAlertsThoseInEarshot()
 	{
 		Level(

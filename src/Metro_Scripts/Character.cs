@@ -475,6 +475,7 @@ public class Character : MonoBehaviour {
         mecanimAnimator.SetInteger("overrideMode", deathAction.deathAnim);
             
         this.timeDiedVisual = Time.time;
+        this.deathRayHitPointThing = Vector3.zero;
 
         EnemyCharacter dyingGuy = this as EnemyCharacter;
         if (dyingGuy != null && dyingGuy.mySightLine != null)
@@ -1595,6 +1596,7 @@ public class Character : MonoBehaviour {
             {
                 if (this.myUniform != null)
                 {
+                    this.maxHealth -= this.myUniform.health;
                     for (int i = 0; i < this.myUniform.meshes.Count; i++)
                     {
                         Destroy(this.myUniform.meshes[i].gameObject);
@@ -1641,6 +1643,7 @@ public class Character : MonoBehaviour {
             {
                 if (this.myVest != null)
                 {
+                    this.maxHealth -= this.myVest.health;
                     for (int i = 0; i < this.myVest.meshes.Count; i++)
                     {
                         Destroy(this.myVest.meshes[i].gameObject);
@@ -1690,7 +1693,10 @@ public class Character : MonoBehaviour {
             if (this.myHelmet == null || this.myHelmet.equipmentId != helmet)
             {
                 if (this.myHelmet != null)
+                {
+                    this.maxHealth -= this.myHelmet.health;
                     Destroy(this.myHelmet.gameObject);
+                }
                 
                 //special cases.. this might be bad
                 if (helmet == "Prefab_Helmet_SealMICH2000_SAS_FlippedDown" && GameManager.m != null && !GameManager.m.levelManager.isNight)
@@ -2564,7 +2570,7 @@ public class Character : MonoBehaviour {
 
         set 
         {
-            if (this.currItemSlot == 1)
+            if (this.currItemSlot == 1 || this.currItemSlot == 0)
             {
                 this.backupOne = this.itemOne;
                 this.itemOne = value;

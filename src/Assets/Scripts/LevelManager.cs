@@ -162,8 +162,6 @@ public class LevelManager : MonoBehaviour
 	{
 		EnemySpawnPoint[] eSP = FindObjectsOfType(typeof(EnemySpawnPoint)) as EnemySpawnPoint[];
 		
-		enemyLayouts[0].spawnPoints = new List<EnemySpawnPoint>();
-		
 		foreach(EnemySpawnPoint p in eSP)
 		{
 			p.turnOffVisual();
@@ -174,8 +172,6 @@ public class LevelManager : MonoBehaviour
 	private void ShowEnemySpawnVisuals()
 	{
 		EnemySpawnPoint[] eSP = FindObjectsOfType(typeof(EnemySpawnPoint)) as EnemySpawnPoint[];
-		
-		enemyLayouts[0].spawnPoints = new List<EnemySpawnPoint>();
 		
 		foreach(EnemySpawnPoint p in eSP)
 		{

@@ -35,11 +35,11 @@ public class GridCellWorld : MonoBehaviour
 			myGrid = ((GridManager)FindObjectOfType(typeof(GridManager))).grids[0];
 		}
 		
-		hitPoint += myGrid.firstCellPosition;
+		hitPoint -= myGrid.firstCellPosition;
 		
-		int x =  Mathf.RoundToInt(hitPoint.x),
+		int x =  Mathf.RoundToInt(hitPoint.x/myGrid.cellSize),
 		
-		z = Mathf.RoundToInt(hitPoint.z);
+		z = Mathf.RoundToInt(hitPoint.z/myGrid.cellSize);
 		
 		if(x < myGrid.cellsWide && z < myGrid.cellsLong && x >= 0 && z >= 0)
 		{

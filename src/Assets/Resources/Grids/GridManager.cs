@@ -148,11 +148,23 @@ public class GridManager : MonoBehaviour
 						
 						g[x,z].passable = passable;
 						
+						g[x,z].height = hitHeight;
+						
 						spawnedGridCell.transform.localScale = new Vector3(1,2,1);
 						
 						spawnedGridCell.transform.Translate(Vector3.up*g[x,z].height);
 						
 						spawnedGridCell.gameObject.layer = 12;
+					}
+					else
+					{
+						g[x,z] = new GridCell();
+						
+						g[x,z].xCoordinate = x;
+						
+						g[x,z].zCoordinate = z;
+						
+						g[x,z].passable = true;
 					}
 				}
 			}

@@ -174,7 +174,7 @@ public class GridCell {
 	}
 	
 	public void setDefaultSoundAbsorption() {
-		if (isPassable()) {
+		if (passable) {
 			soundAbsorption = 1;
 		} else if (isDoor) {
 			soundAbsorption = 3;
@@ -285,10 +285,10 @@ public class GridCell {
 				GameManager.m.propogateSound(this, soundVolume);
 			}
 			myDoorState = doorState.Open;
-			if (gridCellWorld.renderer) {
+			if (gridCellWorld && gridCellWorld.renderer) {
 				gridCellWorld.renderer.material.color = new Color(gridCellWorld.renderer.material.color.r, gridCellWorld.renderer.material.color.g, gridCellWorld.renderer.material.color.b, 0.4f);
 			}
-			if (gridCellWorld.collider) {
+			if (gridCellWorld && gridCellWorld.collider) {
 				gridCellWorld.collider.isTrigger = true;
 				gridCellWorld.collider.enabled = false;
 			}
@@ -407,10 +407,10 @@ public class GridCell {
 		if (canCloseDoor ()) {
 			ScDebug.Log("can close door");
 			myDoorState = doorState.Closed;
-			if (gridCellWorld.renderer) {
+			if (gridCellWorld && gridCellWorld.renderer) {
 				gridCellWorld.renderer.material.color = new Color(gridCellWorld.renderer.material.color.r, gridCellWorld.renderer.material.color.g, gridCellWorld.renderer.material.color.b, 0.8f);
 			}
-			if (gridCellWorld.collider) {
+			if (gridCellWorld && gridCellWorld.collider) {
 				gridCellWorld.collider.isTrigger = false;
 			}
 			if (gridCellWorld) {
@@ -436,10 +436,10 @@ public class GridCell {
 		GameManager.m.propogateSound(this, 40);
 		ScDebug.Log("Success Breaking");
 		myDoorState = doorState.Broken;
-		if (gridCellWorld.renderer) {
+		if (gridCellWorld && gridCellWorld.renderer) {
 			gridCellWorld.renderer.material.color = new Color(gridCellWorld.renderer.material.color.r, gridCellWorld.renderer.material.color.g, gridCellWorld.renderer.material.color.b, 0.4f);
 		}
-		if (gridCellWorld.collider) {
+		if (gridCellWorld && gridCellWorld.collider) {
 			gridCellWorld.collider.isTrigger = true;
 		}
 		if (gridCellWorld) {

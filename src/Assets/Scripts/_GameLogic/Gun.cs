@@ -451,6 +451,7 @@ public class Gun : EquipmentPiece {
 			{
 	            Destroy(muzzleAttachment.gameObject);
 			}
+			attachments[0] = null;
 			if(blankMuzzle != string.Empty)
 			{
 				AttachPart(blankMuzzle,-1);
@@ -459,7 +460,6 @@ public class Gun : EquipmentPiece {
 			{
 				muzzleAttachment = null;
 			}
-			attachments[0] = null;
 		}
 		else if(attachmentType == EquipmentType.Trigger)
 		{
@@ -486,6 +486,7 @@ public class Gun : EquipmentPiece {
 			{
 				Destroy(sightsAttachment.gameObject);
 			}
+			attachments[3] = null;
 			if(blankSights != string.Empty)
 			{
 				AttachPart(blankSights,-1);
@@ -494,8 +495,6 @@ public class Gun : EquipmentPiece {
 			{
 				sightsAttachment = null;
 			}
-
-			attachments[3] = null;
 
 		}
 		else if(attachmentType == EquipmentType.UpperRail)

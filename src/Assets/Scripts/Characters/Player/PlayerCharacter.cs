@@ -226,14 +226,12 @@ public class PlayerCharacter : Character{
 		mecanimAnimator.SetInteger("wasShot",0);
 		if ( playShotgun ) {
 			mecanimAnimator.SetBool("shootShotgun",true);
-			playShotgun = false;
 		} else {
 			mecanimAnimator.SetBool("shootShotgun", false);
 		}
 		
 		if ( playShotgunPump ) {
 			mecanimAnimator.SetBool("shootShotgunPump",true);
-			playShotgunPump = false;
 		} else {
 			mecanimAnimator.SetBool("shootShotgunPump",false);	
 		}

@@ -240,7 +240,8 @@ public class ChooseStabilize: Choice {
         if (legalToConfirm()) {
             //"claim" this as my cell... which is needed for enemy to path around me
             character.MyGridCell.claim();
-            cellToTarget.claim(); 
+            if (cellToTarget != null)
+                cellToTarget.claim(); 
 
             //MUST GO BEFORE assignToAI
             GameManager.m.makeCurrSoldierPathsLegal();
