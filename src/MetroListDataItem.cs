@@ -66,7 +66,7 @@ public class MetroListDataItem : MonoBehaviour
 	private void Start () 
 	{
 		MetroSaveDataInventory inv = (MetroSaveDataInventory)MetroData.Instance.GetSave("Inventory");
-		owned = (inv.HasItem(name) > 0);
+		owned = (inv.HasItem(gameObject.name) > 0);
 		if(silverCost <= 0)
 		{
 			owned = true;

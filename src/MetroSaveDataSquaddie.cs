@@ -101,6 +101,10 @@ public class MetroSaveDataSquaddie : MetroSaveDataItem
 					gun = "gunSOPMOD1"; //hardcoded fallback 
 				}
 				gunId = int.Parse(hash["GunID"].ToString());
+				if (hash["Loadout"] != null)
+				{
+					loadout = hash["Loadout"].ToString();
+				}
 				
 				invSlot0 = hash["InvSlot0"].ToString();
 				invSlot1 = hash["InvSlot1"].ToString();
@@ -148,6 +152,7 @@ public class MetroSaveDataSquaddie : MetroSaveDataItem
 		
 		hash.Add("Gun", gun);
 		hash.Add("GunID", gunId);
+		hash.Add("Loadout", loadout);
 		
 		hash.Add("InvSlot0", invSlot0);
 		hash.Add("InvSlot1", invSlot1);

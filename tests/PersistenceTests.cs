@@ -374,6 +374,55 @@ public class PersistenceTests : GameTest
 	}
 
 	[Fact]
+	public void SoldierWithoutASaveIsSavedToItsOwnSlot()
+	{
+		LoadMission();
+		string name = PlayerValues.teams[1].teamMembers[2].firstName;
+		SaveGame.SaveToPlayerPrefs();
+
+		Restart();
+		LoadMission();
+		Assert.Equal(name, PlayerValues.teams[1].teamMembers[2].firstName);
+	}
+
+	[Fact]
+	public void SquadAskedForBeforeAnyIsLoadedCanBeSaved()
+	{
+		new Inventory();
+		Assert.NotNull(PlayerValues.currSquadInfo);
+	}
+
+	[Fact]
+	public void SoldiersLoadoutIsSavedAndLoadedBack()
+	{
+		CreateSquad(1);
+		MetroData.Instance.GetSquaddie(1, 2).SetLoadout(new Loadout(true));
+		MetroData.Instance.SaveAll();
+
+		Restart();
+		Assert.Equal(new Loadout(true).Save(), MetroData.Instance.GetSquaddie(1, 2).loadout);
+	}
+
+	[Fact]
+	public void LoadoutWithPartsUnsetGivesBackWhatItHas()
+	{
+		new Inventory();
+		Inventory.equipmentStatus["conGenericMedpack"].equipped = 1;
+		new Loadout("gunM4", "conGenericMedpack", "none").RestoreEquippedItemsToPool();
+		Assert.Equal(0, Inventory.equipmentStatus["conGenericMedpack"].equipped);
+	}
+
+	[Fact]
+	public void ItemIsOwnedByTheNameItWasBoughtUnder()
+	{
+		MetroListDataItem medpack = MetroData.Instance.Get("Consumables", "conGenericMedpack");
+		medpack.name = "Medpack";
+		MenuInventory().AddItem("conGenericMedpack", "Consumables");
+		Frames(1);
+		Assert.True(medpack.owned);
+	}
+
+	[Fact]
 	public void SquadCreatedEventCountsEverySquadMade()
 	{
 		CreateSquad(5);

@@ -87,9 +87,9 @@ public class CharacterInfo {
         loadout = new Loadout(true);
     }
     public CharacterInfo(int _squadID, int _soldierID) {
+        squadID = _squadID;
+        soldierID = _soldierID;
         if (PlayerPrefs.HasKey("Squad" + _squadID + "Soldier" + _soldierID)) {
-            squadID = _squadID;
-            soldierID = _soldierID;
             string datas = PlayerPrefs.GetString("Squad" + squadID + "Soldier" + soldierID);
             Hashtable hash = MiniJSON.jsonDecode(datas) as Hashtable;
             if (hash != null)
@@ -270,7 +270,7 @@ public class CharacterInfo {
         int nextlevel = Statistics.experienceToNextLevel(level + 1);
         while (experience > nextlevel) {
             level += 1;
-            if (level >= 30) {
+            if (level > 30) {
                 level = 30;
                 break;
             }

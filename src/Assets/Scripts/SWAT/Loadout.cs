@@ -51,6 +51,9 @@ public class Loadout
             this.gripId = string.Empty;
             this.invSlot0 = "none";
             this.invSlot1 = "none";
+            this.uniform = string.Empty;
+            this.vest = string.Empty;
+            this.helmet = string.Empty;
         }
     }
 
@@ -157,19 +160,19 @@ public class Loadout
     /// </summary>
     public void RestoreEquippedItemsToPool()
     {
-        if (gunId != string.Empty && !Inventory.equipmentStatus[gunId].isStock) Inventory.equipmentStatus[gunId].equipped--;
-        if (stockId != string.Empty && !Inventory.equipmentStatus[stockId].isStock) Inventory.equipmentStatus[stockId].equipped--;
-        if (triggerId != string.Empty && !Inventory.equipmentStatus[triggerId].isStock) Inventory.equipmentStatus[triggerId].equipped--;
-        if (magazineId != string.Empty && !Inventory.equipmentStatus[magazineId].isStock) Inventory.equipmentStatus[magazineId].equipped--;
-        if (opticsId != string.Empty && !Inventory.equipmentStatus[opticsId].isStock) Inventory.equipmentStatus[opticsId].equipped--;
-        if (barrelId != string.Empty && !Inventory.equipmentStatus[barrelId].isStock) Inventory.equipmentStatus[barrelId].equipped--;
-        if (railSystemId != string.Empty && !Inventory.equipmentStatus[railSystemId].isStock) Inventory.equipmentStatus[railSystemId].equipped--;
-        if (sideRailId != string.Empty && !Inventory.equipmentStatus[sideRailId].isStock) Inventory.equipmentStatus[sideRailId].equipped--;
-        if (upperRailId != string.Empty && !Inventory.equipmentStatus[upperRailId].isStock) Inventory.equipmentStatus[upperRailId].equipped--;
-        if (gripId != string.Empty && !Inventory.equipmentStatus[gripId].isStock) Inventory.equipmentStatus[gripId].equipped--;
-        if (muzzleId != string.Empty && !Inventory.equipmentStatus[muzzleId].isStock) Inventory.equipmentStatus[muzzleId].equipped--;
-        if (invSlot0 != string.Empty && !Inventory.equipmentStatus[invSlot0].isStock) Inventory.equipmentStatus[invSlot0].equipped--;
-        if (invSlot1 != string.Empty && !Inventory.equipmentStatus[invSlot1].isStock) Inventory.equipmentStatus[invSlot1].equipped--;  
+        if (!string.IsNullOrEmpty(gunId) && !Inventory.equipmentStatus[gunId].isStock) Inventory.equipmentStatus[gunId].equipped--;
+        if (!string.IsNullOrEmpty(stockId) && !Inventory.equipmentStatus[stockId].isStock) Inventory.equipmentStatus[stockId].equipped--;
+        if (!string.IsNullOrEmpty(triggerId) && !Inventory.equipmentStatus[triggerId].isStock) Inventory.equipmentStatus[triggerId].equipped--;
+        if (!string.IsNullOrEmpty(magazineId) && !Inventory.equipmentStatus[magazineId].isStock) Inventory.equipmentStatus[magazineId].equipped--;
+        if (!string.IsNullOrEmpty(opticsId) && !Inventory.equipmentStatus[opticsId].isStock) Inventory.equipmentStatus[opticsId].equipped--;
+        if (!string.IsNullOrEmpty(barrelId) && !Inventory.equipmentStatus[barrelId].isStock) Inventory.equipmentStatus[barrelId].equipped--;
+        if (!string.IsNullOrEmpty(railSystemId) && !Inventory.equipmentStatus[railSystemId].isStock) Inventory.equipmentStatus[railSystemId].equipped--;
+        if (!string.IsNullOrEmpty(sideRailId) && !Inventory.equipmentStatus[sideRailId].isStock) Inventory.equipmentStatus[sideRailId].equipped--;
+        if (!string.IsNullOrEmpty(upperRailId) && !Inventory.equipmentStatus[upperRailId].isStock) Inventory.equipmentStatus[upperRailId].equipped--;
+        if (!string.IsNullOrEmpty(gripId) && !Inventory.equipmentStatus[gripId].isStock) Inventory.equipmentStatus[gripId].equipped--;
+        if (!string.IsNullOrEmpty(muzzleId) && !Inventory.equipmentStatus[muzzleId].isStock) Inventory.equipmentStatus[muzzleId].equipped--;
+        if (!string.IsNullOrEmpty(invSlot0) && !Inventory.equipmentStatus[invSlot0].isStock) Inventory.equipmentStatus[invSlot0].equipped--;
+        if (!string.IsNullOrEmpty(invSlot1) && !Inventory.equipmentStatus[invSlot1].isStock) Inventory.equipmentStatus[invSlot1].equipped--;  
     }  
 
     /// <summary>

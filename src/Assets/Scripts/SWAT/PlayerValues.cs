@@ -370,7 +370,7 @@ public class PlayerValues
 
     public static void saveTeamsToSaveGame()
     {
-        for (int i = 0; i < numTotalTeams; i++)
+        for (int i = 0; i < Mathf.Min(numTotalTeams, teams.Count); i++)
         {
             teams[i].saveTeam();
         }

@@ -45,9 +45,9 @@ public class SaveGame
     public static void ReloadFromPlayerPrefs()
     {
         PlayerValues.loadPlayerInfo();
-        PlayerValues.loadInventoryFromSaveGame();
         PlayerValues.loadTeamsFromSaveGame();
         PlayerValues.loadCharactersFromSaveGame();
+        PlayerValues.loadInventoryFromSaveGame();
     }
 
     /// <summary>
