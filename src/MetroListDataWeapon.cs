@@ -231,11 +231,11 @@ public class MetroListDataWeapon : MetroListDataItem
 						{
 							if(baseFireDelay < fireDelay)
 							{
-								return string.Empty + Math.Round((double)fireDelay, 2);
+								return Math.Round((double)fireDelay, 2) + " " + LocStrings.strings["rateOfFireUnits"];
 							}
 							else
 							{
-								return string.Empty + Math.Round((double)fireDelay, 2);
+								return Math.Round((double)fireDelay, 2) + " " + LocStrings.strings["rateOfFireUnits"];
 							}
 						}
 					}

@@ -283,6 +283,11 @@ public class MenuJobTests : GameTest
 		Assert.Equal("active", Play.Run("active " + china + "Locked"));
 		Assert.Equal("4", Play.Run("label " + china + "Locked/NumStarsText"));
 		Assert.Equal("inactive", Play.Run("active " + china + "Continue"));
+
+		// the same panel given a mission the stars unlock shows it whole
+		Play.Find(china).GetComponent<MetroMissionPanel>().SetData(MetroData.Instance.Get("ZMissionsKabul", "Mission1"));
+		Assert.Equal("inactive", Play.Run("active " + china + "Locked"));
+		Assert.Equal("active", Play.Run("active " + china + "Continue"));
 	}
 
 	[Fact]
@@ -576,6 +581,16 @@ public class MenuJobTests : GameTest
 		Assert.Equal("0.25", Field("Slider/SettingsPanel/Music", "UISlider", "sliderValue"));
 		Assert.Equal(0.25f, AudioController.GetCategoryVolume("Music"));
 		Assert.Equal(1f, AudioController.GetCategoryVolume("SFX"));
+	}
+
+	[Fact]
+	public void CloudRestoreWithNothingBackedUpKeepsTheSave()
+	{
+		Play.Start("MetroUI");
+		Jump("Slider/MainPanel/Settings");
+		Tap("Slider/SettingsPanel/RestoreFromCloud");
+		Assert.Equal("1500", Play.Run("label HeaderBar/SilverLabel"));
+		Assert.Equal(0, Debug.errorCount);
 	}
 
 	[Fact]

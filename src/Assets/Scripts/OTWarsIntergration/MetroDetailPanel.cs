@@ -388,8 +388,8 @@ public class MetroDetailPanel : MonoBehaviour, IRefreshable {
 		} else {
 			purchasable.SetActive (true);
 			MetroHelper.GetComponent<TextMesh>(purchasable.transform, "Label").text = "<color='black'>" + LocStrings.strings["purchase"].ToUpper() + "</color>";
-			if (purchasable.GetComponent<MetroUnlockEvent>() != null) {
-				Object.Destroy (purchasable.GetComponent<MetroUnlockEvent>());
+			if (purchaseableButton.GetComponent<MetroUnlockEvent>() != null) {
+				Object.Destroy (purchaseableButton.GetComponent<MetroUnlockEvent>());
 			}
 			MetroPurchaseItemEvent metroP = purchaseableButton.GetComponent<MetroPurchaseItemEvent>();
 			if (!metroP) {

@@ -68,7 +68,7 @@ public class PlayerPrefsCloud : MonoBehaviour
             PlayerPrefs.DeleteAll();
 
 
-        Hashtable h = MiniJSON.jsonDecode(P31Prefs.getString("CloudSave")) as Hashtable;
+        Hashtable h = MiniJSON.jsonDecode(P31Prefs.getString("CloudSave")) as Hashtable ?? new Hashtable();
 
         foreach (string key in h.Keys)
         {

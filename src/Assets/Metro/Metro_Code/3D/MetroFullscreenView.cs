@@ -58,7 +58,10 @@ public class MetroFullscreenView : MonoBehaviour
 		if (transform.parent != null) {
 			if (transform.parent.parent != null) {
 				
-				stats = MetroHelper.GetChild(transform.parent.parent, "Stats").gameObject;
+				Transform tempStats = MetroHelper.GetChild(transform.parent.parent, "Stats");
+				if (tempStats != null) {
+					stats = tempStats.gameObject;
+				}
 				
 				Transform tempTransform = MetroHelper.GetChild(transform.parent.parent, "ActivateButton");
 				if (tempTransform != null) {

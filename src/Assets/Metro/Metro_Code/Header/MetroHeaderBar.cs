@@ -99,6 +99,7 @@ public class MetroHeaderBar : MonoBehaviour
 		for (int n = 0; n < keys.Count; n++) {
 			aCrumbs = aCrumbs.Replace("{" + keys[n] + "}", values[n]);
 		}
+		crumbs = aCrumbs;
 	}
 	
 	public void SetNavButtonsEnabled(bool aEnabled)

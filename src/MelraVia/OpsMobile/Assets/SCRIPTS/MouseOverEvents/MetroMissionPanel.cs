@@ -82,7 +82,13 @@ public class MetroMissionPanel : MonoBehaviour, IRefreshable
 			locked.SetActive(true);
 		}
 		else
+		{
+			for(int i = 0; i < transform.childCount; i++)
+			{
+				transform.GetChild(i).gameObject.SetActive(true);
+			}
 			MetroHelper.GetChild(transform, "Locked").gameObject.SetActive(false);
+		}
 
 		// update difficulties and locks
 		for(int i = 1; i <= 5; i++)
