@@ -217,6 +217,11 @@ public class AfterActionReport : MonoBehaviour
 		}
     }
 
+	void OnDestroy()
+	{
+		Facebook.postFailedEvent -= failedEvent;
+	}
+
 	void Update()
 	{
 		if(posting && eventFailed) {
