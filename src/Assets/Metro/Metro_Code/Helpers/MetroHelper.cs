@@ -34,6 +34,9 @@ public static class MetroHelper
 		Bounds bounds = new Bounds();
 		Renderer[] renderers = aRoot.transform.GetComponentsInChildren<Renderer>();
 		foreach (Renderer r in renderers) {
+			if (r == renderers[0]) {
+				bounds = r.bounds;
+			}
 			bounds.Encapsulate(r.bounds);
 		}
 		return bounds;

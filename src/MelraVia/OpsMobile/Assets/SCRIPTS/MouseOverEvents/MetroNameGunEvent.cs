@@ -85,7 +85,7 @@ public class MetroNameGunEvent : MonoBehaviour
 			
 			if(keyboard.done || keyboard.wasCanceled || !keyboard.active)
 			{
-				if(keyboard.text == string.Empty)
+				if(keyboard.text == string.Empty || keyboard.wasCanceled)
 				{
 					nameLabel.text = oldName;
 					gunName = oldName;
