@@ -375,6 +375,55 @@ public class MissionSceneTests : GameTest
 	}
 
 	[Fact]
+	public void APathDrawnBackToItsStartOrPastTheSoldiersReachEndsWithinIt()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		RunTurn();
+		PutOn(game.playerCharacters[1], 23, 11);
+		Play.Run("tap TacOverlay/SoldierBar/Soldier1/Mug");
+		Play.Run("frames 15");
+		ChooseWaypointPath path = ((MoveIndividual)game.currentTactic).cwp;
+
+		// a cell out and back: he stays, and the drawing ends
+		Play.Run("cell 23 11 22 11 23 11");
+		Assert.True(path.finishedDrawing);
+		Assert.Equal(1, path.path.Length());
+		Mesh cleared = Play.Find("DrawnPath").GetComponent<MeshFilter>().sharedMesh;
+
+		// two cells at a time, round and past his reach: the path is cut back within it
+		Play.Run("cell 23 11 24 9 22 9 22 13");
+		Assert.Equal(new Vector2(22, 13), path.path.lastCell().ToVector2());
+		Assert.True(path.path.physicalLength() <= path.maxPathDistance());
+		// the mesh left by the last drawing went with the first one drawn after it
+		Assert.True(cleared == null);
+
+		Play.Run("tap TacOverlay/UndoButton");
+		Play.Run("cell 23 11 22 11 23 11 23 18");
+		Assert.Equal(new Vector2(23, 18), path.path.lastCell().ToVector2());
+		Assert.Equal(0, Debug.errorCount);
+	}
+
+	[Fact]
+	public void QuitAfterADeclinedDefibrillatorQuitsTheMission()
+	{
+		StartMission("Kabul1");
+		BreachAt("EntryA");
+		// a defibrillator in the kit, and a man down who is not revived
+		NGUI_TacOverlay.tacOverlay.numDefibsAvailable = 1;
+		PlayerCharacter fallen = game.playerCharacters[2];
+		fallen.takeDamage(1000, Character.damageType.bullet, Vector3.zero, game.enemyCharacters[0]);
+		Play.Run("tap TacOverlay/SoldierBar/Soldier2/Mug");
+		Play.Run("tap TacOverlay/QuitPopup/QuitNoButton");
+
+		Play.Run("tap TacOverlay/QuitButton");
+		Play.Run("tap TacOverlay/QuitPopup/QuitYesButton");
+
+		Assert.True(fallen.isDead());
+		Assert.Equal("LoadingLand", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void ATapOnAnEnemyNotYetSeenDoesNotMakeHimTheSurpriseTarget()
 	{
 		StartMission("Kabul1");

@@ -372,6 +372,7 @@ public class NGUI_TacOverlay : MonoBehaviour
             if (buttonId == "QuitNoButton")
             {
                 isQuitPopupUp = false;
+                choosingToDefib = false;
                 quitPopup.SetActive(false);
                 playButtonSound();
             }

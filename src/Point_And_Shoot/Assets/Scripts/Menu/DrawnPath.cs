@@ -287,6 +287,7 @@ public class DrawnPath : MonoBehaviour
 
     public void ClearMesh()
     {
+        Destroy(myMeshFilter.sharedMesh);
         myMeshFilter.mesh = new Mesh();
     }
 
@@ -330,7 +331,7 @@ public class DrawnPath : MonoBehaviour
                 total += pathToAdd.physicalLength();
                 pathToAdd.removeFirstCell();
 
-                if (pathToAdd.Length() > 2)
+                if (pathToAdd.Length() > 1)
                 {
                     oldNode = pathToAdd.secondLastCell();
                     currNode = pathToAdd.lastCell();
@@ -398,7 +399,7 @@ public class DrawnPath : MonoBehaviour
             {
                 placementPath.removeLastCell();
                 currNode = placementPath.placements[placementPath.placements.Count - 1].cell;
-                oldNode = placementPath.placements[placementPath.placements.Count - 2].cell;
+                oldNode = placementPath.Length() < 2 ? null : placementPath.placements[placementPath.placements.Count - 2].cell;
             }
 		}
 		return placementPath;
@@ -523,7 +524,7 @@ public class DrawnPath : MonoBehaviour
             {
                 workingPath.removeLastCell();
                 currNode = workingPath.placements[workingPath.placements.Count - 1].cell;
-                oldNode = workingPath.placements[workingPath.placements.Count - 2].cell;
+                oldNode = workingPath.Length() < 2 ? null : workingPath.placements[workingPath.placements.Count - 2].cell;
             }
         }
         return workingPath;
@@ -603,14 +604,15 @@ public class DrawnPath : MonoBehaviour
             triangles[t + 1] = vertexIndex + 1;
             triangles[t + 2] = vertexIndex + 3;
             triangles[t + 3] = vertexIndex;
-            triangles[t + 4] = vertexIndex + 2;
-            triangles[t + 5] = vertexIndex + 3;
+            triangles[t + 4] = vertexIndex + 3;
+            triangles[t + 5] = vertexIndex + 2;
             vertexIndex += 2;
         }
 
         mesh.vertices = vertices;
         mesh.uv = uvs;
         mesh.triangles = triangles;
+        Destroy(myMeshFilter.sharedMesh);
         myMeshFilter.mesh = mesh;
     }
 }
