@@ -342,7 +342,7 @@ public class GameCamera : MonoBehaviour {
         rawMouseDelta.Normalize();
         float angle = Vector2.Angle(rawMouseDelta, Vector2.right);
         if (rawMouseDelta.y < 0) {
-            angle += 180;
+            angle = 360 - angle;
         }
         angle += transform.parent.eulerAngles.y;
 

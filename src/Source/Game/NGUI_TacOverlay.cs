@@ -2424,7 +2424,7 @@ public class NGUI_TacOverlay : MonoBehaviour
         moveButton2.SetActive(false);
         moveButton2.transform.parent.gameObject.SetActive(false);
         Vector3 temp = moveButton1.transform.parent.localPosition;
-        Vector3 back1 = new Vector3(moveSlideOutButton.transform.parent.position.x, temp.y, temp.z);
+        Vector3 back1 = new Vector3(moveSlideOutButton.transform.parent.localPosition.x, temp.y, temp.z);
         iTween.MoveTo(moveButton1.transform.parent.gameObject, iTween.Hash("position", back1, "time", (float)0.1,
                                                                            "easetype", iTween.EaseType.easeOutQuad,
                                                                            "isLocal", true,
@@ -2562,7 +2562,7 @@ public class NGUI_TacOverlay : MonoBehaviour
     {
         tacButton2.transform.parent.gameObject.SetActive(false);
         Vector3 temp = tacButton1.transform.parent.localPosition;
-        Vector3 back1 = new Vector3(tacSlideOutButton.transform.parent.position.x, temp.y, temp.z);
+        Vector3 back1 = new Vector3(tacSlideOutButton.transform.parent.localPosition.x, temp.y, temp.z);
         iTween.MoveTo(tacButton1.transform.parent.gameObject, iTween.Hash("position", back1, "time", (float)0.1,
                                                                           "easetype", iTween.EaseType.easeOutQuad,
                                                                           "isLocal", true,
@@ -2829,7 +2829,7 @@ public class NGUI_TacOverlay : MonoBehaviour
     {
         invButton2.transform.parent.gameObject.SetActive(false);
         Vector3 temp = invButton1.transform.parent.localPosition;
-        Vector3 back1 = new Vector3(invSlideOutButton.transform.parent.position.x, temp.y, temp.z);
+        Vector3 back1 = new Vector3(invSlideOutButton.transform.parent.localPosition.x, temp.y, temp.z);
         iTween.MoveTo(invButton1.transform.parent.gameObject, iTween.Hash("position", back1, "time", (float)0.05,
                                                                           "isLocal", true,
                                                                           "ignoretimescale",true,

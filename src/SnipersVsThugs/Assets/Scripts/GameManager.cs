@@ -3628,7 +3628,7 @@ public class GameManager : MonoBehaviour
 		}
 		else
 		{
-			actionCamMusicTime = 0;
+			planningMusicTime = 0;
 		}
 		
 		AudioController.SetCategoryPitch("Music", 1);
@@ -3769,9 +3769,9 @@ public class GameManager : MonoBehaviour
 				break;
         }
 		List<string> specialList = new List<string>();
-		foreach(PlayerCharacter pC in playerCharacters)
+		foreach(CharacterInfo info in PlayerValues.currSquadInfo.teamMembers)
 		{
-	        specialList.Add(CharacterInfo.SpecNameFromInt((int)pC.myInfo.enumeratedSpec));
+	        specialList.Add(CharacterInfo.SpecNameFromInt((int)info.enumeratedSpec));
 		}
         specialList.Sort();
         for(int i=0; i<specialList.Count; i++)
