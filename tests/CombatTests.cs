@@ -266,19 +266,9 @@ public class CombatTests : GameTest, IDisposable
 		Assert.Equal(8 + 5 + 2, pc.TotalWeight);
 		Assert.True(pc.maxPathDistance < bareBudget);
 		Assert.Equal(Statistics.validMovementDistance(50, Statistics.weightSpeedReducer(15)), pc.maxPathDistance, 3);
-	}
 
-	[Fact]
-	public void SwappedGearTradesTheOldPiecesHealthForTheNew()
-	{
-		World();
-		PlayerCharacter pc = Soldier("Smith", 2, 2, 0);
-		pc.myLoadout.uniform = "Prefab_Uniform_SpecForcesRaidBDU";
-		pc.myLoadout.vest = "Prefab_Vest_SPEAR";
-		pc.myLoadout.helmet = "Prefab_Helmet_SpecForcesMICH2000";
-		pc.loadMyGear();
+		// swapped gear trades the old pieces' health for the new
 		int withSpear = pc.maxHealth;
-
 		pc.myLoadout.uniform = "Prefab_Uniform_SAS";
 		pc.myLoadout.vest = "Prefab_Vest_SAS_NoPatch";
 		pc.myLoadout.helmet = "Prefab_Helmet_SealMICH2000_SAS_FlippedUp";
@@ -287,7 +277,6 @@ public class CombatTests : GameTest, IDisposable
 		pc.myLoadout.vest = "Prefab_Vest_SPEAR";
 		pc.myLoadout.helmet = "Prefab_Helmet_SpecForcesMICH2000";
 		pc.loadMyGear();
-
 		Assert.Equal(withSpear, pc.maxHealth);
 		Assert.Equal(withSpear, pc.health);
 	}
