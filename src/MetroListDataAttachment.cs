@@ -336,7 +336,7 @@ public class MetroListDataAttachment : MetroListDataItem
 		{
 			case 0:
 		    {
-				float retVal = (float)((float)accuracy + 20.0f) / 40.0f;
+				float retVal = ((float)accuracy + 20.0f) / 40.0f;
 				
 				retVal = Mathf.Clamp(retVal, 0, 1);
 				
@@ -344,7 +344,7 @@ public class MetroListDataAttachment : MetroListDataItem
 			}
 			case 1:
 		    {
-				float retVal = (float)((float)weight + 50.0f) / 100.0f;
+				float retVal = (weight + 50.0f) / 100.0f;
 				
 				retVal = 1.0f - retVal;
 				retVal = Mathf.Clamp(retVal, 0, 1);
@@ -360,7 +360,7 @@ public class MetroListDataAttachment : MetroListDataItem
 			}
 			case 3:
 		    {
-				float retVal = ((float)damage + 30.0f) / 60.0f;
+				float retVal = (damage + 30.0f) / 60.0f;
 				
 				retVal = Mathf.Clamp(retVal, 0, 1);
 				return retVal;

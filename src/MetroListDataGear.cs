@@ -73,7 +73,7 @@ public class MetroListDataGear : MetroListDataItem
 		{
 			case 0:
 		    {
-				float retVal = (float)((float)weight + 50.0f) / 100.0f;
+				float retVal = (weight + 50.0f) / 100.0f;
 				retVal = 1.0f - retVal;
 				retVal = Mathf.Clamp(retVal, 0, 1);
 				
@@ -81,7 +81,7 @@ public class MetroListDataGear : MetroListDataItem
 			}
 			case 1:
 		    {
-				float retVal = ((float)health + 50.0f) / 100.0f;
+				float retVal = (health + 50.0f) / 100.0f;
 				
 				retVal = Mathf.Clamp(retVal, 0, 1);
 				return retVal;

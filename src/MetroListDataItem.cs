@@ -228,7 +228,7 @@ public class MetroListDataItem : MonoBehaviour
 	
 	public virtual void OnEquip(int aSoldier, int aConsumableSlot = 0)
 	{
-		MetroSaveDataSquaddie squaddie = (MetroSaveDataSquaddie)MetroData.Instance.GetSquaddie(PlayerValues.CurrentlySelectedSquadIndex, aSoldier);
+		MetroSaveDataSquaddie squaddie = MetroData.Instance.GetSquaddie(PlayerValues.CurrentlySelectedSquadIndex, aSoldier);
 		MetroSaveDataInventory inv = (MetroSaveDataInventory)MetroData.Instance.GetSave("Inventory");
 		
 		string unequipped = string.Empty;

@@ -270,7 +270,7 @@ public class MetroListDataWeapon : MetroListDataItem
 			}
 			case 1:
 		    {
-				float retVal = (float)((float)weight + 100.0f) / 300.0f;
+				float retVal = (weight + 100.0f) / 300.0f;
 				
 				retVal = 1.0f - retVal;
 				retVal = Mathf.Clamp(retVal, 0, 1);
@@ -286,14 +286,14 @@ public class MetroListDataWeapon : MetroListDataItem
 			}
 			case 3:
 		    {
-				float retVal = (float)(damage/ 200.0f);
+				float retVal = damage/ 200.0f;
 				
 				retVal = Mathf.Clamp(retVal, 0, 1);
 				return retVal;
 			}
 			case 4:
 		    {
-				float retVal = (float)(fireDelay / 2.0f);
+				float retVal = fireDelay / 2.0f;
 				
 				retVal = Mathf.Clamp(retVal, 0, 1);
 				return 1 - retVal;

@@ -122,13 +122,13 @@ public class MetroItemListCustom : MonoBehaviour, IRefreshable
 			aCards[i].transform.localScale = new Vector3(1f,1f,1f);
 			aCards[i].SetActive(false);
 		}
-		if((bool)aCards[prevCard]) { Destroy(aCards[prevCard]); }
+		if(aCards[prevCard]) { Destroy(aCards[prevCard]); }
 		aCards[prevCard] = (GameObject)Instantiate(prevPrefab); 
 		aCards[prevCard].transform.parent = aParent;
 		aCards[prevCard].transform.localPosition = GetPos(0, 0); 
 		aCards[prevCard].transform.localScale = new Vector3(1f,1f,1f);
 		aCards[prevCard].SetActive(false);
-		if((bool)aCards[nextCard]) { Destroy(aCards[nextCard]); }
+		if(aCards[nextCard]) { Destroy(aCards[nextCard]); }
 		aCards[nextCard] = (GameObject)Instantiate(nextPrefab); 
 		aCards[nextCard].transform.parent = aParent;
 		aCards[nextCard].transform.localPosition = GetPos(prevCard-1, 0);  

@@ -81,7 +81,7 @@ public class MetroListData : MonoBehaviour
 						squad2 = item2 as MetroListDataSquad;
 						if(squad1 != null && squad2 != null)
 						{
-							return ((Component)squad1).gameObject.name.CompareTo(((Component)squad2).gameObject.name);
+							return squad1.gameObject.name.CompareTo(squad2.gameObject.name);
 						}
 					}
 					//compares our two data items.
@@ -101,15 +101,15 @@ public class MetroListData : MonoBehaviour
 						//otherwise, sort by name.
 						else 
 						{
-							if(LocStrings.strings.ContainsKey(((Component)item1).gameObject.name)
-								&& LocStrings.strings.ContainsKey(((Component)item2).gameObject.name))
+							if(LocStrings.strings.ContainsKey(item1.gameObject.name)
+								&& LocStrings.strings.ContainsKey(item2.gameObject.name))
 							{
-								return LocStrings.strings[((Component)item1).gameObject.name].CompareTo(
-									LocStrings.strings[((Component)item2).gameObject.name]);	
+								return LocStrings.strings[item1.gameObject.name].CompareTo(
+									LocStrings.strings[item2.gameObject.name]);	
 							}
 							else
 							{
-								return ((Component)item1).gameObject.name.CompareTo(((Component)item2).gameObject.name);
+								return item1.gameObject.name.CompareTo(item2.gameObject.name);
 							}
 						}
 					} 

@@ -317,7 +317,7 @@ public class MetroSquadCreationData
         savedSelectedSquad.isCreated = true;
         squad.isCreated = true;
         savedSelectedSquad.RefreshLinks();
-        if ((bool)dataList)
+        if (dataList)
         {
             dataList.RefreshLinks();
         }
