@@ -56,8 +56,6 @@ public class SaveGame
     /// </summary>
     public static void SaveToPlayerPrefs()
     {
-        Hashtable key_values = new Hashtable();
-
         Debug.Log("About to save player info");
         PlayerValues.savePlayerInfo();
         Debug.Log("Saved player info.");
