@@ -39,7 +39,7 @@ public class MetroShowSellback : MonoBehaviour
 			
             int ownerSquadID = 0;
             int ownerSquaddieId = 0;
-            bool InUse = MetroOwnedWeaponList.GunIdInUse(item.Value.gunIndex, out ownerSquadID, out ownerSquaddieId);
+            bool InUse = MetroOwnedWeaponList.GunIdInUse(item.Value.gunIndex, out ownerSquaddieId, out ownerSquadID);
 			
 			//only display guns not owned by players or loadouts
 			if (!InUse)

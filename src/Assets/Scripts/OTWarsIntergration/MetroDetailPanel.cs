@@ -300,7 +300,7 @@ public class MetroDetailPanel : MonoBehaviour, IRefreshable {
 			owned = true; // all prizes awarded on day 1 should automatically be owned, as currently all free awards are defined this way
 		}
 		
-		int soldierId, gunIndex;
+		int soldierId, squadId;
 		bool equipUi = false;
 		if (equipTab != null && customGun != null) {
 			workbenchShortcut.SetActive (true);
@@ -329,7 +329,7 @@ public class MetroDetailPanel : MonoBehaviour, IRefreshable {
 					button.GetComponent<MetroPurchaseItemEvent>().enabled = false;
 				}
 			}
-		} else if (equipTab != null && customGun != null && MetroOwnedWeaponList.GunIdInUse(customGun.gunIndex, out soldierId, out gunIndex)) {
+		} else if (equipTab != null && customGun != null && MetroOwnedWeaponList.GunIdInUse(customGun.gunIndex, out soldierId, out squadId)) {
 			MetroHelper.GetComponent<UILabel>(transform, "Count").text = MetroData.Instance.GetSquaddieName(soldierId);
 			equipUi = true;
 			if (equipTab.soldierID == soldierId) {
