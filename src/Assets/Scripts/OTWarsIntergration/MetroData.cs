@@ -46,7 +46,7 @@ public class MetroData {
 	
 	public int Silver {
 		get {
-			return PlayerPrefs.GetInt("SilverAmount", 1500); // starting amount of cash
+			return PlayerPrefs.GetInt("SilverAmount", PlayerValues.DEFAULT_SILVER); // starting amount of cash
 		}
 		
 		set {
