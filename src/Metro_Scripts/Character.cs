@@ -1555,7 +1555,7 @@ public class Character : MonoBehaviour {
         {
             if (aHelmetColor > 0)
             {
-                MetroColorizer.SetColorImmidiateChildren(this.myHelmet.transform, MetroColorpicker.IntToColor(aHelmetColor));
+                MetroColorizer.SetColorImmediateChildren(this.myHelmet.transform, MetroColorpicker.IntToColor(aHelmetColor));
             }
         }
 
@@ -1563,7 +1563,7 @@ public class Character : MonoBehaviour {
         {
             if (aVestColor > 0)
             {
-                MetroColorizer.SetColorImmidiateChildren(this.myVest.transform, MetroColorpicker.IntToColor(aVestColor));
+                MetroColorizer.SetColorImmediateChildren(this.myVest.transform, MetroColorpicker.IntToColor(aVestColor));
             }
         }
 
@@ -1571,7 +1571,7 @@ public class Character : MonoBehaviour {
         {
             if (aUniformColor > 0)
             {
-                MetroColorizer.SetColorImmidiateChildren(this.myUniform.transform, MetroColorpicker.IntToColor(aUniformColor));
+                MetroColorizer.SetColorImmediateChildren(this.myUniform.transform, MetroColorpicker.IntToColor(aUniformColor));
             }
         }
     }
@@ -1629,7 +1629,7 @@ public class Character : MonoBehaviour {
 
                 if (aUniformColor > 0)
                 {
-                    MetroColorizer.SetColorImmidiateChildren(underHolder.transform, MetroColorpicker.IntToColor(aUniformColor));
+                    MetroColorizer.SetColorImmediateChildren(underHolder.transform, MetroColorpicker.IntToColor(aUniformColor));
                 }
 
                 Destroy(prefabed);
@@ -1681,7 +1681,7 @@ public class Character : MonoBehaviour {
 
                 if (aVestColor > 0)
                 {
-                    MetroColorizer.SetColorImmidiateChildren(overHolder.transform, MetroColorpicker.IntToColor(aVestColor));
+                    MetroColorizer.SetColorImmediateChildren(overHolder.transform, MetroColorpicker.IntToColor(aVestColor));
                 }
 
                 Destroy(prefabed);
@@ -1724,7 +1724,7 @@ public class Character : MonoBehaviour {
                 
                 if (aHelmetColor > 0)
                 {
-                    MetroColorizer.SetColorImmidiateChildren(this.myHelmet.transform, MetroColorpicker.IntToColor(aHelmetColor));
+                    MetroColorizer.SetColorImmediateChildren(this.myHelmet.transform, MetroColorpicker.IntToColor(aHelmetColor));
                 }
             }
         }

@@ -691,7 +691,7 @@ public class Gun : EquipmentPiece {
 		
 		if(itemToSetColor != null && aColor > 0)
 		{
-			MetroColorizer.SetColorImmidiateChildren(itemToSetColor,MetroColorpicker.IntToColor(aColor));
+			MetroColorizer.SetColorImmediateChildren(itemToSetColor,MetroColorpicker.IntToColor(aColor));
 		}
 	}
 	

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class MetroColorizer
 {
-	public static void SetColorImmidiateChildren(Transform aParent, Color aColor)
+	public static void SetColorImmediateChildren(Transform aParent, Color aColor)
 	{
 		for(int i = 0; i < aParent.childCount; i++)
 		{
