@@ -149,9 +149,7 @@ public class MetroDetailPanel : MonoBehaviour, IRefreshable {
 		}
 		
 		
-		int swatches = 0;
 		Transform colorList = MetroHelper.GetChild (transform, "Colors");
-		List<MetroColorSwatch> swatchList = new List<MetroColorSwatch>();
 		MetroSaveDataInventory inv = (MetroSaveDataInventory)MetroData.Instance.GetSave("Inventory");
 
 		// Destroy existing color swatches
