@@ -924,7 +924,7 @@ public class NGUI_TacOverlay : MonoBehaviour
                                 {
                                     foundFlashbang = true;
                                 }
-                                else if(g.behavior == Grenade.GrenadeBehavior.Fragmentation)
+                                else if(g.behavior == Grenade.GrenadeBehavior.Frag)
                                 {
                                     foundFrag = true;
                                 }
@@ -937,7 +937,7 @@ public class NGUI_TacOverlay : MonoBehaviour
                                 {
                                     foundFlashbang = true;
                                 }
-                                else if(g.behavior == Grenade.GrenadeBehavior.Fragmentation)
+                                else if(g.behavior == Grenade.GrenadeBehavior.Frag)
                                 {
                                     foundFrag = true;
                                 }
@@ -1042,7 +1042,7 @@ public class NGUI_TacOverlay : MonoBehaviour
                                 {
                                     foundFlashbang = true;
                                 }
-                                else if (g.behavior == Grenade.GrenadeBehavior.Fragmentation)
+                                else if (g.behavior == Grenade.GrenadeBehavior.Frag)
                                 {
                                     foundFrag = true;
                                 }
@@ -1055,7 +1055,7 @@ public class NGUI_TacOverlay : MonoBehaviour
                                 {
                                     foundFlashbang = true;
                                 }
-                                else if (g.behavior == Grenade.GrenadeBehavior.Fragmentation)
+                                else if (g.behavior == Grenade.GrenadeBehavior.Frag)
                                 {
                                     foundFrag = true;
                                 }

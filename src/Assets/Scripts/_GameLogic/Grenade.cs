@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Grenade : EquipmentPiece {
-	public enum GrenadeBehavior {Frag, Fragmentation = 0, Blast = 0, Flashbang}
+	public enum GrenadeBehavior {Frag, Flashbang}
 	public GrenadeBehavior behavior;
 	public int outerEffectRadius = 6, innerEffectRadius = 3;
 	public int outerBaseDamage = 25;

@@ -35,7 +35,7 @@ public class RecEventThrowGrenade : RecTimerEvent
 
 		if (hasAudio)
 		{
-			if (thrownGrenade.behavior == Grenade.GrenadeBehavior.Blast)
+			if (thrownGrenade.behavior == Grenade.GrenadeBehavior.Frag)
 			{
 				AudioController.Play(thrower.voiceType +"Fragout", 1.0f,Random.Range(0.2f,1.0f));
 			}
@@ -98,7 +98,7 @@ public class RecEventThrowGrenade : RecTimerEvent
 		{
 			thrownGrenade.gameObject.SetActive(false);
 
-			if (thrownGrenade.behavior == Grenade.GrenadeBehavior.Blast)
+			if (thrownGrenade.behavior == Grenade.GrenadeBehavior.Frag)
 			{
 				myParticles = GameManager.m.particlePlayer.playParticleEffect("frag", thrownGrenade.transform.position);
 				GameManager.m.gameRecording.addObjectToDestroyOnReplay(myParticles);
