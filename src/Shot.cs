@@ -100,24 +100,24 @@ public class Shot {
 
 		chanceOfEvade = Statistics.chanceForEvade(targetModEvasion, distance);
 
-        float oneShotKillChange = Statistics.ChanceOneShotKill(distance, accuracyRating);
+        float oneShotKillChance = Statistics.ChanceOneShotKill(distance, accuracyRating);
 
         // check if player misses
 
-        float chanceOfMiss = (accuracyRating - targetModEvasion) + 50;
+        float hitRating = (accuracyRating - targetModEvasion) + 50;
 
-        if (chanceOfMiss < 10) {
-            chanceOfMiss = 10;
+        if (hitRating < 10) {
+            hitRating = 10;
         }
         ScDebug.Log(targetChar.name + " shooted by " + shooter.name + " " + chanceOfEvade);
         // reduce the chance of headshot
-        oneShotKillChange -= chanceOfEvade;
+        oneShotKillChance -= chanceOfEvade;
 
 
 
 
         float randomChance = GameManager.m.rand.NextSingle();
-        float chanceToHit = Statistics.ChanceShotMisses(distance, chanceOfMiss);
+        float chanceToMiss = Statistics.ChanceShotMisses(distance, hitRating);
 
 		bool hasWeaponsSergeantSkill = false;
 		if (shooter.isPlayer() && shooter.myInfo.isWeaponsSergeant() && shooter.myInfo.level >= 25) {
@@ -126,13 +126,13 @@ public class Shot {
 
         if (shooter.isEnemy() && TutorialManager.i != null)
         {
-            chanceToHit = 1f;
+            chanceToMiss = 1f;
             randomChance = 0f;
         } else if(shooter.isPlayer() && TutorialManager.i!= null)
         {
-            chanceToHit = 0.01f;   
+            chanceToMiss = 0.01f;   
         }
-        if(chanceToHit > 0f && randomChance < chanceToHit)
+        if(chanceToMiss > 0f && randomChance < chanceToMiss)
         {
             shotShouldMiss();
         }else
@@ -149,7 +149,7 @@ public class Shot {
 				// target is in half or full cover
 
 				if (hasWeaponsSergeantSkill) {
-					if (randomChance < oneShotKillChange) {
+					if (randomChance < oneShotKillChance) {
 						// shot beats evasion
 						randomChance = GameManager.m.rand.NextSingle();
 						if (randomChance > 0.25f) {
@@ -172,12 +172,12 @@ public class Shot {
 			} else if (targetBehindHalfCover) {
 				// target is in half cover
 
-				if (randomChance < oneShotKillChange) {
+				if (randomChance < oneShotKillChance) {
 					// shot beats evasion
 
 					if (hasWeaponsSergeantSkill) {
 
-						float grazeChance = Statistics.ChanceShotGrazes(distance, chanceOfMiss);
+						float grazeChance = Statistics.ChanceShotGrazes(distance, hitRating);
 
 						randomChance = GameManager.m.rand.NextSingle();
 						if (randomChance < grazeChance) {
@@ -193,7 +193,7 @@ public class Shot {
 						}
 
 					} else {
-						float hitChance = Statistics.ChanceOneShotKill(distance, chanceOfMiss);
+						float hitChance = Statistics.ChanceOneShotKill(distance, hitRating);
 
 						randomChance = GameManager.m.rand.NextSingle();
 						if (randomChance < hitChance) {
@@ -211,18 +211,18 @@ public class Shot {
 				}
 			} else {
 				if (shooter.isEnemy()) {
-					oneShotKillChange = Statistics.ChanceOneShotKillEnemy(distance, accuracyRating);
-					oneShotKillChange -= chanceOfEvade;
+					oneShotKillChance = Statistics.ChanceOneShotKillEnemy(distance, accuracyRating);
+					oneShotKillChance -= chanceOfEvade;
 				}
 
-				float grazeChance = Statistics.ChanceShotGrazes(distance * 2, chanceOfMiss);
+				float grazeChance = Statistics.ChanceShotGrazes(distance * 2, hitRating);
 
 				float chanceForRandomSelection = GameManager.m.rand.NextSingle();
 
 				if (chanceForRandomSelection < grazeChance) {
 					shotShouldGraze();
 				} else {
-					if (randomChance < oneShotKillChange) {
+					if (randomChance < oneShotKillChance) {
 						// shot beats evasion
 						shotShouldCrit();
 					} else {
