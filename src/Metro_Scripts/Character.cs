@@ -875,8 +875,8 @@ public class Character : MonoBehaviour {
 		//open doors
 		if(cell.isDoor && cell.myDoorState != GridCell.doorState.Open && cell.myDoorState != GridCell.doorState.Broken)
 		{
-			int soldierCoverValue = 5;
-			cell.openDoor(LineHelper.isSecondaryDoorDirection(this.directionOfMove),(float)soldierCoverValue,this);
+			int doorSoundVolume = 5;
+			cell.openDoor(LineHelper.isSecondaryDoorDirection(this.directionOfMove),(float)doorSoundVolume,this);
 		}
 
 		
