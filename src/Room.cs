@@ -131,7 +131,7 @@ public class Room : Zone {
 	
 	public void FindDoors() {
 		List<Vector2> doorList = new List<Vector2>();
-		GridManager.Grid grid = (GridManager.Grid)((GridManager)FindObjectOfType(typeof(GridManager))).grids[0];
+		GridManager.Grid grid = ((GridManager)FindObjectOfType(typeof(GridManager))).grids[0];
 		for (int c = 0; c < bottomLeftCellVec.Length; c++) {
 			// Find where x and z start and end.
 			int cxmin = getBottomLeft(c).xCoordinate;
@@ -176,7 +176,7 @@ public class Room : Zone {
 	//gets the characters (in the form of occupant lists) in this room
 	public List<Character> getAllOccupants() {
 		List<Character> occupants = new List<Character>();
-		GridManager.Grid grid = (GridManager.Grid)(GridManager.gridManager.grids[0]);
+		GridManager.Grid grid = GridManager.gridManager.grids[0];
 		for (int c = 0; c < bottomLeftCellVec.Length; c++) {
 			// Find where x and z start and end.
 			int cxmin = getBottomLeft(c).xCoordinate;
@@ -193,7 +193,7 @@ public class Room : Zone {
 	}
 
 	public void seeAllCells() {
-		GridManager.Grid grid = (GridManager.Grid)(GridManager.gridManager.grids[0]);
+		GridManager.Grid grid = GridManager.gridManager.grids[0];
 		for (int c = 0; c < bottomLeftCellVec.Length; c++) {
 			// Find where x and z start and end.
 			int cxmin = getBottomLeft(c).xCoordinate;
@@ -209,7 +209,7 @@ public class Room : Zone {
 	
 	public List<GridCell> allCellsInRoom() {
 		List<GridCell> cells = new List<GridCell>();
-		GridManager.Grid grid = (GridManager.Grid)GridManager.gridManager.grids[0];
+		GridManager.Grid grid = GridManager.gridManager.grids[0];
 		for (int c = 0; c < bottomLeftCellVec.Length; c++) {
 			// Find where x and z start and end.
 			int cxmin = getBottomLeft(c).xCoordinate;
@@ -228,7 +228,7 @@ public class Room : Zone {
 
 	public List<CharacterPlacement> placesWithCoverFromPlayers() {
 		List<CharacterPlacement> charPlacements = new List<CharacterPlacement>();
-		GridManager.Grid grid = (GridManager.Grid)(GridManager.gridManager.grids[0]);
+		GridManager.Grid grid = GridManager.gridManager.grids[0];
 		for (int c = 0; c < bottomLeftCellVec.Length; c++) {
 			// Find where x and z start and end.
 			int cxmin = getBottomLeft(c).xCoordinate;
@@ -265,7 +265,7 @@ public class Room : Zone {
 	}
 
 	public void unseeAllCells() {
-		GridManager.Grid grid = (GridManager.Grid)(GridManager.gridManager.grids[0]);
+		GridManager.Grid grid = GridManager.gridManager.grids[0];
 		for (int c = 0; c < bottomLeftCellVec.Length; c++) {
 			// Find where x and z start and end.
 			int cxmin = getBottomLeft(c).xCoordinate;

@@ -319,7 +319,7 @@ public class Character : MonoBehaviour {
         if (this.myInfo.isMedic() && this.myInfo.level >= 15 && this.health < (this.maxHealth * 0.25f))
         {
             //medics take less damage when badly hurt
-            amount -= Mathf.CeilToInt(0.1f*((float)amount));
+            amount -= Mathf.CeilToInt(0.1f*amount);
         }
         
         if (amount < 1)
@@ -876,7 +876,7 @@ public class Character : MonoBehaviour {
 		if(cell.isDoor && cell.myDoorState != GridCell.doorState.Open && cell.myDoorState != GridCell.doorState.Broken)
 		{
 			int doorSoundVolume = 5;
-			cell.openDoor(LineHelper.isSecondaryDoorDirection(this.directionOfMove),(float)doorSoundVolume,this);
+			cell.openDoor(LineHelper.isSecondaryDoorDirection(this.directionOfMove),doorSoundVolume,this);
 		}
 
 		
@@ -923,7 +923,7 @@ public class Character : MonoBehaviour {
         }
 
         EnemyCharacter marksmanGuy = this as EnemyCharacter;
-        if (marksmanGuy != null && ((EnemyCharacter)marksmanGuy).isMarksman)
+        if (marksmanGuy != null && marksmanGuy.isMarksman)
         {
 
             return visibleCells.Contains(target);
@@ -973,7 +973,7 @@ public class Character : MonoBehaviour {
 
     public bool isAngleOutOfView(float testedAngle, float directOfView)
     {
-        return isAngleOutOfView(testedAngle, directOfView, (float)this.angleOfView);
+        return isAngleOutOfView(testedAngle, directOfView, this.angleOfView);
     }
 
     public bool isAngleOutOfView(float testedAngle, float directOfView, float customAngleOfView)
@@ -1836,7 +1836,7 @@ public class Character : MonoBehaviour {
 
     public float moveSpeed()
     {
-        return (float)this.maxPathDistance / 5f;
+        return this.maxPathDistance / 5f;
     }
 
     public float currentMaxPathDistance()
@@ -2104,7 +2104,7 @@ public class Character : MonoBehaviour {
 
         if (this.myAlignment == alignment.player && this.myInfo.patchID == 0)
         {
-            evasion = Mathf.RoundToInt((float)evasion * 1.05f);
+            evasion = Mathf.RoundToInt(evasion * 1.05f);
         }
 
 

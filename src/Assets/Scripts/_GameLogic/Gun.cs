@@ -704,7 +704,7 @@ public class Gun : EquipmentPiece {
 		{
 			GunAttachment attach = Instantiate(tmpItemHold,Vector3.zero,Quaternion.identity) as GunAttachment;
 			attach.name = itemId;
-			AttachPart((GunAttachment)attach, color);
+			AttachPart(attach, color);
 		}
 		
 		else

@@ -536,7 +536,7 @@ public class PlayerCharacter : Character{
 		
 		if ( doingFriendlyFire() ) {
 			foreach (Character pc in GameManager.m.playerCharacters){
-				if (pc == (Character)this || pc.isDead())continue;
+				if (pc == this || pc.isDead())continue;
 				if (checkIfCanShootAtPerson(pc)){
 					possibleTargets.Add (pc);
 				} else if (GridCell.LinearDistanceBetweenCells (pc.MyGridCell, MyGridCell) < 1.5f){
