@@ -1623,7 +1623,7 @@ public class Character : MonoBehaviour {
 
                 foreach (GameObject subPart in components)
                 {
-                    SetLayerRecursive(subPart, 10, false);
+                    SetLayerRecursive(subPart, LayerMasks.playerLayer, false);
                     subPart.GetComponent<SkinnedMeshRenderer>().useLightProbes = true;
                 }
 
@@ -1675,7 +1675,7 @@ public class Character : MonoBehaviour {
 
                 foreach (GameObject subPart in components)
                 {
-                    SetLayerRecursive(subPart, 10, false);
+                    SetLayerRecursive(subPart, LayerMasks.playerLayer, false);
                     subPart.GetComponent<SkinnedMeshRenderer>().useLightProbes = true;
                 }
 
@@ -1714,7 +1714,7 @@ public class Character : MonoBehaviour {
                 
                 this.maxHealth += this.myHelmet.health;
 
-                SetLayerRecursive(helmetO, 10, false);
+                SetLayerRecursive(helmetO, LayerMasks.playerLayer, false);
 
                 foreach (Renderer innerMesh in helmetO.GetComponentsInChildren<Renderer>())
                 {

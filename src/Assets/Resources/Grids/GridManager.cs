@@ -154,7 +154,7 @@ public class GridManager : MonoBehaviour
 						
 						spawnedGridCell.transform.Translate(Vector3.up*g[x,z].height);
 						
-						spawnedGridCell.gameObject.layer = 12;
+						spawnedGridCell.gameObject.layer = LayerMasks.impassableGridLayer;
 					}
 					else
 					{
@@ -315,20 +315,20 @@ public class GridManager : MonoBehaviour
 					
 					if(type != 3)
 					{
-						spawnedGridCell.gameObject.layer = 12;
+						spawnedGridCell.gameObject.layer = LayerMasks.impassableGridLayer;
 					}
 					else
 					{
-						spawnedGridCell.gameObject.layer = 8;
+						spawnedGridCell.gameObject.layer = LayerMasks.passableGridLayer;
 					}
 				}
 				else if(hitHeight == 1)
 				{
-					spawnedGridCell.gameObject.layer = 12;
+					spawnedGridCell.gameObject.layer = LayerMasks.impassableGridLayer;
 				}
 				else if(hitHeight == 0.5f)
 				{
-					spawnedGridCell.gameObject.layer = 12;
+					spawnedGridCell.gameObject.layer = LayerMasks.impassableGridLayer;
 				}
 			}
 			
@@ -483,13 +483,13 @@ public class GridManager : MonoBehaviour
 					if(grids[0][x,z].myDoorState == GridCell.doorState.Open
 						|| grids[0][x,z].myDoorState == GridCell.doorState.Broken)
 					{	
-						(grids[0][x,z].gridCellWorld).gameObject.layer = 8;
+						(grids[0][x,z].gridCellWorld).gameObject.layer = LayerMasks.passableGridLayer;
 					
 						grids[0][x,z].passable = true;
 					}
 					else
 					{	
-						(grids[0][x,z].gridCellWorld).gameObject.layer = 12;
+						(grids[0][x,z].gridCellWorld).gameObject.layer = LayerMasks.impassableGridLayer;
 					
 						grids[0][x,z].passable = false;
 					}

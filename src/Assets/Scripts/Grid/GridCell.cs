@@ -293,7 +293,7 @@ public class GridCell {
 				gridCellWorld.collider.enabled = false;
 			}
 			if (gridCellWorld) {
-				gridCellWorld.gameObject.layer = 8;
+				gridCellWorld.gameObject.layer = LayerMasks.passableGridLayer;
 			}
 			if (worldDoor) {
 				worldDoor.SetState(myDoorState, isSecondary);
@@ -414,7 +414,7 @@ public class GridCell {
 				gridCellWorld.collider.isTrigger = false;
 			}
 			if (gridCellWorld) {
-				gridCellWorld.gameObject.layer = 12;
+				gridCellWorld.gameObject.layer = LayerMasks.impassableGridLayer;
 			}
 			if (worldDoor) {
 				worldDoor.SetState(myDoorState, false);
@@ -443,7 +443,7 @@ public class GridCell {
 			gridCellWorld.collider.isTrigger = true;
 		}
 		if (gridCellWorld) {
-			gridCellWorld.gameObject.layer = 8;
+			gridCellWorld.gameObject.layer = LayerMasks.passableGridLayer;
 		}
 		if (worldDoor) {
 			worldDoor.SetState(myDoorState, false);
