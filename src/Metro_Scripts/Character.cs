@@ -1836,7 +1836,7 @@ public class Character : MonoBehaviour {
 
     public float moveSpeed()
     {
-        return this.maxPathDistance / 5f;
+        return this.maxPathDistance / GameManager.timeForMovement;
     }
 
     public float currentMaxPathDistance()
@@ -1846,7 +1846,7 @@ public class Character : MonoBehaviour {
 
     public float currentMaxPathDistance(float time)
     {
-		float returnValue = maxPathDistance*(time/5.0f);
+		float returnValue = maxPathDistance*(time/GameManager.timeForMovement);
         return returnValue;
     }
 

@@ -11,7 +11,7 @@ public static class TacticHelper
 		{
 			return false;
 		}
-		return pc.MyGridCell.reachableGuysToRevive(pc.currentMaxPathDistance(5f)).Count > 0;
+		return pc.MyGridCell.reachableGuysToRevive(pc.currentMaxPathDistance(GameManager.timeForMovement)).Count > 0;
 	}
 	
 	//an enemy in sight to surprise
@@ -36,7 +36,7 @@ public static class TacticHelper
 	public static List<GridCell> wedgeableDoors(PlayerCharacter pc)
 	{
 		List<GridCell> doors = new List<GridCell>();
-		foreach (GridCell cell in pc.MyGridCell.reachableCells(pc.currentMaxPathDistance(5f), true))
+		foreach (GridCell cell in pc.MyGridCell.reachableCells(pc.currentMaxPathDistance(GameManager.timeForMovement), true))
 		{
 			if (cell.isDoor && cell != pc.MyGridCell)
 			{

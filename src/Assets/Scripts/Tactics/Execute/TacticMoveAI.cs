@@ -82,9 +82,9 @@ public class TacticMoveAI : MoveAlongCurvedPathAI
 			{
 				continue;
 			}
-			mate.addStatusEffect(new AccuracyModifier(mate, 15, 5f));
-			mate.addStatusEffect(new EvasionModifier(mate, 15, 5f));
-			mate.addStatusEffect(new ReactionModifier(mate, 15, 5f));
+			mate.addStatusEffect(new AccuracyModifier(mate, 15, GameManager.timePerRound));
+			mate.addStatusEffect(new EvasionModifier(mate, 15, GameManager.timePerRound));
+			mate.addStatusEffect(new ReactionModifier(mate, 15, GameManager.timePerRound));
 		}
 	}
 	

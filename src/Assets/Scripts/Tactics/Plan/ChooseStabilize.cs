@@ -175,7 +175,7 @@ public class ChooseStabilize: Choice {
         allowedCells = new List<GridCell>();
         allowedMans = new List<Character>();
 
-        allowedCells = character.MyGridCell.reachableGuysToRevive(character.currentMaxPathDistance(5f));
+        allowedCells = character.MyGridCell.reachableGuysToRevive(character.currentMaxPathDistance(GameManager.timeForMovement));
 
         foreach (PlayerCharacter guy in GameManager.m.playerCharacters) {
             if (guy.isDead() && allowedCells.Contains(guy.MyGridCell)) {

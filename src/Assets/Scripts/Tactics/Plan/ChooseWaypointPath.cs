@@ -25,7 +25,7 @@ public class ChooseWaypointPath : Choice
 	
 	public PlayerCharacter character;
 	public CharacterPlacementPath path;
-	public float timeToMove = 5f;
+	public float timeToMove = GameManager.timeForMovement;
 	//how far he goes in timeToMove compared with walking (half speed, sprint)
 	public float distanceMultiplier = 1f;
 	public WaypointPath waypointPath;
