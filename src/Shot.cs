@@ -581,9 +581,7 @@ public class Shot {
 			Comparison<enemyForShotgun> sortEnemiesByDistance = delegate(enemyForShotgun a, enemyForShotgun b) {
 				return a.distance.CompareTo(b.distance);
 			};
-			enemyForShotgun[] sortedEnemiestemp = new enemyForShotgun[numTargets];
 			Array.Sort (sortedEnemies, sortEnemiesByDistance);
-			sortedEnemiestemp = sortedEnemies;
 
 
 			// setting hit ratio, damage, and cover efect on targets
@@ -592,7 +590,7 @@ public class Shot {
 			float finalDamage = 0;
 			float demageOnMaxDistanceByOneBullet = 2.2f;
 			int bulletsLeft = primaryEnergySpread;
-			foreach (enemyForShotgun t_enemy in sortedEnemiestemp) {
+			foreach (enemyForShotgun t_enemy in sortedEnemies) {
 				if (t_enemy.distance == 1000000) {
 					continue;
 				}
@@ -752,9 +750,7 @@ public class Shot {
 			Comparison<playerForShotgun> sortPlayersByDistance = delegate(playerForShotgun a, playerForShotgun b) {
 				return a.distance.CompareTo(b.distance);
 			};
-			playerForShotgun[] sortedPlayersTemp = new playerForShotgun[numTargets];
 			Array.Sort (sortedPlayers, sortPlayersByDistance);
-			sortedPlayersTemp = sortedPlayers;
 
 
 
@@ -763,7 +759,7 @@ public class Shot {
 			float finalDamage = 0;
 			float demageOnMaxDistanceByOneBullet = 2.2f;
 			int bulletsLeft = primaryEnergySpread;
-			foreach (playerForShotgun t_player in sortedPlayersTemp) {
+			foreach (playerForShotgun t_player in sortedPlayers) {
 				if (bulletsLeft <= 0) {
 					continue;
 				}

@@ -1846,8 +1846,7 @@ public class Character : MonoBehaviour {
 
     public float currentMaxPathDistance(float time)
     {
-		float returnValue = maxPathDistance*(time/GameManager.timeForMovement);
-        return returnValue;
+        return maxPathDistance*(time/GameManager.timeForMovement);
     }
 
     // for override
@@ -2251,9 +2250,7 @@ public class Character : MonoBehaviour {
     
     public float ModifiedMoveNoise()
     {
-        float noise = 3;
-        
-        return noise;
+        return 3;
     }
 	
 	public void recalculateMoveDistance()
