@@ -319,7 +319,7 @@ public class Character : MonoBehaviour {
         if (this.myInfo.isMedic() && this.myInfo.level >= 15 && this.health < (this.maxHealth * 0.25f))
         {
             //medics take less damage when badly hurt
-            amount -= Mathf.CeilToInt(0.1f*((float)amount));
+            amount -= Mathf.CeilToInt(0.1f*amount);
         }
         
         if (amount < 1)
@@ -875,8 +875,8 @@ public class Character : MonoBehaviour {
 		//open doors
 		if(cell.isDoor && cell.myDoorState != GridCell.doorState.Open && cell.myDoorState != GridCell.doorState.Broken)
 		{
-			int soldierCoverValue = 5;
-			cell.openDoor(LineHelper.isSecondaryDoorDirection(this.directionOfMove),(float)soldierCoverValue,this);
+			int doorSoundVolume = 5;
+			cell.openDoor(LineHelper.isSecondaryDoorDirection(this.directionOfMove),doorSoundVolume,this);
 		}
 
 		
@@ -923,7 +923,7 @@ public class Character : MonoBehaviour {
         }
 
         EnemyCharacter marksmanGuy = this as EnemyCharacter;
-        if (marksmanGuy != null && ((EnemyCharacter)marksmanGuy).isMarksman)
+        if (marksmanGuy != null && marksmanGuy.isMarksman)
         {
 
             return visibleCells.Contains(target);
@@ -973,7 +973,7 @@ public class Character : MonoBehaviour {
 
     public bool isAngleOutOfView(float testedAngle, float directOfView)
     {
-        return isAngleOutOfView(testedAngle, directOfView, (float)this.angleOfView);
+        return isAngleOutOfView(testedAngle, directOfView, this.angleOfView);
     }
 
     public bool isAngleOutOfView(float testedAngle, float directOfView, float customAngleOfView)
@@ -1623,7 +1623,7 @@ public class Character : MonoBehaviour {
 
                 foreach (GameObject subPart in components)
                 {
-                    SetLayerRecursive(subPart, 10, false);
+                    SetLayerRecursive(subPart, LayerMasks.playerLayer, false);
                     subPart.GetComponent<SkinnedMeshRenderer>().useLightProbes = true;
                 }
 
@@ -1675,7 +1675,7 @@ public class Character : MonoBehaviour {
 
                 foreach (GameObject subPart in components)
                 {
-                    SetLayerRecursive(subPart, 10, false);
+                    SetLayerRecursive(subPart, LayerMasks.playerLayer, false);
                     subPart.GetComponent<SkinnedMeshRenderer>().useLightProbes = true;
                 }
 
@@ -1714,7 +1714,7 @@ public class Character : MonoBehaviour {
                 
                 this.maxHealth += this.myHelmet.health;
 
-                SetLayerRecursive(helmetO, 10, false);
+                SetLayerRecursive(helmetO, LayerMasks.playerLayer, false);
 
                 foreach (Renderer innerMesh in helmetO.GetComponentsInChildren<Renderer>())
                 {
@@ -1836,7 +1836,7 @@ public class Character : MonoBehaviour {
 
     public float moveSpeed()
     {
-        return (float)this.maxPathDistance / 5f;
+        return this.maxPathDistance / GameManager.timeForMovement;
     }
 
     public float currentMaxPathDistance()
@@ -1846,8 +1846,7 @@ public class Character : MonoBehaviour {
 
     public float currentMaxPathDistance(float time)
     {
-		float returnValue = maxPathDistance*(time/5.0f);
-        return returnValue;
+        return maxPathDistance*(time/GameManager.timeForMovement);
     }
 
     // for override
@@ -2104,7 +2103,7 @@ public class Character : MonoBehaviour {
 
         if (this.myAlignment == alignment.player && this.myInfo.patchID == 0)
         {
-            evasion = Mathf.RoundToInt((float)evasion * 1.05f);
+            evasion = Mathf.RoundToInt(evasion * 1.05f);
         }
 
 
@@ -2251,9 +2250,7 @@ public class Character : MonoBehaviour {
     
     public float ModifiedMoveNoise()
     {
-        float noise = 3;
-        
-        return noise;
+        return 3;
     }
 	
 	public void recalculateMoveDistance()
