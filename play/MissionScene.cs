@@ -54,7 +54,7 @@ public static class MissionScene
 		railing.center = new Vector3(24.25f, 0.5f, 13);
 		railing.size = new Vector3(1.5f, 3, 0.2f);
 		BoxCollider floor = Child<BoxCollider>(level.transform, "Floor");
-		floor.gameObject.layer = 8;
+		floor.gameObject.layer = LayerMasks.passableGridLayer;
 		floor.center = new Vector3(Wide / 2f - 0.5f, -1f, Long / 2f - 0.5f);
 		floor.size = new Vector3(Wide, 1, Long);
 
@@ -175,7 +175,7 @@ public static class MissionScene
 			door.isDoor = true;
 			door.gridCellWorld = Child<GridCellWorld>(level, "Door" + d);
 			door.gridCellWorld.transform.position = new Vector3(d.x, 0, d.y);
-			door.gridCellWorld.gameObject.layer = 12;
+			door.gridCellWorld.gameObject.layer = LayerMasks.impassableGridLayer;
 			door.gridCellWorld.gameObject.AddComponent<MeshRenderer>().material = Resources.Load("Material/gridCell", typeof(Material)) as Material;
 			door.gridCellWorld.gameObject.AddComponent<BoxCollider>();
 			door.gridCellWorld.gameObject.AddComponent<WorldDoor>().doorCellVec = d;

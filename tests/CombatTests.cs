@@ -92,7 +92,7 @@ public class CombatTests : GameTest, IDisposable
 		pc.AssignInvSlot0(slot0);
 		pc.AssignInvSlot1(slot1);
 		pc.Init();
-		pc.SetLayerRecursive(go, 10, true);
+		pc.SetLayerRecursive(go, LayerMasks.playerLayer, true);
 		pc.myName = new GameObject(name + " name", typeof(OverlayElement), typeof(UILabel)).GetComponent<OverlayElement>();
 		Place(pc, x, z, facing);
 		pc.recordingId = players.Count;

@@ -37,7 +37,7 @@ public class TacticsTests : GameTest
 				{
 					cell.isDoor = true;
 					GameObject block = new GameObject("DoorCell", typeof(MeshRenderer), typeof(BoxCollider));
-					block.layer = 12;
+					block.layer = LayerMasks.impassableGridLayer;
 					cell.gridCellWorld = block.AddComponent<GridCellWorld>();
 				}
 				cell.setDefaultSoundAbsorption();
@@ -248,13 +248,13 @@ public class TacticsTests : GameTest
 		Assert.Equal(GridCell.doorState.Open, worldDoor.myDoorState);
 		Assert.False(door.isImpassable());
 		Assert.False(LineHelper.shotBlocked(Cell(1, 1), Cell(5, 1)));
-		Assert.Equal(8, door.gridCellWorld.gameObject.layer);
+		Assert.Equal(LayerMasks.passableGridLayer, door.gridCellWorld.gameObject.layer);
 		Assert.False(door.gridCellWorld.collider.enabled);
 
 		door.closeDoor();
 		Assert.True(door.isImpassable());
 		Assert.True(LineHelper.shotBlocked(Cell(1, 1), Cell(5, 1)));
-		Assert.Equal(12, door.gridCellWorld.gameObject.layer);
+		Assert.Equal(LayerMasks.impassableGridLayer, door.gridCellWorld.gameObject.layer);
 
 		door.breakDoor();
 		Assert.Equal(GridCell.doorState.Broken, worldDoor.myDoorState);
