@@ -213,11 +213,6 @@ namespace UnityEngine
 			normal = (transform.rotation * new Vector3(localNormal.x * Mathf.Sign(scale.x), localNormal.y * Mathf.Sign(scale.y), localNormal.z * Mathf.Sign(scale.z))).normalized;
 			return true;
 		}
-
-		internal static float MaxAbs(float a, float b)
-		{
-			return Mathf.Max(Mathf.Abs(a), Mathf.Abs(b));
-		}
 	}
 
 	public class BoxCollider : Collider
@@ -228,84 +223,6 @@ namespace UnityEngine
 		internal override bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
 		{
 			return BoxSweep(center, size, origin, dir, radius, out t, out normal);
-		}
-	}
-
-	public class SphereCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-
-		float worldRadius
-		{
-			get
-			{
-				Vector3 s = transform.lossyScale;
-				return Mathf.Abs(radius) * Mathf.Max(MaxAbs(s.x, s.y), Mathf.Abs(s.z));
-			}
-		}
-
-		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
-		{
-			return Physics.RaySphere(origin, dir, transform.TransformPoint(center), worldRadius + castRadius, out t, out normal);
-		}
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		void Segment(out Vector3 a, out Vector3 b, out float worldRadius)
-		{
-			Vector3 s = transform.lossyScale;
-			float axisScale;
-			float sideScale;
-			Vector3 axis;
-			if (direction == 0)
-			{
-				axis = Vector3.right;
-				axisScale = Mathf.Abs(s.x);
-				sideScale = MaxAbs(s.y, s.z);
-			}
-			else if (direction == 2)
-			{
-				axis = Vector3.forward;
-				axisScale = Mathf.Abs(s.z);
-				sideScale = MaxAbs(s.x, s.y);
-			}
-			else
-			{
-				axis = Vector3.up;
-				axisScale = Mathf.Abs(s.y);
-				sideScale = MaxAbs(s.x, s.z);
-			}
-			worldRadius = Mathf.Abs(radius) * sideScale;
-			float halfSegment = Mathf.Max(0f, Mathf.Abs(height) * axisScale * 0.5f - worldRadius);
-			Vector3 c = transform.TransformPoint(center);
-			Vector3 worldAxis = (transform.rotation * axis).normalized;
-			a = c - worldAxis * halfSegment;
-			b = c + worldAxis * halfSegment;
-		}
-
-		internal override bool SweepTest(Vector3 origin, Vector3 dir, float castRadius, out float t, out Vector3 normal)
-		{
-			Vector3 a;
-			Vector3 b;
-			float r;
-			Segment(out a, out b, out r);
-			return Physics.RayCapsule(origin, dir, a, b, r + castRadius, out t, out normal);
-		}
-	}
-
-	// the mesh itself is not kept: tested as its transform's unit box
-	public class MeshCollider : Collider
-	{
-		internal override bool SweepTest(Vector3 origin, Vector3 dir, float radius, out float t, out Vector3 normal)
-		{
-			return BoxSweep(Vector3.zero, Vector3.one, origin, dir, radius, out t, out normal);
 		}
 	}
 
