@@ -18,17 +18,17 @@ namespace UnityEngine
 
 		public float aspect
 		{
-			get { return (float)Screen.width / (float)Screen.height; }
+			get { return (float)Screen.width / Screen.height; }
 		}
 
 		public float pixelWidth
 		{
-			get { return (float)Screen.width; }
+			get { return Screen.width; }
 		}
 
 		public float pixelHeight
 		{
-			get { return (float)Screen.height; }
+			get { return Screen.height; }
 		}
 
 		public static Camera main
