@@ -65,7 +65,6 @@ public class MiniJSON
 		}
 	}
 
-	// Also used by EveryplayMiniJSON.Json.Serialize.
 	internal static void writeValue(Utf8JsonWriter writer, object value)
 	{
 		if (value == null)

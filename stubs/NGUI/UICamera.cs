@@ -1,4 +1,4 @@
-// Stand-in for NGUI 2.x UICamera: holds the object under the pointer; the start sets `hoveredObject` when it simulates a hover and sends OnClick itself.
+// Stand-in for NGUI 2.x UICamera: holds the object under the pointer, which stays null here (the start sends OnClick itself).
 using UnityEngine;
 
 public class UICamera : MonoBehaviour

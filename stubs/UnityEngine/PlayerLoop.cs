@@ -12,7 +12,7 @@ namespace UnityEngine
 		public static float frameDelta = 1f / 30f;
 		// builds the scene of the given name; called at the end of the frame in which Application.LoadLevel was called
 		public static Action<string> levelLoader;
-		// set by Application.Quit
+		// set by the start's quit command
 		public static bool quitRequested;
 
 		internal static List<GameObject> sceneObjects = new List<GameObject>();
