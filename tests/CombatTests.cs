@@ -194,9 +194,6 @@ public class CombatTests : GameTest, IDisposable
 		c.runStatusEffects();
 	}
 
-	// ---------------------------------------------------------------------------------------------------------------
-	// J1-J21: one test per job
-
 	[Fact]
 	public void SoldierSpawnsWithHealthViewConeMoveBudgetAndItems()
 	{
@@ -857,9 +854,6 @@ public class CombatTests : GameTest, IDisposable
 		Assert.True(pc.hasFirstShotted(e));
 		Assert.True(firstFrame * GameRecording.recordingDeltaTime < hisShot);
 	}
-
-	// ---------------------------------------------------------------------------------------------------------------
-	// the rules and branches under the jobs
 
 	[Fact]
 	public void CoverTurnsCritsIntoHitsOrMissesAndFullCoverIntoMisses()

@@ -85,8 +85,6 @@ public class PersistenceTests : GameTest
 		return (MetroSaveDataGuns)MetroData.Instance.GetSave("GunDatabase");
 	}
 
-	// ---- one test per job ----
-
 	[Fact]
 	public void CreatingASquadSavesItsSoldiersGunsAndSelectsIt()
 	{
@@ -326,8 +324,6 @@ public class PersistenceTests : GameTest
 		Assert.Equal("Sadie", Json("Squad3Soldier2")["FirstName"].ToString());
 		Assert.Equal("0", Json("Squad3")["Created"].ToString());
 	}
-
-	// ---- rules and branches the jobs rest on ----
 
 	[Fact]
 	public void LevelStopsAtThirty()

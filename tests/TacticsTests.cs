@@ -190,8 +190,6 @@ public class TacticsTests : GameTest
 		}
 	}
 
-	// ---- one test per job ----
-
 	[Fact]
 	public void PathGoesAroundAWall()
 	{
@@ -438,8 +436,6 @@ public class TacticsTests : GameTest
 		Assert.Equal(4f, end.locX, 3);
 		Assert.Equal(rec.CurrentTurn.events.Count, rec.currentEventIndex);
 	}
-
-	// ---- the rules these rest on ----
 
 	[Fact]
 	public void PathsDoNotCutCornersAndGoThroughDoorsButNotWalls()
