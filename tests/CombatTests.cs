@@ -92,7 +92,7 @@ public class CombatTests : GameTest, IDisposable
 		pc.AssignInvSlot0(slot0);
 		pc.AssignInvSlot1(slot1);
 		pc.Init();
-		pc.SetLayerRecursive(go, 10, true);
+		pc.SetLayerRecursive(go, LayerMasks.playerLayer, true);
 		pc.myName = new GameObject(name + " name", typeof(OverlayElement), typeof(UILabel)).GetComponent<OverlayElement>();
 		Place(pc, x, z, facing);
 		pc.recordingId = players.Count;
@@ -193,9 +193,6 @@ public class CombatTests : GameTest, IDisposable
 		c.shootGun();
 		c.runStatusEffects();
 	}
-
-	// ---------------------------------------------------------------------------------------------------------------
-	// J1-J21: one test per job
 
 	[Fact]
 	public void SoldierSpawnsWithHealthViewConeMoveBudgetAndItems()
@@ -857,9 +854,6 @@ public class CombatTests : GameTest, IDisposable
 		Assert.True(pc.hasFirstShotted(e));
 		Assert.True(firstFrame * GameRecording.recordingDeltaTime < hisShot);
 	}
-
-	// ---------------------------------------------------------------------------------------------------------------
-	// the rules and branches under the jobs
 
 	[Fact]
 	public void CoverTurnsCritsIntoHitsOrMissesAndFullCoverIntoMisses()
