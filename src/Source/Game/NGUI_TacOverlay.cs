@@ -1582,8 +1582,8 @@ public class NGUI_TacOverlay : MonoBehaviour
             return;
         }
 
-        Character.TacticVariation awd = gameManager.playerCharacters[currentMan].tacticVariation;
-        switch (awd)
+        Character.TacticVariation variation = gameManager.playerCharacters[currentMan].tacticVariation;
+        switch (variation)
         {
             case Character.TacticVariation.HoldPosition:
                 commandPanelText.text += " (" + LocStrings.strings["holdingPosition"].ToUpper() + ")";

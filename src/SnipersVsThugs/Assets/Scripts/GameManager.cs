@@ -3682,7 +3682,7 @@ public class GameManager : MonoBehaviour
 
 		//need to store the number of effects of each type to record in the achievement tracker
 		int innerEffect = 0;
-		int outterEffect = 0;
+		int outerEffect = 0;
 
 		foreach (EnemyCharacter knob in enemyCharacters)
 		{
@@ -3732,7 +3732,7 @@ public class GameManager : MonoBehaviour
                             float rand3 = UnityEngine.Random.Range(0f, 2f);
                             knob.addStatusEffect(new TemporaryBlindness(knob, rand1));
 						    knob.addStatusEffect(new TemporaryFriendlyFire(knob, rand3));
-							outterEffect++;
+							outerEffect++;
 							knob.isAlerted = true;
                             gameRecording.AddEvent(new RecEventBecomeConfused(knob, true));
                         }
@@ -3792,27 +3792,27 @@ public class GameManager : MonoBehaviour
     //Second does the spawning
     public void spawnNewEnemies(Bomb b)
 	{
-		int numToSprin = 1;
+		int numToSpawn = 1;
 		switch(difficulty)
 		{
 		case 1:
-			numToSprin=UnityEngine.Random.Range(levelManager.vryEsyMinBmbEnmySpwns,levelManager.vryEsyMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.vryEsyMinBmbEnmySpwns,levelManager.vryEsyMaxBmbEnmySpwns+1);
 			break;
 		case 2:
-			numToSprin=UnityEngine.Random.Range(levelManager.easyMinBmbEnmySpwns,levelManager.easyMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.easyMinBmbEnmySpwns,levelManager.easyMaxBmbEnmySpwns+1);
 			break;
 		case 3:
-			numToSprin=UnityEngine.Random.Range(levelManager.medMinBmbEnmySpwns,levelManager.medMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.medMinBmbEnmySpwns,levelManager.medMaxBmbEnmySpwns+1);
 			break;
 		case 4:
-			numToSprin=UnityEngine.Random.Range(levelManager.hardMinBmbEnmySpwns,levelManager.hardMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.hardMinBmbEnmySpwns,levelManager.hardMaxBmbEnmySpwns+1);
 			break;
 		case 5:
-			numToSprin=UnityEngine.Random.Range(levelManager.vryHrdMinBmbEnmySpwns,levelManager.vryHrdMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.vryHrdMinBmbEnmySpwns,levelManager.vryHrdMaxBmbEnmySpwns+1);
 			break;
 		}
 		
-		spawnNewEnemies(b,numToSprin);
+		spawnNewEnemies(b,numToSpawn);
 	}
 	
 	public void spawnNewEnemies(Bomb b, int numToSpawn)
