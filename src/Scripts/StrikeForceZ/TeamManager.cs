@@ -126,17 +126,17 @@ public class TeamInfo
 	
 	public void saveTeam ()
 	{
-		Hashtable hashTable1 = new Hashtable ();
+		Hashtable hash = new Hashtable ();
 		
-		hashTable1.Add ("SquadIndex", squadIndex);
-		hashTable1.Add ("SquadName", teamName);
-		hashTable1.Add ("Owned", owned);
+		hash.Add ("SquadIndex", squadIndex);
+		hash.Add ("SquadName", teamName);
+		hash.Add ("Owned", owned);
 		if (isCreated) {
-			hashTable1.Add ("Created", 1);
+			hash.Add ("Created", 1);
 		} else {
-			hashTable1.Add ("Created", 0);
+			hash.Add ("Created", 0);
 		}
-		PlayerPrefs.SetString ("Squad" + squadIndex, hashTable1.toJson ());
+		PlayerPrefs.SetString ("Squad" + squadIndex, hash.toJson ());
 	}
 	
 	public void swapMembers (int index1, int index2)
