@@ -2208,7 +2208,6 @@ public class GameManager : MonoBehaviour
 		    Apsalar.SendEvent(dictionary, "tutorial_finished");
 		    
             if (TutorialManager.i.firstTutorialStart) {
-                var dictionary1 = new Dictionary<string, object> { { "cal_time", TutorialManager.timeString(UnityEngine.Time.timeSinceLevelLoad) } };
                 Apsalar.SendEvent(dictionary, "tutorial_finished_first");
             }
 
