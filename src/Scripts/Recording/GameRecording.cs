@@ -95,7 +95,7 @@ public class GameRecording : MonoBehaviour
 	{
 		get
 		{
-			return currentTurn * 5f + GameManager.m.currRoundTime;
+			return currentTurn * GameManager.timePerRound + GameManager.m.currRoundTime;
 		}
 	}
 	public float VirtualPlaybackTime
@@ -103,7 +103,7 @@ public class GameRecording : MonoBehaviour
 		get
 		{
 			float currentRecordingTime = currentPlaybackTime * recordingDeltaTime;
-			return currentTurn * 5f + currentRecordingTime;
+			return currentTurn * GameManager.timePerRound + currentRecordingTime;
 		}
 	}
 	private List<GameObject> objectsToDestroyOnReplay;

@@ -1153,7 +1153,7 @@ public class GameManager : MonoBehaviour
         chooseEnemyAIs();
 		
 		currentRecordingFrame = 0;
-		while (currentRecordingFrame < (5f*GameRecording.ticksPerSecond))
+		while (currentRecordingFrame < (timePerRound*GameRecording.ticksPerSecond))
 		{
 			runFrameTick();
 			gameRecording.CurrentTurn.totalFramesRecorded++;
@@ -1482,7 +1482,7 @@ public class GameManager : MonoBehaviour
 		if(!turnSlowdownStarted && gameRecording.currentPlaybackTime/GameRecording.ticksPerSecond > 4.7f)
 		{
 			turnSlowdownStarted = true;
-			float timeToDamp = 5f-gameRecording.currentPlaybackTime/GameRecording.ticksPerSecond-0.05f;
+			float timeToDamp = timePerRound-gameRecording.currentPlaybackTime/GameRecording.ticksPerSecond-0.05f;
 			iTween.ValueTo(gameObject,iTween.Hash(
 				"from",0,
 				"to",1,
