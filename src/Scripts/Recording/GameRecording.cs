@@ -131,7 +131,7 @@ public class GameRecording : MonoBehaviour
 	
 	#region Recording Logs
 	
-	// Once the recording is finished sets the event istz to 0, so the next turn will process
+	// Once the recording is finished sets the event indices to 0, so the next turn will process
 	// the events from the beginning
 	public void FinishedRecordingTurn()
 	{
