@@ -19,11 +19,11 @@ public class BreachCutscene : MonoBehaviour
 	private bool playing = false;
 	private float timeLeft;
 
-	public void Initialize(PlayerCharacter p0, GameManager.InsertionPoint ip)
+	public void Initialize(PlayerCharacter _breacher, GameManager.InsertionPoint ip)
 	{
 		initialized = true;
 		insertionPoint = ip;
-		breacher = p0;
+		breacher = _breacher;
 		GameManager.m.gameCamera.ToggleOutsideDoor(ip.cameraPoint, true);
 		timeLeft = cutsceneTime;
 		playing = true;
