@@ -1994,31 +1994,31 @@ public class GameManager : MonoBehaviour
 			// 3 --> -0.0021x^2 + 2x + 2
 			// 4 --> x
 			
-			float star2 = 10000;
+			float star4 = 10000;
 			switch(GameManager.difficulty)
 			{
 			case 1:
-				star2 = levelManager.veryEasyOptimalTime;
+				star4 = levelManager.veryEasyOptimalTime;
 				break;
 			case 2:
-				star2 = levelManager.easyOptimalTime;
+				star4 = levelManager.easyOptimalTime;
 				break;
 			case 3:
-				star2 = levelManager.mediumOptimalTime;
+				star4 = levelManager.mediumOptimalTime;
 				break;
 			case 4:
-				star2 = levelManager.hardOptimalTime;
+				star4 = levelManager.hardOptimalTime;
 				break;
 			case 5:
-				star2 = levelManager.veryHardOptimalTime;
+				star4 = levelManager.veryHardOptimalTime;
 				break;
 			}
 			
 			//need the other stars
-			float star3 = -0.0021f*star2*star2+2*star2+2;
-			float star4 = -0.0011655f*star2*star2+2.5f*star2+6;
+			float star3 = -0.0021f*star4*star4+2*star4+2;
+			float star2 = -0.0011655f*star4*star4+2.5f*star4+6;
 			
-			if(turnsNeeded < star2)
+			if(turnsNeeded < star4)
 			{
 				stars = 4.2f;
 			}
@@ -2026,7 +2026,7 @@ public class GameManager : MonoBehaviour
 			{
 				stars = 3.2f;
 			}
-			else if(turnsNeeded < star4)
+			else if(turnsNeeded < star2)
 			{
 				stars = 2.2f;
 			}
