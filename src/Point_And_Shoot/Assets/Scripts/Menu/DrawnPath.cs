@@ -70,7 +70,7 @@ public class DrawnPath : MonoBehaviour
 	public CharacterPlacementPath Tick()
 	{
 
-		if (!fingerDown && GarnotixInput.GetMouseButtonDown() && !(bool)UICamera.hoveredObject)
+		if (!fingerDown && GarnotixInput.GetMouseButtonDown() && !UICamera.hoveredObject)
 		{
 			fingerDown = true;
             ScDebug.Log("Start");
