@@ -1153,7 +1153,7 @@ public class GameManager : MonoBehaviour
         chooseEnemyAIs();
 		
 		currentRecordingFrame = 0;
-		while (currentRecordingFrame < (5f*GameRecording.ticksPerSecond))
+		while (currentRecordingFrame < (timePerRound*GameRecording.ticksPerSecond))
 		{
 			runFrameTick();
 			gameRecording.CurrentTurn.totalFramesRecorded++;
@@ -1482,7 +1482,7 @@ public class GameManager : MonoBehaviour
 		if(!turnSlowdownStarted && gameRecording.currentPlaybackTime/GameRecording.ticksPerSecond > 4.7f)
 		{
 			turnSlowdownStarted = true;
-			float timeToDamp = 5f-gameRecording.currentPlaybackTime/GameRecording.ticksPerSecond-0.05f;
+			float timeToDamp = timePerRound-gameRecording.currentPlaybackTime/GameRecording.ticksPerSecond-0.05f;
 			iTween.ValueTo(gameObject,iTween.Hash(
 				"from",0,
 				"to",1,
@@ -1994,31 +1994,31 @@ public class GameManager : MonoBehaviour
 			// 3 --> -0.0021x^2 + 2x + 2
 			// 4 --> x
 			
-			float star2 = 10000;
+			float star4 = 10000;
 			switch(GameManager.difficulty)
 			{
 			case 1:
-				star2 = levelManager.veryEasyOptimalTime;
+				star4 = levelManager.veryEasyOptimalTime;
 				break;
 			case 2:
-				star2 = levelManager.easyOptimalTime;
+				star4 = levelManager.easyOptimalTime;
 				break;
 			case 3:
-				star2 = levelManager.mediumOptimalTime;
+				star4 = levelManager.mediumOptimalTime;
 				break;
 			case 4:
-				star2 = levelManager.hardOptimalTime;
+				star4 = levelManager.hardOptimalTime;
 				break;
 			case 5:
-				star2 = levelManager.veryHardOptimalTime;
+				star4 = levelManager.veryHardOptimalTime;
 				break;
 			}
 			
 			//need the other stars
-			float star3 = -0.0021f*star2*star2+2*star2+2;
-			float star4 = -0.0011655f*star2*star2+2.5f*star2+6;
+			float star3 = -0.0021f*star4*star4+2*star4+2;
+			float star2 = -0.0011655f*star4*star4+2.5f*star4+6;
 			
-			if(turnsNeeded < star2)
+			if(turnsNeeded < star4)
 			{
 				stars = 4.2f;
 			}
@@ -2026,7 +2026,7 @@ public class GameManager : MonoBehaviour
 			{
 				stars = 3.2f;
 			}
-			else if(turnsNeeded < star4)
+			else if(turnsNeeded < star2)
 			{
 				stars = 2.2f;
 			}
@@ -2208,7 +2208,6 @@ public class GameManager : MonoBehaviour
 		    Apsalar.SendEvent(dictionary, "tutorial_finished");
 		    
             if (TutorialManager.i.firstTutorialStart) {
-                var dictionary1 = new Dictionary<string, object> { { "cal_time", TutorialManager.timeString(UnityEngine.Time.timeSinceLevelLoad) } };
                 Apsalar.SendEvent(dictionary, "tutorial_finished_first");
             }
 
@@ -3682,7 +3681,7 @@ public class GameManager : MonoBehaviour
 
 		//need to store the number of effects of each type to record in the achievement tracker
 		int innerEffect = 0;
-		int outterEffect = 0;
+		int outerEffect = 0;
 
 		foreach (EnemyCharacter knob in enemyCharacters)
 		{
@@ -3732,7 +3731,7 @@ public class GameManager : MonoBehaviour
                             float rand3 = UnityEngine.Random.Range(0f, 2f);
                             knob.addStatusEffect(new TemporaryBlindness(knob, rand1));
 						    knob.addStatusEffect(new TemporaryFriendlyFire(knob, rand3));
-							outterEffect++;
+							outerEffect++;
 							knob.isAlerted = true;
                             gameRecording.AddEvent(new RecEventBecomeConfused(knob, true));
                         }
@@ -3792,27 +3791,27 @@ public class GameManager : MonoBehaviour
     //Second does the spawning
     public void spawnNewEnemies(Bomb b)
 	{
-		int numToSprin = 1;
+		int numToSpawn = 1;
 		switch(difficulty)
 		{
 		case 1:
-			numToSprin=UnityEngine.Random.Range(levelManager.vryEsyMinBmbEnmySpwns,levelManager.vryEsyMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.vryEsyMinBmbEnmySpwns,levelManager.vryEsyMaxBmbEnmySpwns+1);
 			break;
 		case 2:
-			numToSprin=UnityEngine.Random.Range(levelManager.easyMinBmbEnmySpwns,levelManager.easyMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.easyMinBmbEnmySpwns,levelManager.easyMaxBmbEnmySpwns+1);
 			break;
 		case 3:
-			numToSprin=UnityEngine.Random.Range(levelManager.medMinBmbEnmySpwns,levelManager.medMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.medMinBmbEnmySpwns,levelManager.medMaxBmbEnmySpwns+1);
 			break;
 		case 4:
-			numToSprin=UnityEngine.Random.Range(levelManager.hardMinBmbEnmySpwns,levelManager.hardMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.hardMinBmbEnmySpwns,levelManager.hardMaxBmbEnmySpwns+1);
 			break;
 		case 5:
-			numToSprin=UnityEngine.Random.Range(levelManager.vryHrdMinBmbEnmySpwns,levelManager.vryHrdMaxBmbEnmySpwns+1);
+			numToSpawn=UnityEngine.Random.Range(levelManager.vryHrdMinBmbEnmySpwns,levelManager.vryHrdMaxBmbEnmySpwns+1);
 			break;
 		}
 		
-		spawnNewEnemies(b,numToSprin);
+		spawnNewEnemies(b,numToSpawn);
 	}
 	
 	public void spawnNewEnemies(Bomb b, int numToSpawn)
